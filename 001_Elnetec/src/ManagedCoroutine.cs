@@ -1,0 +1,30 @@
+using System.Collections;
+using UnityEngine;
+
+namespace Elnetec {
+	
+	public class ManagedCoroutine {
+
+		private MonoBehaviour runningBehaviour;
+		private System.Func <IEnumerator> enumerator;
+		private Coroutine coroutine;
+
+		public ManagedCoroutine (MonoBehaviour runningBehaviour, System.Func <IEnumerator> enumerator) {
+			this.runningBehaviour = runningBehaviour;
+			this.enumerator = enumerator;
+		}
+		
+		public void Start () {
+			// The factory runs on every Start. Starting again without Stop leaves the earlier run
+			// going.
+			coroutine = runningBehaviour.StartCoroutine (enumerator());
+		}
+		
+		public void Stop () {
+			// Calling Stop before any Start does nothing.
+			if (coroutine != null) {
+				runningBehaviour.StopCoroutine (coroutine);
+			}
+		}
+	}
+}
