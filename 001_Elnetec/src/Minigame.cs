@@ -82,7 +82,7 @@ namespace Elnetec
 			multiTouchWasEnabled = Input.multiTouchEnabled;
 			Input.multiTouchEnabled = AllowMultitouch;
 
-			if (!IsEmpty(StaticVariant))
+			if (!StaticVariant.IsEmpty())
 			{
 				DebugLog("StaticVariant: " + StaticVariant);
 				Variant = StaticVariant;

@@ -1,0 +1,70 @@
+// Stand-in for UnityEngine.AsyncOperation (Unity engine): progress of a scene load or unload, done at a later frame.
+using System;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool m_Done;
+        internal float m_Progress;
+        Action<AsyncOperation> m_Completed;
+
+        public bool isDone
+        {
+            get { return m_Done; }
+        }
+
+        public float progress
+        {
+            get { return m_Progress; }
+        }
+
+        public int priority { get; set; }
+
+        // While false a scene load stops at progress 0.9 and does not activate.
+        public bool allowSceneActivation { get; set; } = true;
+
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (m_Done)
+                {
+                    value(this);
+                }
+                else
+                {
+                    m_Completed += value;
+                }
+            }
+            remove
+            {
+                m_Completed -= value;
+            }
+        }
+
+        internal void Complete()
+        {
+            m_Done = true;
+            m_Progress = 1f;
+            Action<AsyncOperation> handlers = m_Completed;
+            m_Completed = null;
+            if (handlers == null)
+            {
+                return;
+            }
+            foreach (Action<AsyncOperation> handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler(this);
+                }
+                catch (Exception e)
+                {
+                    Engine.ReportException(e);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+// Stand-in for UnityEngine.Time (Unity engine): one simulated clock advanced by the host's frame step.
+namespace UnityEngine
+{
+    public class Time
+    {
+        internal static double s_Time;
+        internal static double s_Unscaled;
+        internal static double s_LevelLoad;
+        static float s_Delta;
+        static float s_UnscaledDelta;
+        static int s_Frame;
+        static float s_Scale = 1f;
+
+        public static float time
+        {
+            get { return (float)s_Time; }
+        }
+
+        public static double timeAsDouble
+        {
+            get { return s_Time; }
+        }
+
+        public static float deltaTime
+        {
+            get { return s_Delta; }
+        }
+
+        public static float smoothDeltaTime
+        {
+            get { return s_Delta; }
+        }
+
+        public static float unscaledTime
+        {
+            get { return (float)s_Unscaled; }
+        }
+
+        public static float unscaledDeltaTime
+        {
+            get { return s_UnscaledDelta; }
+        }
+
+        // Simulated like everything else: the frames' unscaled time, not the wall clock.
+        public static float realtimeSinceStartup
+        {
+            get { return (float)s_Unscaled; }
+        }
+
+        public static float timeSinceLevelLoad
+        {
+            get { return (float)(s_Time - s_LevelLoad); }
+        }
+
+        public static int frameCount
+        {
+            get { return s_Frame; }
+        }
+
+        public static float timeScale
+        {
+            get { return s_Scale; }
+            set { s_Scale = value < 0f ? 0f : value; }
+        }
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        internal static void Advance(float dt)
+        {
+            s_Frame++;
+            s_UnscaledDelta = dt;
+            s_Delta = dt * s_Scale;
+            s_Time += s_Delta;
+            s_Unscaled += dt;
+        }
+
+        internal static void ResetStandIn()
+        {
+            s_Time = 0;
+            s_Unscaled = 0;
+            s_LevelLoad = 0;
+            s_Delta = 0f;
+            s_UnscaledDelta = 0f;
+            s_Frame = 0;
+            s_Scale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+}

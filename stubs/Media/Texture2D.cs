@@ -1,0 +1,388 @@
+// Stand-in for UnityEngine.Texture2D (Unity engine): a texture holding real pixels (row 0 at the bottom).
+using System;
+
+namespace UnityEngine
+{
+    public sealed class Texture2D : Texture
+    {
+        Color[] pixels;
+        TextureFormat textureFormat;
+        bool hasMipChain;
+        static Texture2D white;
+        static Texture2D black;
+
+        public Texture2D(int width, int height)
+            : this(width, height, TextureFormat.RGBA32, true)
+        {
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            Allocate(width, height, textureFormat, mipChain);
+        }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
+            : this(width, height, textureFormat, mipChain)
+        {
+        }
+
+        void Allocate(int w, int h, TextureFormat f, bool mipChain)
+        {
+            if (w <= 0 || h <= 0)
+            {
+                throw new ArgumentException("Failed to create texture because of invalid parameters (" + w + "x" + h + ").");
+            }
+            texWidth = w;
+            texHeight = h;
+            textureFormat = f;
+            hasMipChain = mipChain;
+            pixels = new Color[w * h];
+            Color empty = Store(Color.clear);
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                pixels[i] = empty;
+            }
+        }
+
+        public override int width
+        {
+            get { return texWidth; }
+            set { throw new NotSupportedException("Texture2D.width is read-only; use Resize."); }
+        }
+
+        public override int height
+        {
+            get { return texHeight; }
+            set { throw new NotSupportedException("Texture2D.height is read-only; use Resize."); }
+        }
+
+        public TextureFormat format { get { return textureFormat; } }
+        public bool isReadable { get { return true; } }
+
+        public int mipmapCount
+        {
+            get
+            {
+                if (!hasMipChain)
+                {
+                    return 1;
+                }
+                int count = 1;
+                for (int size = Math.Max(texWidth, texHeight); size > 1; size >>= 1)
+                {
+                    count++;
+                }
+                return count;
+            }
+        }
+
+        public static Texture2D whiteTexture
+        {
+            get
+            {
+                if (white == null)
+                {
+                    white = Filled(Color.white, "UnityWhite");
+                }
+                return white;
+            }
+        }
+
+        public static Texture2D blackTexture
+        {
+            get
+            {
+                if (black == null)
+                {
+                    black = Filled(new Color(0f, 0f, 0f, 0f), "UnityBlack");
+                }
+                return black;
+            }
+        }
+
+        static Texture2D Filled(Color color, string textureName)
+        {
+            Texture2D t = new Texture2D(4, 4, TextureFormat.RGBA32, false);
+            t.name = textureName;
+            for (int i = 0; i < t.pixels.Length; i++)
+            {
+                t.pixels[i] = color;
+            }
+            return t;
+        }
+
+        // What the format keeps of a colour: 8-bit channels are clamped and quantized, missing channels fixed.
+        Color Store(Color c)
+        {
+            switch (textureFormat)
+            {
+                case TextureFormat.RGBAFloat:
+                    return c;
+                case TextureFormat.RGBAHalf:
+                    return new Color((float)(Half)c.r, (float)(Half)c.g, (float)(Half)c.b, (float)(Half)c.a);
+                case TextureFormat.RFloat:
+                    return new Color(c.r, 0f, 0f, 1f);
+                case TextureFormat.RHalf:
+                    return new Color((float)(Half)c.r, 0f, 0f, 1f);
+                case TextureFormat.RGFloat:
+                    return new Color(c.r, c.g, 0f, 1f);
+                case TextureFormat.RGHalf:
+                    return new Color((float)(Half)c.r, (float)(Half)c.g, 0f, 1f);
+                case TextureFormat.Alpha8:
+                    return new Color(1f, 1f, 1f, Quantize(c.a, 255f));
+                case TextureFormat.R8:
+                    return new Color(Quantize(c.r, 255f), 0f, 0f, 1f);
+                case TextureFormat.R16:
+                    return new Color(Quantize(c.r, 65535f), 0f, 0f, 1f);
+                case TextureFormat.RG16:
+                    return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), 0f, 1f);
+                case TextureFormat.RGB24:
+                case TextureFormat.DXT1:
+                    return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), Quantize(c.b, 255f), 1f);
+                case TextureFormat.RGB565:
+                    return new Color(Quantize(c.r, 31f), Quantize(c.g, 63f), Quantize(c.b, 31f), 1f);
+                case TextureFormat.ARGB4444:
+                case TextureFormat.RGBA4444:
+                    return new Color(Quantize(c.r, 15f), Quantize(c.g, 15f), Quantize(c.b, 15f), Quantize(c.a, 15f));
+                default:
+                    return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), Quantize(c.b, 255f), Quantize(c.a, 255f));
+            }
+        }
+
+        static float Quantize(float v, float steps)
+        {
+            return (float)Math.Round(Mathf.Clamp01(v) * steps, MidpointRounding.AwayFromZero) / steps;
+        }
+
+        internal bool HasAlpha
+        {
+            get
+            {
+                switch (textureFormat)
+                {
+                    case TextureFormat.RGB24:
+                    case TextureFormat.RGB565:
+                    case TextureFormat.DXT1:
+                    case TextureFormat.R8:
+                    case TextureFormat.R16:
+                    case TextureFormat.RG16:
+                    case TextureFormat.RHalf:
+                    case TextureFormat.RGHalf:
+                    case TextureFormat.RFloat:
+                    case TextureFormat.RGFloat:
+                        return false;
+                    default:
+                        return true;
+                }
+            }
+        }
+
+        int WrapCoordinate(int c, int size)
+        {
+            switch (wrapMode)
+            {
+                case TextureWrapMode.Repeat:
+                    c %= size;
+                    return c < 0 ? c + size : c;
+                case TextureWrapMode.Mirror:
+                    int period = size * 2;
+                    c %= period;
+                    if (c < 0)
+                    {
+                        c += period;
+                    }
+                    return c < size ? c : period - 1 - c;
+                default:
+                    return c < 0 ? 0 : (c >= size ? size - 1 : c);
+            }
+        }
+
+        public Color GetPixel(int x, int y)
+        {
+            return pixels[WrapCoordinate(y, texHeight) * texWidth + WrapCoordinate(x, texWidth)];
+        }
+
+        public Color GetPixelBilinear(float u, float v)
+        {
+            float fx = u * texWidth - 0.5f;
+            float fy = v * texHeight - 0.5f;
+            int x0 = (int)Math.Floor(fx);
+            int y0 = (int)Math.Floor(fy);
+            float tx = fx - x0;
+            float ty = fy - y0;
+            Color bottom = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
+            Color top = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
+            return Color.LerpUnclamped(bottom, top, ty);
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x < 0 || y < 0 || x >= texWidth || y >= texHeight)
+            {
+                return;
+            }
+            pixels[y * texWidth + x] = Store(color);
+        }
+
+        public Color[] GetPixels()
+        {
+            return (Color[])pixels.Clone();
+        }
+
+        public Color[] GetPixels(int miplevel)
+        {
+            if (miplevel != 0)
+            {
+                throw new ArgumentException("Only mip level 0 is held by the Texture2D stand-in.");
+            }
+            return GetPixels();
+        }
+
+        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+        {
+            CheckBlock(x, y, blockWidth, blockHeight);
+            Color[] block = new Color[blockWidth * blockHeight];
+            for (int row = 0; row < blockHeight; row++)
+            {
+                System.Array.Copy(pixels, (y + row) * texWidth + x, block, row * blockWidth, blockWidth);
+            }
+            return block;
+        }
+
+        public void SetPixels(Color[] colors)
+        {
+            SetPixels(0, 0, texWidth, texHeight, colors);
+        }
+
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            CheckBlock(x, y, blockWidth, blockHeight);
+            if (colors == null || colors.Length < blockWidth * blockHeight)
+            {
+                throw new ArgumentException("Array size must be at least width*height");
+            }
+            for (int row = 0; row < blockHeight; row++)
+            {
+                for (int col = 0; col < blockWidth; col++)
+                {
+                    pixels[(y + row) * texWidth + x + col] = Store(colors[row * blockWidth + col]);
+                }
+            }
+        }
+
+        public Color32[] GetPixels32()
+        {
+            Color32[] result = new Color32[pixels.Length];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                result[i] = pixels[i];
+            }
+            return result;
+        }
+
+        public void SetPixels32(Color32[] colors)
+        {
+            SetPixels32(0, 0, texWidth, texHeight, colors);
+        }
+
+        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
+        {
+            CheckBlock(x, y, blockWidth, blockHeight);
+            if (colors == null || colors.Length < blockWidth * blockHeight)
+            {
+                throw new ArgumentException("Array size must be at least width*height");
+            }
+            for (int row = 0; row < blockHeight; row++)
+            {
+                for (int col = 0; col < blockWidth; col++)
+                {
+                    pixels[(y + row) * texWidth + x + col] = Store(colors[row * blockWidth + col]);
+                }
+            }
+        }
+
+        void CheckBlock(int x, int y, int blockWidth, int blockHeight)
+        {
+            if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > texWidth || y + blockHeight > texHeight)
+            {
+                throw new ArgumentException("Texture rectangle is out of bounds (" + x + " + " + blockWidth + " > " + texWidth + " or " + y + " + " + blockHeight + " > " + texHeight + ")");
+            }
+        }
+
+        // Pixels are held in memory already; uploading to a GPU has nothing to do here.
+        public void Apply()
+        {
+        }
+
+        public void Apply(bool updateMipmaps)
+        {
+        }
+
+        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
+        {
+        }
+
+        // Unity re-allocates on resize and leaves the contents undefined; here they become transparent.
+        public bool Resize(int width, int height)
+        {
+            Allocate(width, height, textureFormat, hasMipChain);
+            return true;
+        }
+
+        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
+        {
+            Allocate(width, height, format, hasMipMap);
+            return true;
+        }
+
+        internal void ReplaceContents(int w, int h, TextureFormat f, Color[] colors)
+        {
+            Allocate(w, h, f, hasMipChain);
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                pixels[i] = Store(colors[i]);
+            }
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            ReadPixels(source, destX, destY, true);
+        }
+
+        // The stand-in renderer draws nothing, so a render texture holds no pixels: the covered region
+        // reads back as transparent.
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            int sx = (int)Math.Floor(source.x);
+            int sy = (int)Math.Floor(source.y);
+            int sw = (int)Math.Round(source.width);
+            int sh = (int)Math.Round(source.height);
+            RenderTexture rt = RenderTexture.active;
+            int x0 = sx, y0 = sy, x1 = sx + sw, y1 = sy + sh;
+            if (rt != null)
+            {
+                x0 = Math.Max(x0, 0);
+                y0 = Math.Max(y0, 0);
+                x1 = Math.Min(x1, rt.width);
+                y1 = Math.Min(y1, rt.height);
+            }
+            Color empty = Store(Color.clear);
+            for (int y = y0; y < y1; y++)
+            {
+                int ty = destY + (y - sy);
+                if (ty < 0 || ty >= texHeight)
+                {
+                    continue;
+                }
+                for (int x = x0; x < x1; x++)
+                {
+                    int tx = destX + (x - sx);
+                    if (tx >= 0 && tx < texWidth)
+                    {
+                        pixels[ty * texWidth + tx] = empty;
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,248 @@
+// Stand-in for UnityEngine.ParticleSystem (Unity particle module): emits one particle a frame while playing; particles fly and die.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class ParticleSystem : Component
+    {
+        public struct Particle
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public float remainingLifetime { get; set; }
+            public float startLifetime { get; set; }
+            public Color32 startColor { get; set; }
+        }
+
+        public struct MainModule
+        {
+            readonly ParticleSystem system;
+
+            internal MainModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public float startSpeed
+            {
+                get { return system.startSpeedValue; }
+                set { system.startSpeedValue = value; }
+            }
+
+            public float startLifetime
+            {
+                get { return system.startLifetimeValue; }
+                set { system.startLifetimeValue = value; }
+            }
+
+            public int maxParticles
+            {
+                get { return system.maxParticlesValue; }
+                set { system.maxParticlesValue = Math.Max(0, value); }
+            }
+
+            // Unity's default is true; the stand-in starts stopped unless a host switches this on.
+            public bool playOnAwake
+            {
+                get { return system.playOnAwakeValue; }
+                set { system.playOnAwakeValue = value; }
+            }
+        }
+
+        float startSpeedValue = 5f;
+        float startLifetimeValue = 5f;
+        int maxParticlesValue = 1000;
+        bool playOnAwakeValue;
+        bool playing;
+        readonly List<Particle> live = new List<Particle>();
+
+        public MainModule main
+        {
+            get { return new MainModule(this); }
+        }
+
+        [Obsolete("maxParticles property is deprecated. Use main.maxParticles instead.", false)]
+        public int maxParticles
+        {
+            get { return maxParticlesValue; }
+            set { maxParticlesValue = Math.Max(0, value); }
+        }
+
+        public bool isPlaying
+        {
+            get { return playing; }
+        }
+
+        public bool isEmitting
+        {
+            get { return playing; }
+        }
+
+        public bool isStopped
+        {
+            get { return !playing && live.Count == 0; }
+        }
+
+        public int particleCount
+        {
+            get { return live.Count; }
+        }
+
+        public bool IsAlive()
+        {
+            return playing || live.Count > 0;
+        }
+
+        public void Play()
+        {
+            Play(true);
+        }
+
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+            {
+                system.playing = true;
+            }
+        }
+
+        public void Stop()
+        {
+            Stop(true);
+        }
+
+        // Emission stops; particles already out live on until their lifetime ends.
+        public void Stop(bool withChildren)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+            {
+                system.playing = false;
+            }
+        }
+
+        public void Clear()
+        {
+            Clear(true);
+        }
+
+        public void Clear(bool withChildren)
+        {
+            foreach (ParticleSystem system in Systems(withChildren))
+            {
+                system.live.Clear();
+            }
+        }
+
+        public void Emit(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EmitOne();
+            }
+        }
+
+        public int GetParticles(Particle[] particles)
+        {
+            if (particles == null)
+            {
+                throw new ArgumentNullException("particles");
+            }
+            int count = Math.Min(particles.Length, live.Count);
+            live.CopyTo(0, particles, 0, count);
+            return count;
+        }
+
+        // Replaces the live particles with the first size entries; those whose lifetime has run out are dropped.
+        public void SetParticles(Particle[] particles, int size)
+        {
+            if (particles == null)
+            {
+                throw new ArgumentNullException("particles");
+            }
+            live.Clear();
+            int count = Math.Min(size, particles.Length);
+            for (int i = 0; i < count && live.Count < maxParticlesValue; i++)
+            {
+                if (particles[i].remainingLifetime > 0f)
+                {
+                    live.Add(particles[i]);
+                }
+            }
+        }
+
+        public void SetParticles(Particle[] particles)
+        {
+            SetParticles(particles, particles == null ? 0 : particles.Length);
+        }
+
+        private void Awake()
+        {
+            if (playOnAwakeValue)
+            {
+                playing = true;
+            }
+        }
+
+        // One frame: particles move by their velocity and age; then a playing system emits one more.
+        private void Update()
+        {
+            float deltaTime = Time.deltaTime;
+            for (int i = live.Count - 1; i >= 0; i--)
+            {
+                Particle p = live[i];
+                p.position = p.position + p.velocity * deltaTime;
+                p.remainingLifetime = p.remainingLifetime - deltaTime;
+                if (p.remainingLifetime <= 0f)
+                {
+                    live.RemoveAt(i);
+                }
+                else
+                {
+                    live[i] = p;
+                }
+            }
+            if (playing)
+            {
+                EmitOne();
+            }
+        }
+
+        void EmitOne()
+        {
+            if (live.Count >= maxParticlesValue || startLifetimeValue <= 0f)
+            {
+                return;
+            }
+            Particle p = new Particle();
+            p.position = transform.position;
+            p.velocity = (transform.rotation * Vector3.forward) * startSpeedValue;
+            p.startLifetime = startLifetimeValue;
+            p.remainingLifetime = startLifetimeValue;
+            p.startColor = new Color32(255, 255, 255, 255);
+            live.Add(p);
+        }
+
+        IEnumerable<ParticleSystem> Systems(bool withChildren)
+        {
+            if (!withChildren)
+            {
+                return new ParticleSystem[] { this };
+            }
+            return GetComponentsInChildren<ParticleSystem>(true);
+        }
+
+        internal override void CopyStandInStateFrom(Component source)
+        {
+            base.CopyStandInStateFrom(source);
+            ParticleSystem other = source as ParticleSystem;
+            if (other != null)
+            {
+                startSpeedValue = other.startSpeedValue;
+                startLifetimeValue = other.startLifetimeValue;
+                maxParticlesValue = other.maxParticlesValue;
+                playOnAwakeValue = other.playOnAwakeValue;
+            }
+        }
+    }
+}

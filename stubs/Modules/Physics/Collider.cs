@@ -1,0 +1,166 @@
+// Stand-in for UnityEngine.Collider (Unity physics module): its own enabled flag, world bounds and ray tests.
+using System;
+
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        bool colliderEnabled = true;
+        bool trigger;
+
+        public bool enabled
+        {
+            get { return colliderEnabled; }
+            set { colliderEnabled = value; }
+        }
+
+        public bool isTrigger
+        {
+            get { return trigger; }
+            set { trigger = value; }
+        }
+
+        public Rigidbody attachedRigidbody
+        {
+            get { return GetComponentInParent<Rigidbody>(); }
+        }
+
+        public Bounds bounds
+        {
+            get { return WorldBounds(); }
+        }
+
+        // A disabled collider, or one on an inactive object, is not in the physics scene and is never hit.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            if (!colliderEnabled || !gameObject.activeInHierarchy)
+            {
+                return false;
+            }
+            Vector3 origin = ray.origin;
+            Vector3 direction = Normalized(ray.direction);
+            if (direction.x == 0f && direction.y == 0f && direction.z == 0f)
+            {
+                return false;
+            }
+            float distance;
+            Vector3 normal;
+            if (!Intersect(origin, direction, out distance, out normal) || distance > maxDistance)
+            {
+                return false;
+            }
+            hitInfo.collider = this;
+            hitInfo.distance = distance;
+            hitInfo.point = origin + direction * distance;
+            hitInfo.normal = normal;
+            return true;
+        }
+
+        internal virtual Bounds WorldBounds()
+        {
+            return new Bounds(transform.position, Vector3.zero);
+        }
+
+        internal virtual bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        {
+            distance = 0f;
+            normal = Vector3.zero;
+            return false;
+        }
+
+        internal override void CopyStandInStateFrom(Component source)
+        {
+            base.CopyStandInStateFrom(source);
+            Collider other = source as Collider;
+            if (other != null)
+            {
+                colliderEnabled = other.colliderEnabled;
+                trigger = other.trigger;
+            }
+        }
+
+        // The ray against an axis-aligned box (slab test); a ray starting inside hits at distance 0.
+        internal static bool IntersectBox(Vector3 min, Vector3 max, Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        {
+            float[] o = { origin.x, origin.y, origin.z };
+            float[] d = { direction.x, direction.y, direction.z };
+            float[] lo = { min.x, min.y, min.z };
+            float[] hi = { max.x, max.y, max.z };
+            float near = 0f;
+            float far = float.PositiveInfinity;
+            int nearAxis = -1;
+            float nearSign = 0f;
+            distance = 0f;
+            normal = Vector3.zero;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Math.Abs(d[axis]) < 1e-12f)
+                {
+                    if (o[axis] < lo[axis] || o[axis] > hi[axis])
+                    {
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (lo[axis] - o[axis]) / d[axis];
+                float t2 = (hi[axis] - o[axis]) / d[axis];
+                float sign = -1f;
+                if (t1 > t2)
+                {
+                    float swap = t1;
+                    t1 = t2;
+                    t2 = swap;
+                    sign = 1f;
+                }
+                if (t1 > near)
+                {
+                    near = t1;
+                    nearAxis = axis;
+                    nearSign = sign;
+                }
+                far = Math.Min(far, t2);
+                if (near > far)
+                {
+                    return false;
+                }
+            }
+            distance = near;
+            if (nearAxis == 0)
+            {
+                normal = new Vector3(nearSign, 0f, 0f);
+            }
+            else if (nearAxis == 1)
+            {
+                normal = new Vector3(0f, nearSign, 0f);
+            }
+            else if (nearAxis == 2)
+            {
+                normal = new Vector3(0f, 0f, nearSign);
+            }
+            else
+            {
+                normal = new Vector3(-direction.x, -direction.y, -direction.z);
+            }
+            return true;
+        }
+
+        internal static Vector3 Normalized(Vector3 v)
+        {
+            float length = (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
+            return length > 0f ? new Vector3(v.x / length, v.y / length, v.z / length) : Vector3.zero;
+        }
+
+        // Unity's lossyScale, taken as the product of the local scales up the hierarchy.
+        internal static Vector3 LossyScale(Transform t)
+        {
+            Vector3 scale = Vector3.one;
+            for (; t != null; t = t.parent)
+            {
+                Vector3 s = t.localScale;
+                scale = new Vector3(scale.x * s.x, scale.y * s.y, scale.z * s.z);
+            }
+            return scale;
+        }
+    }
+}

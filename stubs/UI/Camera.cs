@@ -1,0 +1,175 @@
+// Stand-in for UnityEngine.Camera (Unity engine): orthographic, one world unit per screen pixel (world x,y = screen x,y).
+using System.Collections.Generic;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    public sealed class Camera : Behaviour
+    {
+        internal const float RayStartZ = -1000f;
+
+        private bool m_Orthographic = true;
+        private float m_OrthographicSize = 5f;
+        private float m_FieldOfView = 60f;
+        private float m_Depth;
+        private float m_NearClipPlane = 0.3f;
+        private float m_FarClipPlane = 1000f;
+        private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+        // The first enabled camera on an active object tagged "MainCamera".
+        public static Camera main
+        {
+            get
+            {
+                foreach (Camera camera in EnabledCameras())
+                {
+                    if (camera.gameObject.tag == "MainCamera")
+                    {
+                        return camera;
+                    }
+                }
+                return null;
+            }
+        }
+
+        public static Camera[] allCameras
+        {
+            get { return EnabledCameras().ToArray(); }
+        }
+
+        public static int allCamerasCount
+        {
+            get { return EnabledCameras().Count; }
+        }
+
+        private static List<Camera> EnabledCameras()
+        {
+            List<Camera> cameras = new List<Camera>();
+            foreach (GameObject go in UIHierarchyWalk.ActiveObjects())
+            {
+                foreach (Camera camera in go.GetComponents<Camera>())
+                {
+                    if (camera.enabled)
+                    {
+                        cameras.Add(camera);
+                    }
+                }
+            }
+            return cameras;
+        }
+
+        public bool orthographic
+        {
+            get { return m_Orthographic; }
+            set { m_Orthographic = value; }
+        }
+
+        public float orthographicSize
+        {
+            get { return m_OrthographicSize; }
+            set { m_OrthographicSize = value; }
+        }
+
+        public float fieldOfView
+        {
+            get { return m_FieldOfView; }
+            set { m_FieldOfView = value; }
+        }
+
+        public float depth
+        {
+            get { return m_Depth; }
+            set { m_Depth = value; }
+        }
+
+        public float nearClipPlane
+        {
+            get { return m_NearClipPlane; }
+            set { m_NearClipPlane = value; }
+        }
+
+        public float farClipPlane
+        {
+            get { return m_FarClipPlane; }
+            set { m_FarClipPlane = value; }
+        }
+
+        public Color backgroundColor
+        {
+            get { return m_BackgroundColor; }
+            set { m_BackgroundColor = value; }
+        }
+
+        public int pixelWidth
+        {
+            get { return Screen.width; }
+        }
+
+        public int pixelHeight
+        {
+            get { return Screen.height; }
+        }
+
+        public float aspect
+        {
+            get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; }
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            return new Vector3(position.x, position.y, position.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            return new Vector3(position.x, position.y, position.z);
+        }
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            return ScreenToViewportPoint(WorldToScreenPoint(position));
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return ScreenToWorldPoint(ViewportToScreenPoint(position));
+        }
+
+        public Vector3 ScreenToViewportPoint(Vector3 position)
+        {
+            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
+        }
+
+        public Vector3 ViewportToScreenPoint(Vector3 position)
+        {
+            return new Vector3(position.x * Screen.width, position.y * Screen.height, position.z);
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            return new Ray(new Vector3(position.x, position.y, RayStartZ), new Vector3(0f, 0f, 1f));
+        }
+
+        public Ray ViewportPointToRay(Vector3 position)
+        {
+            return ScreenPointToRay(ViewportToScreenPoint(position));
+        }
+
+        internal override void CopyStandInStateFrom(Component source)
+        {
+            base.CopyStandInStateFrom(source);
+            Camera other = source as Camera;
+            if (ReferenceEquals(other, null))
+            {
+                return;
+            }
+            m_Orthographic = other.m_Orthographic;
+            m_OrthographicSize = other.m_OrthographicSize;
+            m_FieldOfView = other.m_FieldOfView;
+            m_Depth = other.m_Depth;
+            m_NearClipPlane = other.m_NearClipPlane;
+            m_FarClipPlane = other.m_FarClipPlane;
+            m_BackgroundColor = other.m_BackgroundColor;
+        }
+    }
+}

@@ -1,0 +1,145 @@
+// Stand-in for UnityEngine.Canvas (Unity engine): render mode, camera and sorting order of a UI tree.
+namespace UnityEngine
+{
+    public enum RenderMode
+    {
+        ScreenSpaceOverlay = 0,
+        ScreenSpaceCamera = 1,
+        WorldSpace = 2
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public sealed class Canvas : Behaviour
+    {
+        private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+        private Camera m_WorldCamera;
+        private int m_SortingOrder;
+        private bool m_OverrideSorting;
+        private float m_ScaleFactor = 1f;
+        private float m_PlaneDistance = 100f;
+        private float m_ReferencePixelsPerUnit = 100f;
+        private bool m_PixelPerfect;
+
+        public RenderMode renderMode
+        {
+            get { return m_RenderMode; }
+            set { m_RenderMode = value; }
+        }
+
+        public Camera worldCamera
+        {
+            get { return m_WorldCamera; }
+            set { m_WorldCamera = value; }
+        }
+
+        public int sortingOrder
+        {
+            get { return m_SortingOrder; }
+            set { m_SortingOrder = value; }
+        }
+
+        public bool overrideSorting
+        {
+            get { return m_OverrideSorting; }
+            set { m_OverrideSorting = value; }
+        }
+
+        public float scaleFactor
+        {
+            get { return m_ScaleFactor; }
+            set { m_ScaleFactor = value; }
+        }
+
+        public float planeDistance
+        {
+            get { return m_PlaneDistance; }
+            set { m_PlaneDistance = value; }
+        }
+
+        public float referencePixelsPerUnit
+        {
+            get { return m_ReferencePixelsPerUnit; }
+            set { m_ReferencePixelsPerUnit = value; }
+        }
+
+        public bool pixelPerfect
+        {
+            get { return m_PixelPerfect; }
+            set { m_PixelPerfect = value; }
+        }
+
+        public bool isRootCanvas
+        {
+            get { return ParentCanvas() == null; }
+        }
+
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Canvas up = ParentCanvas(); up != null; up = up.ParentCanvas())
+                {
+                    root = up;
+                }
+                return root;
+            }
+        }
+
+        // The sorting order that decides what is on top: a nested canvas shares its root's order
+        // unless it overrides sorting.
+        internal int EffectiveSortingOrder
+        {
+            get
+            {
+                Canvas c = this;
+                while (!c.m_OverrideSorting)
+                {
+                    Canvas up = c.ParentCanvas();
+                    if (up == null)
+                    {
+                        break;
+                    }
+                    c = up;
+                }
+                return c.m_SortingOrder;
+            }
+        }
+
+        private Canvas ParentCanvas()
+        {
+            for (Transform t = transform.parent; t != null; t = t.parent)
+            {
+                foreach (Canvas c in t.GetComponents<Canvas>())
+                {
+                    if (c.isActiveAndEnabled)
+                    {
+                        return c;
+                    }
+                }
+            }
+            return null;
+        }
+
+        internal override void CopyStandInStateFrom(Component source)
+        {
+            base.CopyStandInStateFrom(source);
+            Canvas other = source as Canvas;
+            if (ReferenceEquals(other, null))
+            {
+                return;
+            }
+            m_RenderMode = other.m_RenderMode;
+            if (m_WorldCamera == null)
+            {
+                m_WorldCamera = other.m_WorldCamera;
+            }
+            m_SortingOrder = other.m_SortingOrder;
+            m_OverrideSorting = other.m_OverrideSorting;
+            m_ScaleFactor = other.m_ScaleFactor;
+            m_PlaneDistance = other.m_PlaneDistance;
+            m_ReferencePixelsPerUnit = other.m_ReferencePixelsPerUnit;
+            m_PixelPerfect = other.m_PixelPerfect;
+        }
+    }
+}

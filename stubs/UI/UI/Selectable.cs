@@ -1,0 +1,104 @@
+// Stand-in for UnityEngine.UI.Selectable (Unity UI): interactable state and pointer tracking of controls.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [DisallowMultipleComponent]
+    [RequireComponent(typeof(RectTransform))]
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    {
+        [SerializeField] private bool m_Interactable = true;
+        [SerializeField] private Graphic m_TargetGraphic;
+
+        private bool isPointerInside;
+        private bool isPointerDown;
+
+        public bool interactable
+        {
+            get { return m_Interactable; }
+            set { m_Interactable = value; }
+        }
+
+        public Graphic targetGraphic
+        {
+            get { return m_TargetGraphic; }
+            set { m_TargetGraphic = value; }
+        }
+
+        public Image image
+        {
+            get { return m_TargetGraphic as Image; }
+            set { m_TargetGraphic = value; }
+        }
+
+        public virtual bool IsInteractable()
+        {
+            return m_Interactable;
+        }
+
+        protected bool IsPressed()
+        {
+            return IsActive() && isPointerInside && isPointerDown;
+        }
+
+        private void Awake()
+        {
+            if (m_TargetGraphic == null)
+            {
+                m_TargetGraphic = GetComponent<Graphic>();
+            }
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left)
+            {
+                isPointerDown = true;
+            }
+        }
+
+        public virtual void OnPointerUp(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left)
+            {
+                isPointerDown = false;
+            }
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData)
+        {
+            isPointerInside = true;
+        }
+
+        public virtual void OnPointerExit(PointerEventData eventData)
+        {
+            isPointerInside = false;
+        }
+
+        // The target graphic is kept when Instantiate already set it (remapped into the clone);
+        // a graphic on the source's own object maps to the same component of the clone.
+        internal override void CopyStandInStateFrom(Component source)
+        {
+            base.CopyStandInStateFrom(source);
+            Selectable other = source as Selectable;
+            if (ReferenceEquals(other, null))
+            {
+                return;
+            }
+            m_Interactable = other.m_Interactable;
+            Graphic sourceGraphic = other.m_TargetGraphic;
+            if (sourceGraphic != null && (m_TargetGraphic == null || ReferenceEquals(m_TargetGraphic, sourceGraphic)))
+            {
+                m_TargetGraphic = sourceGraphic;
+                if (sourceGraphic.gameObject == other.gameObject)
+                {
+                    Graphic own = GetComponent(sourceGraphic.GetType()) as Graphic;
+                    if (own != null)
+                    {
+                        m_TargetGraphic = own;
+                    }
+                }
+            }
+        }
+    }
+}
