@@ -109,6 +109,7 @@ namespace UnityEngine.StandIn
             Pointer.ResetStandIn();
             Store.ResetStandIn();
             UnityEngine.AI.NavMesh.ResetStandIn();
+            DarkTonic.MasterAudio.MasterAudio.ResetStandIn();
         }
 
         // Turns a root object into a prefab asset: in no scene, no messages, not found by lookups;

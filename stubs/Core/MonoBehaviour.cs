@@ -23,7 +23,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine)
         {
-            if (routine != null && routine.m_Owner == this)
+            if (routine != null && ReferenceEquals(routine.m_Owner, this))
             {
                 routine.m_Done = true;
             }

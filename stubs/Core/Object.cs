@@ -173,13 +173,13 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type)
         {
-            List<Object> found = Find(type, true);
+            List<Object> found = FindLive(type, true);
             return found.Count > 0 ? found[0] : null;
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            List<Object> found = Find(typeof(T), false);
+            List<Object> found = FindLive(typeof(T), false);
             T[] result = new T[found.Count];
             for (int i = 0; i < result.Length; i++)
             {
@@ -190,10 +190,10 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfType(Type type)
         {
-            return Find(type, false).ToArray();
+            return FindLive(type, false).ToArray();
         }
 
-        static List<Object> Find(Type type, bool first)
+        static List<Object> FindLive(Type type, bool first)
         {
             List<Object> found = new List<Object>();
             bool wantsObjects = type.IsAssignableFrom(typeof(GameObject));

@@ -192,7 +192,6 @@ namespace UnityEngine.SceneManagement
             s_Active = null;
             s_Ddol = null;
             s_Building = null;
-            s_NextHandle = 1;
             sceneLoaded = null;
             sceneUnloaded = null;
             activeSceneChanged = null;

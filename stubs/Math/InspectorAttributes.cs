@@ -1,5 +1,4 @@
-// Stand-in for Unity's inspector attributes (PropertyAttribute, Header, Range, Tooltip, HideInInspector, TextArea,
-// Multiline, Space, SelectionBase, ExecuteInEditMode, ContextMenu): markers only, the editor is absent.
+// Stand-in for Unity's inspector attributes (PropertyAttribute, Header, Range, Tooltip, HideInInspector, TextArea, ...): markers only.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.PlayerPrefs (Unity engine): typed key/value store persisted to the file
-// "playerprefs" in Application.persistentDataPath, written on every change.
+// Stand-in for UnityEngine.PlayerPrefs (Unity engine): typed key/value store in persistentDataPath/playerprefs, written on every change.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.RenderTexture (Unity engine): a render target of a given size; the stand-in
-// renderer draws nothing, so it holds no pixels.
+// Stand-in for UnityEngine.RenderTexture (Unity engine): a render target of a given size; it holds no pixels (nothing is drawn).
 using System;
 
 namespace UnityEngine

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.EventSystems.ExecuteEvents (Unity UI): sends an event to the handlers on an object or up its hierarchy.
 using System;
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine.EventSystems
 {
@@ -76,7 +77,7 @@ namespace UnityEngine.EventSystems
                 }
                 catch (Exception e)
                 {
-                    Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+                    Engine.ReportException(e);
                 }
             }
             return handlers.Count > 0;
