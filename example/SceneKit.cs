@@ -20,6 +20,7 @@ namespace Elnetec.Example
             var camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(Width / 2, Height / 2, -10);
+            camera.GetComponent<Camera>().orthographicSize = Height / 2;
             var root = new GameObject(name, typeof(RectTransform), typeof(Canvas));
             var rt = (RectTransform)root.transform;
             rt.sizeDelta = new Vector2(Width, Height);

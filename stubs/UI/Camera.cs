@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Camera (Unity engine): orthographic, one world unit per screen pixel (world x,y = screen x,y).
+// Stand-in for UnityEngine.Camera (Unity engine): an orthographic projection from the camera's transform;
+// orthographicSize is half the screen height in world units (size = Screen.height / 2 maps one unit to one pixel).
 using System.Collections.Generic;
 using UnityEngine.StandIn;
 
@@ -115,14 +116,21 @@ namespace UnityEngine
             get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; }
         }
 
+        private float PixelsPerUnit
+        {
+            get { return Screen.height / (2f * m_OrthographicSize); }
+        }
+
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            return new Vector3(position.x, position.y, position.z);
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            return new Vector3(local.x * PixelsPerUnit + Screen.width / 2f, local.y * PixelsPerUnit + Screen.height / 2f, local.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            return new Vector3(position.x, position.y, position.z);
+            Vector3 local = new Vector3((position.x - Screen.width / 2f) / PixelsPerUnit, (position.y - Screen.height / 2f) / PixelsPerUnit, position.z);
+            return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -147,7 +155,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(new Vector3(position.x, position.y, RayStartZ), new Vector3(0f, 0f, 1f));
+            return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.rotation * Vector3.forward);
         }
 
         public Ray ViewportPointToRay(Vector3 position)
