@@ -1,0 +1,7 @@
+namespace Elnetec
+{
+    public interface IVehicleTappedListener
+    {
+        void OnVehicleTapped(VehicleAgent vehicleAgent);
+    }
+}

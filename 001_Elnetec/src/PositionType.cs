@@ -1,0 +1,10 @@
+namespace Elnetec
+{
+    public enum PositionType
+    {
+        Offroad,
+        Sidewalk,
+        Road,
+        Crossing,
+    }
+}
