@@ -44,7 +44,10 @@ namespace Elnetec
                     }
                     // The active scene is the minigame's, so the minigame starts itself as in its own scene.
                     SceneManager.SetActiveScene(scene);
-                    setup(minigame);
+                    if (setup != null)
+                    {
+                        setup(minigame);
+                    }
                     minigame.OnFinished += success => Unload(scene, onFinished == null || onFinished(success));
                     minigame.OnCloseButtonPressed += success =>
                     {
