@@ -114,7 +114,7 @@ namespace Elnetec {
                 // FollowingRectTransform so it settles while the object is hidden.
                 if (!wounds.Contains(wound)) {
                     wound.gameObject.SetActive(false);
-                    wound.GetComponentInChildren<FollowingRectTransform>().Adjust();
+                    wound.GetComponentInChildren<FollowingRectTransform>(true).Adjust();
                 }
             }
         }
@@ -129,7 +129,7 @@ namespace Elnetec {
             Pad.OnBack.AddListener(OnPadDropped);
 
             // Plaster dragging
-            plasters = PlasterContainer.GetComponentsInChildren<DragAndDropRectTransform>();
+            plasters = PlasterContainer.GetComponentsInChildren<DragAndDropRectTransform>(true);
             foreach (var plaster in plasters) {
                 plaster.OnBegin.AddListener(OnPlasterPickup);
                 // Once one plaster has been placed, no other plaster can be dragged onto the same
@@ -140,7 +140,7 @@ namespace Elnetec {
             }
 
             // Fruit dragging
-            fruits = FruitContainer.GetComponentsInChildren<DragAndDropRectTransform>();
+            fruits = FruitContainer.GetComponentsInChildren<DragAndDropRectTransform>(true);
             foreach (var fruit in fruits) {
                 fruit.OnBegin.AddListener(OnFruitPickup);
                 fruit.ShouldDrag = _ => currentState == State.Feeding;

@@ -1,0 +1,35 @@
+using System.Linq;
+using Elnetec.Example;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Elnetec.Tests
+{
+    public class HospitalTests : GameTest
+    {
+        [Fact]
+        public void PlayedThroughFinishesWithSuccess()
+        {
+            Play("hospital", "wait 2", "drag Pad BottomWound", "wait 3", "drag Plaster BottomWound", "wait 4",
+                "drag Pad TopWound", "wait 3", "drag Plaster#2 TopWound", "wait 3", "drag Fruit Mouth", "wait 3");
+            Assert.Equal(2, Count("sound: hospital_cleaning"));
+            Assert.Equal(2, Count("sound: hospital_plastering"));
+            Assert.Equal(1, Count("sound: hospital_feeding"));
+            Assert.Equal("BottomWound", Host.Find("Plaster").transform.parent.name);
+            Assert.Equal("TopWound", Host.Find("Plaster#2").transform.parent.name);
+            Assert.Equal(0, Engine.ExceptionCount);
+            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+        }
+
+        [Fact]
+        public void PlasterDroppedFarGoesBackToTheTray()
+        {
+            Play("hospital", "wait 2", "drag Pad BottomWound", "wait 3", "drag Plaster 900,600", "wait 1");
+            Assert.Equal(1, Count("sound: hospital_plasteringdrop"));
+            Assert.Equal(0, Count("sound: hospital_plastering"));
+            Assert.Equal("PlasterContainer", Host.Find("Plaster#2").transform.parent.name);
+            Type("drag Plaster BottomWound", "wait 1");
+            Assert.Equal(1, Count("sound: hospital_plastering"));
+        }
+    }
+}
