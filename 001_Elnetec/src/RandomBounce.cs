@@ -3,13 +3,11 @@ using UnityEngine;
 namespace Elnetec
 {
     /// <summary>
-    /// An idle "tap me" bounce: while bouncing, the scale pops once every Period seconds, the
-    /// same way DragAndDropRectTransform.Bounce does.
+    /// An idle "tap me" bounce: while enabled, the scale pops once every Period seconds, the
+    /// same way DragAndDropRectTransform.Bounce does. StartBouncing / StopBouncing enable it.
     /// </summary>
     public class RandomBounce : MonoBehaviour
     {
-        [Tooltip("Starts bouncing when first enabled")]
-        public bool StartAutomatically;
         public RandomFloat Period = new RandomFloat(3, 5);
         // The scale overshoots to 1.3 at 30% of the time and dips to 0.9 at 80%.
         public CurveAndDuration BounceCurveAndDuration = new CurveAndDuration
@@ -18,35 +16,30 @@ namespace Elnetec
             Duration = 0.25f
         };
 
-        bool bouncing;
         bool animating;
         float nextBounce;
         Vector3? originalScale;
 
-        void Start()
+        /// <summary>
+        /// The first bounce comes one period after enabling.
+        /// </summary>
+        void OnEnable()
         {
-            if (StartAutomatically)
-            {
-                StartBouncing();
-            }
+            nextBounce = Time.time + Period.Random();
         }
 
         void Update()
         {
-            if (bouncing && Time.time >= nextBounce)
+            if (Time.time >= nextBounce)
             {
                 nextBounce = Time.time + Period.Random();
                 BounceOnce();
             }
         }
 
-        /// <summary>
-        /// The first bounce comes one period later.
-        /// </summary>
         public void StartBouncing()
         {
-            bouncing = true;
-            nextBounce = Time.time + Period.Random();
+            enabled = true;
         }
 
         /// <summary>
@@ -54,7 +47,7 @@ namespace Elnetec
         /// </summary>
         public void StopBouncing()
         {
-            bouncing = false;
+            enabled = false;
         }
 
         /// <summary>
