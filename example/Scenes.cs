@@ -9,6 +9,7 @@ namespace Elnetec.Example
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
         {
             { "planting", PlantingScene.Build },
+            { "baking", BakingScene.Build },
         };
     }
 }

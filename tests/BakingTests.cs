@@ -1,0 +1,46 @@
+using System.Linq;
+using Elnetec.Example;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Elnetec.Tests
+{
+    public class BakingTests : GameTest
+    {
+        static readonly string[] ToEating =
+        {
+            "wait 2", "tap WaterBottle", "wait 2.5", "tap FlourBag", "wait 2",
+            "drag Whisk 300,300 700,300 300,300 700,300 300,300 700,300 300,300 700,300 300,300", "wait 1.5",
+            "drag Knife FruitContainer Knife FruitContainer Knife FruitContainer Knife FruitContainer Knife", "wait 2",
+            "drag Bowl BowlTargetInOven", "wait 6", "tap Bowl", "wait 4",
+        };
+
+        [Fact]
+        public void PlayedThroughFinishesWithSuccess()
+        {
+            Play("baking", ToEating);
+            Type("drag PieSlice#1 FeedingTarget#1", "drag PieSlice#2 FeedingTarget#2",
+                "drag PieSlice#3 FeedingTarget#1", "drag PieSlice#4 FeedingTarget#2", "wait 2");
+            Assert.Equal(4, Count("sound: baking_knife_cuts_fruit"));
+            Assert.Equal(1, Count("sound: baking_pie_place_in_oven"));
+            Assert.Equal(4, Count("sound: baking_eating_pie"));
+            Assert.Equal(0, Engine.ExceptionCount);
+            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+        }
+
+        [Fact]
+        public void SliceDroppedFarFromEveryCharacterGoesBack()
+        {
+            Play("baking", ToEating);
+            var slice = Host.Find("PieSlice#1").transform;
+            var start = slice.position;
+            Type("drag PieSlice#1 512,600", "wait 1");
+            Assert.Equal(1, Count("sound: baking_pie_slice_drop_slice"));
+            Assert.Equal(0, Count("sound: baking_eating_pie"));
+            Assert.True(Vector3.Distance(start, slice.position) < 1f);
+            Assert.True(slice.GetComponent<BakingPieSlice>().FrontImage.activeSelf);
+            Assert.DoesNotContain(Lines, l => l.StartsWith("finished"));
+        }
+    }
+}
