@@ -10,6 +10,7 @@ namespace Elnetec.Example
         {
             { "planting", PlantingScene.Build },
             { "hospital", HospitalScene.Build },
+            { "baking", BakingScene.Build },
         };
     }
 }
