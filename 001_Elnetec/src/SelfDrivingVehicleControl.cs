@@ -82,7 +82,10 @@ namespace Elnetec
             {
                 var offset = other.transform.position - transform.position;
                 offset.y = 0f;
-                return other != vehicleAgent && offset.sqrMagnitude < DistanceToVehicleAhead * DistanceToVehicleAhead && Vector3.Dot(offset, drivingDirection) > 0f;
+                // Only a vehicle going the same way is ahead in the lane; an oncoming one passes by.
+                var otherControl = other.GetComponent<SelfDrivingVehicleControl>();
+                return other != vehicleAgent && offset.sqrMagnitude < DistanceToVehicleAhead * DistanceToVehicleAhead && Vector3.Dot(offset, drivingDirection) > 0f
+                    && (!otherControl || Vector3.Dot(otherControl.drivingDirection, drivingDirection) > 0f);
             });
         }
     }

@@ -151,17 +151,26 @@ namespace Elnetec
             }
         }
 
+        /// <summary>
+        /// A vehicle drives along the crossing's RoadDirection, so its path goes through the
+        /// crossing when it passes the crossing's line across the road.
+        /// </summary>
         bool IsPathGoingThroughCrossing(Crossing crossing)
         {
             var corners = new[] { transform.position }.Concat(navMeshAgent.path.corners).ToArray();
             for (var i = 0; i < corners.Length - 1; i++)
             {
-                if (crossing.IsPathSegmentCrossingSides(corners[i], corners[i + 1]))
+                if (IsBeforeCrossing(crossing, corners[i]) != IsBeforeCrossing(crossing, corners[i + 1]))
                 {
                     return true;
                 }
             }
             return false;
+        }
+
+        static bool IsBeforeCrossing(Crossing crossing, Vector3 position)
+        {
+            return Vector3.Dot(position - crossing.transform.position, crossing.RoadDirection) < 0f;
         }
     }
 }

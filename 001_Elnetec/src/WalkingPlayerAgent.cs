@@ -39,9 +39,10 @@ namespace Elnetec
         Vector3 innerObjectLocalPosition;
         float nextFootstepTimestamp;
 
+        // Also while the inner object hides in a vehicle.
         Animator Animator
         {
-            get { return InnerObject.GetComponentInChildren<Animator>(); }
+            get { return InnerObject.GetComponentInChildren<Animator>(true); }
         }
 
         void Awake()

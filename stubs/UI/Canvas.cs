@@ -106,6 +106,23 @@ namespace UnityEngine
             }
         }
 
+        // A root ScreenSpaceCamera canvas sits planeDistance in front of its camera and fills the
+        // camera's (orthographic) view, as Unity keeps it every frame.
+        private void LateUpdate()
+        {
+            if (m_RenderMode != RenderMode.ScreenSpaceCamera || m_WorldCamera == null || !isRootCanvas)
+            {
+                return;
+            }
+            Transform view = m_WorldCamera.transform;
+            RectTransform rect = (RectTransform)transform;
+            float scale = 2f * m_WorldCamera.orthographicSize / Screen.height * m_ScaleFactor;
+            rect.sizeDelta = new Vector2(Screen.width, Screen.height) / m_ScaleFactor;
+            rect.rotation = view.rotation;
+            rect.position = view.position + view.forward * m_PlaneDistance;
+            rect.localScale = new Vector3(scale, scale, scale);
+        }
+
         private Canvas ParentCanvas()
         {
             for (Transform t = transform.parent; t != null; t = t.parent)
