@@ -17,19 +17,15 @@ namespace UnityEngine
         private float m_FarClipPlane = 1000f;
         private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
-        // The first enabled camera on an active object tagged "MainCamera".
+        // The first enabled camera on an active object tagged "MainCamera"; of several (Unity leaves
+        // their order open), one of the active scene, as a scene loaded on top and made active sees it.
         public static Camera main
         {
             get
             {
-                foreach (Camera camera in EnabledCameras())
-                {
-                    if (camera.gameObject.tag == "MainCamera")
-                    {
-                        return camera;
-                    }
-                }
-                return null;
+                List<Camera> tagged = EnabledCameras().FindAll(camera => camera.gameObject.tag == "MainCamera");
+                Camera active = tagged.Find(camera => camera.gameObject.scene == SceneManagement.SceneManager.GetActiveScene());
+                return active != null ? active : tagged.Count > 0 ? tagged[0] : null;
             }
         }
 
