@@ -88,6 +88,20 @@ namespace Elnetec.Example
             return particles;
         }
 
+        /// <summary>A rope of links with Rigidbodies from one local point to another; child 0 lies at from.</summary>
+        public static GameObject Rope(Component parent, int links, Vector2 from, Vector2 to)
+        {
+            var rope = Ui("Rope", parent, 0, 0, 10, 10, false);
+            for (var i = 0; i < links; i++)
+            {
+                var p = Vector2.Lerp(from, to, i / (links - 1f));
+                var link = Ui("Link", rope, p.x, p.y, 12, 12);
+                link.GetComponent<Image>().raycastTarget = false;
+                link.gameObject.AddComponent<Rigidbody>();
+            }
+            return rope.gameObject;
+        }
+
         /// <summary>A character with an Animator and a renderer, driven by CharacterAnimator.</summary>
         public static CharacterAnimator Character(string name, Component parent, float x, float y)
         {

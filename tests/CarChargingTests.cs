@@ -1,0 +1,32 @@
+using System.Linq;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Elnetec.Tests
+{
+    public class CarChargingTests : GameTest
+    {
+        [Fact]
+        public void PlayedThroughFinishesWithSuccess()
+        {
+            Play("carcharging", "wait 3.5", "drag ChargerHead ChargingPort", "tap WindTurbine", "tap WindTurbine",
+                "drag WindTurbine 800,500 900,500 800,500 900,500", "wait 4");
+            Assert.Equal(1, Count("sound: car_charging_connecting"));
+            Assert.Equal(3, Count("sound: car_charging_big_lamp"));
+            Assert.Equal(6, Count("sound: car_charging_green_lamp"));
+            Assert.Equal(1, Count("sound: car_charging_car_move_out"));
+            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void ChargerDroppedAwayGoesBackAndTurbineTapsAreIgnored()
+        {
+            Play("carcharging", "wait 3.5", "drag ChargerHead 300,500", "tap WindTurbine", "wait 4");
+            Assert.Equal(1, Count("sound: car_charging_put_back_charger"));
+            Assert.Equal(0, Count("sound: car_charging_connecting"));
+            Assert.Equal(0, Count("sound: car_charging_wind_turbine_tap"));
+            Assert.Equal(0, Count("sound: car_charging_big_lamp"));
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Elnetec.Tests
+{
+    public class FireFightingTests : GameTest
+    {
+        /// <summary>Sweeps the hose to and fro below the fire at screen x, the stream going up through it.</summary>
+        static string Under(int x)
+        {
+            return string.Concat(Enumerable.Repeat($" {x - 30},150 {x + 30},150", 3));
+        }
+
+        static FireFightingFire[] Fires()
+        {
+            return Object.FindObjectOfType<FireFightingManager>().Fires;
+        }
+
+        [Fact]
+        public void PlayedThroughFinishesWithSuccess()
+        {
+            Play("firefighting", "wait 5", "drag Helmet Alfons", "wait 1.5", "drag HoseHead" + Under(662) + Under(862) + Under(762), "wait 3");
+            Assert.Equal(1, Count("sound: fire_fighting_helmet_place_on_head"));
+            Assert.All(Fires(), fire => Assert.True(fire.IsDone && !fire.gameObject.activeSelf));
+            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void WaterBesideTheFiresPutsNothingOut()
+        {
+            Play("firefighting", "wait 5", "drag Helmet Alfons", "wait 1.5", "drag HoseHead" + Under(560), "wait 3");
+            Assert.All(Fires(), fire => Assert.Equal(1f, fire.Percentage));
+            Assert.DoesNotContain(Lines, l => l.StartsWith("finished"));
+        }
+    }
+}
