@@ -11,6 +11,8 @@ namespace Elnetec.Example
             { "planting", PlantingScene.Build },
             { "hospital", HospitalScene.Build },
             { "baking", BakingScene.Build },
+            { "carcharging", CarChargingScene.Build },
+            { "firefighting", FireFightingScene.Build },
         };
     }
 }
