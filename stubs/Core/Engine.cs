@@ -41,8 +41,8 @@ namespace UnityEngine.StandIn
             return SceneManager.IsRegistered(name);
         }
 
-        // One frame: clock, pending scene loads, Start, Update, coroutines, LateUpdate,
-        // end-of-frame coroutines, destroy queue.
+        // One frame: clock, pending scene loads, Start, Update, coroutines, LateUpdate, destroy queue
+        // (as Unity, before rendering), end-of-frame coroutines, destroy queue again for theirs.
         public static void Step(float deltaTime = 1f / 60f)
         {
             if (InStep)
@@ -58,6 +58,7 @@ namespace UnityEngine.StandIn
                 Send(Message.Update);
                 Scheduler.Resume(false);
                 Send(Message.LateUpdate);
+                ProcessDestroyQueue();
                 Scheduler.Resume(true);
                 ProcessDestroyQueue();
             }
