@@ -113,7 +113,7 @@ namespace Elnetec
 
             // The screenshot canvas is parented under the house container so it renders the
             // painted house into ScreenshotRenderTexture.
-            GameObject screenshotObject = AssembledObjectContainer.InstantiateAsChild(ScreenshotCanvas);
+            GameObject screenshotObject = ScreenshotCanvas.InstantiateAsChild(AssembledObjectContainer);
             screenshotObject.GetComponent<RectTransform>().anchoredPosition = ScreenshotOffset;
 
             // Waits two frames so the freshly created screenshot canvas has rendered into the
