@@ -28,12 +28,15 @@ namespace Elnetec.Example
             return root.AddComponent<T>();
         }
 
-        /// <summary>A UI object at (x, y) relative to its parent's pivot, with a blank image.</summary>
+        /// <summary>A UI object at (x, y) relative to its parent's pivot, with a blank image (a root, e.g. for a prefab, without parent).</summary>
         public static RectTransform Ui(string name, Component parent, float x, float y, float w = 100, float h = 100, bool image = true)
         {
             var go = new GameObject(name, typeof(RectTransform));
             var rt = (RectTransform)go.transform;
-            rt.SetParent(parent.transform, false);
+            if (parent != null)
+            {
+                rt.SetParent(parent.transform, false);
+            }
             rt.sizeDelta = new Vector2(w, h);
             rt.anchoredPosition = new Vector2(x, y);
             if (image)
