@@ -13,6 +13,8 @@ namespace Elnetec.Example
             { "baking", BakingScene.Build },
             { "carcharging", CarChargingScene.Build },
             { "firefighting", FireFightingScene.Build },
+            { "painting", PaintingScene.Build },
+            { "school", SchoolScene.Build },
         };
     }
 }
