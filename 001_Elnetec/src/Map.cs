@@ -16,6 +16,7 @@ namespace Elnetec
 
         [Header("Lots")]
         public GameObject HouseLotContainer;
+        public GameObject ParkLotContainer;
 
         [Header("Walking")]
         public Transform AlfonsStartingPosition;
