@@ -1,0 +1,44 @@
+using System.Linq;
+using Elnetec.Example;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Elnetec.Tests
+{
+    public class BerryPickingTests : GameTest
+    {
+        public static readonly string[] Picks = Enumerable.Repeat(new[] { "tap Berry(Clone)", "wait 1" }, 8)
+            .SelectMany(c => c).Append("wait 2").ToArray();
+
+        [Fact]
+        public void PlayedThroughFinishesWithSuccess()
+        {
+            Play("berrypicking", "wait 2");
+            Type(Picks);
+            for (var i = 0; i < 4; i++)
+            {
+                Type("drag Berry(Clone) AlfonsFeedingTarget", "wait 0.5", "drag Berry(Clone) MillaFeedingTarget", "wait 0.5");
+            }
+            Type("wait 4");
+            Assert.Equal(8, Count("sound: berry_pick_bush"));
+            Assert.Equal(4, Count("sound: alfons_satisfied"));
+            Assert.Equal(4, Count("sound: milla_satisfied"));
+            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void BerryDroppedFarFromEveryCharacterGoesBackToTheStalk()
+        {
+            Play("berrypicking", "wait 2");
+            Type(Picks);
+            Type("drag Berry(Clone) 500,700", "wait 1");
+            var berry = (RectTransform)Host.Find("Berry(Clone)").transform;
+            Assert.Equal(1, Count("sound: berry_back_to_stalk"));
+            Assert.Equal(0, Count("sound: berry_character_eating"));
+            Assert.Equal("Slot", berry.parent.name);
+            Assert.True(berry.anchoredPosition.magnitude < 1);
+        }
+    }
+}
