@@ -15,6 +15,8 @@ namespace Elnetec.Example
             { "firefighting", FireFightingScene.Build },
             { "painting", PaintingScene.Build },
             { "school", SchoolScene.Build },
+            { "berrypicking", BerryPickingScene.Build },
+            { "fruitpicking", FruitPickingScene.Build },
         };
     }
 }
