@@ -439,7 +439,8 @@ namespace Elnetec
         }
 
         /// <summary>
-        /// The point in the rect's local space, or null when it lies outside the rect.
+        /// The point in the rect's local space, also outside the rect (callers clamp or test
+        /// containment themselves); null only when the screen ray misses the rect's plane.
         /// </summary>
         public static Vector2? ScreenPointToLocalPointInRectangle(this RectTransform rectTransform, Vector2 screenPoint, Camera cam = null)
         {
@@ -448,7 +449,7 @@ namespace Elnetec
                 cam = CanvasCamera(rectTransform);
             }
             Vector2 localPoint;
-            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, screenPoint, cam, out localPoint) || !rectTransform.rect.Contains(localPoint))
+            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, screenPoint, cam, out localPoint))
             {
                 return null;
             }
