@@ -43,6 +43,14 @@ namespace Elnetec.Example
             return rt;
         }
 
+        /// <summary>Decoration: a UI object with a blank image that lets taps through.</summary>
+        public static RectTransform Art(string name, Component parent, float x, float y, float w, float h)
+        {
+            var art = Ui(name, parent, x, y, w, h);
+            art.GetComponent<Image>().raycastTarget = false;
+            return art;
+        }
+
         public static T Ui<T>(string name, Component parent, float x, float y, float w = 100, float h = 100) where T : Component
         {
             return Ui(name, parent, x, y, w, h).gameObject.AddComponent<T>();
