@@ -17,6 +17,8 @@ namespace Elnetec.Example
             { "school", SchoolScene.Build },
             { "berrypicking", BerryPickingScene.Build },
             { "fruitpicking", FruitPickingScene.Build },
+            { "crossingpainting", CrossingPaintingScene.Build },
+            { "groceryshopping", GroceryShoppingScene.Build },
         };
     }
 }
