@@ -11,6 +11,7 @@ namespace Elnetec.Example
             { "planting", PlantingScene.Build },
             { "hospital", HospitalScene.Build },
             { "baking", BakingScene.Build },
+            { "roomfixing", RoomFixingScene.Build },
         };
     }
 }
