@@ -19,6 +19,7 @@ namespace Elnetec.Example
             { "fruitpicking", FruitPickingScene.Build },
             { "crossingpainting", CrossingPaintingScene.Build },
             { "groceryshopping", GroceryShoppingScene.Build },
+            { "roomfixing", RoomFixingScene.Build },
         };
     }
 }
