@@ -9,6 +9,8 @@ namespace Elnetec.Example
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
         {
             { "planting", PlantingScene.Build },
+            { "roadbuilding", RoadBuildingScene.Build },
+            { "windowcleaning", WindowCleaningScene.Build },
         };
     }
 }
