@@ -20,6 +20,8 @@ namespace Elnetec.Example
             { "crossingpainting", CrossingPaintingScene.Build },
             { "groceryshopping", GroceryShoppingScene.Build },
             { "roomfixing", RoomFixingScene.Build },
+            { "roadbuilding", RoadBuildingScene.Build },
+            { "windowcleaning", WindowCleaningScene.Build },
         };
     }
 }
