@@ -49,6 +49,20 @@ namespace Elnetec.Example
             {
                 return true;
             }
+            try
+            {
+                return Execute(words, line);
+            }
+            catch (ArgumentException e)
+            {
+                // A typed name that is not on screen is the player's slip, not the game's.
+                Engine.Print(e.Message);
+                return true;
+            }
+        }
+
+        static bool Execute(string[] words, string line)
+        {
             switch (words[0])
             {
                 case "tap" when words.Length == 2:
@@ -104,7 +118,7 @@ namespace Elnetec.Example
             var found = Find(token);
             if (found == null)
             {
-                throw new ArgumentException("no object named " + token);
+                throw new ArgumentException("no active object named " + token);
             }
             return Camera.main.WorldToScreenPoint(found.transform.position);
         }
