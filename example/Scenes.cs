@@ -9,6 +9,8 @@ namespace Elnetec.Example
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
         {
             { "planting", PlantingScene.Build },
+            { "leafraking", LeafRakingScene.Build },
+            { "mailsorting", MailSortingScene.Build },
         };
     }
 }

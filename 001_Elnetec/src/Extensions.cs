@@ -439,7 +439,8 @@ namespace Elnetec
         }
 
         /// <summary>
-        /// The point in the rect's local space, or null when it lies outside the rect.
+        /// The point on the rect's plane in its local space (inside the rect or not, as with
+        /// RectTransformUtility), or null when the screen point's ray misses that plane.
         /// </summary>
         public static Vector2? ScreenPointToLocalPointInRectangle(this RectTransform rectTransform, Vector2 screenPoint, Camera cam = null)
         {
@@ -448,7 +449,7 @@ namespace Elnetec
                 cam = CanvasCamera(rectTransform);
             }
             Vector2 localPoint;
-            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, screenPoint, cam, out localPoint) || !rectTransform.rect.Contains(localPoint))
+            if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(rectTransform, screenPoint, cam, out localPoint))
             {
                 return null;
             }
