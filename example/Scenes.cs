@@ -22,6 +22,8 @@ namespace Elnetec.Example
             { "roomfixing", RoomFixingScene.Build },
             { "roadbuilding", RoadBuildingScene.Build },
             { "windowcleaning", WindowCleaningScene.Build },
+            { "leafraking", LeafRakingScene.Build },
+            { "mailsorting", MailSortingScene.Build },
         };
     }
 }
