@@ -9,6 +9,7 @@ namespace Elnetec.Example
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
         {
             { "planting", PlantingScene.Build },
+            { "assembly", AssemblyScene.Build },
             { "hospital", HospitalScene.Build },
             { "baking", BakingScene.Build },
             { "carcharging", CarChargingScene.Build },

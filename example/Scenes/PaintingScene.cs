@@ -49,23 +49,27 @@ namespace Elnetec.Example
             manager.PlaceHouseButtonMoveOutCurveAndDuration = SceneKit.Curve(0.5f);
         }
 
-        /// <summary>The assembled house; its part sizes come from their sprites, as the editor's tool sets them.</summary>
-        static GameObject House()
+        /// <summary>
+        /// The assembled house (walls first, then window and roof); its part sizes come from their
+        /// sprites, as the editor's tool sets them.
+        /// </summary>
+        public static GameObject House()
         {
             var house = SceneKit.Ui("House", null, 0, 0, 500, 400, false);
             var assembled = house.gameObject.AddComponent<AssembledObject>();
-            Part(house, "Wall", PaintingType.PrimaryColor, 0, -60, 400, 280);
-            Part(house, "Roof", PaintingType.SecondaryColor, 0, 110, 460, 160);
-            Part(house, "Window", PaintingType.None, -80, -40, 100, 100);
+            Part(house, "Wall", PaintingType.PrimaryColor, 0, -60, 400, 280, 1);
+            Part(house, "Roof", PaintingType.SecondaryColor, 0, 110, 460, 160, 2);
+            Part(house, "Window", PaintingType.None, -80, -40, 100, 100, 2);
             SceneKit.Prefab(house.gameObject);
             assembled.AdjustPartSizes();
             return house.gameObject;
         }
 
-        static void Part(Component house, string name, PaintingType type, float x, float y, int w, int h)
+        static void Part(Component house, string name, PaintingType type, float x, float y, int w, int h, int level)
         {
             var part = SceneKit.Ui<AssembledPart>(name, house, x, y, w, h);
             part.PaintingType = type;
+            part.Level = level;
             part.CanvasSprite = SceneKit.Blank(w, h);
             part.OverlaySprite = SceneKit.Blank(w, h);
         }

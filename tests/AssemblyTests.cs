@@ -1,0 +1,30 @@
+using System.IO;
+using System.Linq;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Elnetec.Tests
+{
+    public class AssemblyTests : GameTest
+    {
+        [Fact]
+        public void PlayedThroughFinishesWithSuccess()
+        {
+            Play("assembly", File.ReadAllLines("../../../../example/plays/assembly.txt"));
+            Assert.Equal(3, Count("sound: assembly_placed_generic"));
+            Assert.Equal(2, Count("sound: assembly_level_finished"));
+            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
+        [Fact]
+        public void PartDroppedFarFromItsPlaceGoesBack()
+        {
+            Play("assembly", "wait 2", "drag Wall 900,700", "wait 1");
+            Assert.Equal(0, Count("sound: assembly_placed_generic"));
+            Assert.Equal("PartArea", Example.Host.Find("Wall").transform.parent.name);
+            Type("drag Wall 512,404", "wait 1");
+            Assert.Equal(1, Count("sound: assembly_level_finished"));
+        }
+    }
+}
