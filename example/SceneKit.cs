@@ -29,12 +29,15 @@ namespace Elnetec.Example
             return root.AddComponent<T>();
         }
 
-        /// <summary>A UI object at (x, y) relative to its parent's pivot, with a blank image.</summary>
+        /// <summary>A UI object at (x, y) relative to its parent's pivot, with a blank image (a root, e.g. for a prefab, without parent).</summary>
         public static RectTransform Ui(string name, Component parent, float x, float y, float w = 100, float h = 100, bool image = true)
         {
             var go = new GameObject(name, typeof(RectTransform));
             var rt = (RectTransform)go.transform;
-            rt.SetParent(parent.transform, false);
+            if (parent != null)
+            {
+                rt.SetParent(parent.transform, false);
+            }
             rt.sizeDelta = new Vector2(w, h);
             rt.anchoredPosition = new Vector2(x, y);
             if (image)
@@ -42,6 +45,14 @@ namespace Elnetec.Example
                 go.AddComponent<Image>().sprite = Blank((int)w, (int)h);
             }
             return rt;
+        }
+
+        /// <summary>Decoration: a UI object with a blank image that lets taps through.</summary>
+        public static RectTransform Art(string name, Component parent, float x, float y, float w, float h)
+        {
+            var art = Ui(name, parent, x, y, w, h);
+            art.GetComponent<Image>().raycastTarget = false;
+            return art;
         }
 
         public static T Ui<T>(string name, Component parent, float x, float y, float w = 100, float h = 100) where T : Component
@@ -87,6 +98,20 @@ namespace Elnetec.Example
             var particles = Ui(name, parent, x, y, 10, 10, false).gameObject.AddComponent<RectTransformParticles>();
             particles.ParticleSprite = Blank();
             return particles;
+        }
+
+        /// <summary>A rope of links with Rigidbodies from one local point to another; child 0 lies at from.</summary>
+        public static GameObject Rope(Component parent, int links, Vector2 from, Vector2 to)
+        {
+            var rope = Ui("Rope", parent, 0, 0, 10, 10, false);
+            for (var i = 0; i < links; i++)
+            {
+                var p = Vector2.Lerp(from, to, i / (links - 1f));
+                var link = Ui("Link", rope, p.x, p.y, 12, 12);
+                link.GetComponent<Image>().raycastTarget = false;
+                link.gameObject.AddComponent<Rigidbody>();
+            }
+            return rope.gameObject;
         }
 
         /// <summary>A character with an Animator and a renderer, driven by CharacterAnimator.</summary>

@@ -9,8 +9,22 @@ namespace Elnetec.Example
         public static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
         {
             { "planting", PlantingScene.Build },
+            { "assembly", AssemblyScene.Build },
             { "hospital", HospitalScene.Build },
             { "baking", BakingScene.Build },
+            { "carcharging", CarChargingScene.Build },
+            { "firefighting", FireFightingScene.Build },
+            { "painting", PaintingScene.Build },
+            { "school", SchoolScene.Build },
+            { "berrypicking", BerryPickingScene.Build },
+            { "fruitpicking", FruitPickingScene.Build },
+            { "crossingpainting", CrossingPaintingScene.Build },
+            { "groceryshopping", GroceryShoppingScene.Build },
+            { "roomfixing", RoomFixingScene.Build },
+            { "roadbuilding", RoadBuildingScene.Build },
+            { "windowcleaning", WindowCleaningScene.Build },
+            { "leafraking", LeafRakingScene.Build },
+            { "mailsorting", MailSortingScene.Build },
             { "Main", MainScene.Build },
         };
     }
