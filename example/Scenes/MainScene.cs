@@ -41,9 +41,7 @@ namespace Elnetec.Example
 
             var map = BuildMap();
             var ground = Child("Ground", null, 15, 6);
-            var groundBox = ground.AddComponent<BoxCollider>();
-            groundBox.size = new Vector3(200, 1, 200);
-            groundBox.center = new Vector3(0, -0.5f, 0);
+            Box(ground, 200, 1, 200).center = new Vector3(0, -0.5f, 0);
 
             // The walking player manager comes first: its Start registers its mode listener before
             // GameModeManager.Start tells the start mode.
