@@ -17,16 +17,29 @@ namespace Elnetec.Example
         /// <summary>The main camera and a screen-sized canvas whose root holds the component T.</summary>
         public static T MinigameRoot<T>(string name) where T : Component
         {
+            var camera = MainCamera();
+            var root = ScreenCanvas(name);
+            root.GetComponent<Canvas>().worldCamera = camera;
+            return root.gameObject.AddComponent<T>();
+        }
+
+        /// <summary>The orthographic main camera over the 1024x768 screen.</summary>
+        public static Camera MainCamera()
+        {
             var camera = new GameObject("Main Camera", typeof(Camera));
             camera.tag = "MainCamera";
             camera.transform.position = new Vector3(Width / 2, Height / 2, -10);
             camera.GetComponent<Camera>().orthographicSize = Height / 2;
-            var root = new GameObject(name, typeof(RectTransform), typeof(Canvas));
-            var rt = (RectTransform)root.transform;
+            return camera.GetComponent<Camera>();
+        }
+
+        /// <summary>A screen-sized root canvas, not yet pointed at a camera.</summary>
+        public static RectTransform ScreenCanvas(string name)
+        {
+            var rt = (RectTransform)new GameObject(name, typeof(RectTransform), typeof(Canvas)).transform;
             rt.sizeDelta = new Vector2(Width, Height);
             rt.position = new Vector3(Width / 2, Height / 2, 0);
-            root.GetComponent<Canvas>().worldCamera = camera.GetComponent<Camera>();
-            return root.AddComponent<T>();
+            return rt;
         }
 
         /// <summary>A UI object at (x, y) relative to its parent's pivot, with a blank image (a root, e.g. for a prefab, without parent).</summary>

@@ -25,6 +25,11 @@ namespace Elnetec.Example
             { "windowcleaning", WindowCleaningScene.Build },
             { "leafraking", LeafRakingScene.Build },
             { "mailsorting", MailSortingScene.Build },
+            { "IAPTest", IAPTestScene.Build },
+            { "Splash", SplashScene.Build },
+            { "Intro", IntroScene.Build },
+            { "Language", LanguageScene.Build },
+            { "SoundTest", SoundTestScene.Build },
         };
     }
 }

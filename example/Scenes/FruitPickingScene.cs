@@ -14,6 +14,7 @@ namespace Elnetec.Example
                 new GameObjectVariant { Variant = "apple", GameObject = BerryPickingScene.Pickable("Apple", 50) },
                 new GameObjectVariant { Variant = "pear", GameObject = BerryPickingScene.Pickable("Pear", 50) },
             };
+            TreeArt(manager);
             var tree = SceneKit.Ui("Tree", manager, -200, 100, 400, 380);
             for (var i = 0; i < 8; i++)
             {
@@ -43,6 +44,28 @@ namespace Elnetec.Example
             manager.PickFromTreeSound = "fruit_pick_tree";
             manager.PickFromBasketSound = "fruit_pick_basket";
             manager.DropBackIntoBasketSound = "fruit_back_to_basket";
+        }
+
+        /// <summary>The tree's art behind it, per variant: the crown's sprite and height, the trunk's offset.</summary>
+        static void TreeArt(FruitPickingManager manager)
+        {
+            var crown = SceneKit.Art("TreeCrown", manager, -200, 200, 440, 260);
+            var sprites = crown.gameObject.AddComponent<AdjustImageVariant>();
+            sprites.Manager = manager;
+            sprites.Variants = new[] { new SpriteVariant { Variant = "apple", Sprite = Named("apple_crown") }, new SpriteVariant { Variant = "pear", Sprite = Named("pear_crown") } };
+            var height = crown.gameObject.AddComponent<AdjustAnchoredPositionVariant>();
+            height.Manager = manager;
+            height.Variants = new[] { new AnchoredPositionVariant { Variant = "pear", AnchoredPosition = new Vector2(0, 40) } };
+            var trunk = SceneKit.Art("TreeTrunk", manager, -200, -100, 80, 200).gameObject.AddComponent<AdjustLocalPositionVariant>();
+            trunk.Manager = manager;
+            trunk.Variants = new[] { new LocalPositionVariant { Variant = "pear", LocalPosition = new Vector3(15, 0, 0) } };
+        }
+
+        static Sprite Named(string name)
+        {
+            var sprite = SceneKit.Blank(440, 260);
+            sprite.name = name;
+            return sprite;
         }
 
         /// <summary>A character walking in from below; its feeding target lies in the dragging container, above its head.</summary>

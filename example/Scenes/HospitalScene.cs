@@ -48,10 +48,26 @@ namespace Elnetec.Example
             manager.PlasterPlaceRotationCurve = manager.PlasterPlaceScaleCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
             manager.WaitBeforeFinishing = 1;
             manager.WaitAfterFinishing = 1;
+            manager.FinishedAnimation = FinishedAnimation(manager);
             foreach (var field in typeof(HospitalManager).GetFields().Where(f => f.Name.EndsWith("Sound")))
             {
                 field.SetValue(manager, "hospital_" + field.Name.Substring(0, field.Name.Length - 5).ToLowerInvariant());
             }
+        }
+
+        /// <summary>The stars of a finished minigame (inactive, as HospitalManager.FinishedAnimation holds it).</summary>
+        static GameObject FinishedAnimation(HospitalManager manager)
+        {
+            var star = new GameObject("Star", typeof(SpriteRenderer), typeof(Animator));
+            star.SetActive(false);
+            var stars = SceneKit.Ui("FinishedAnimation", manager, 0, 0, 10, 10, false).gameObject;
+            stars.AddComponent<ParticleSystem>();
+            var animation = stars.AddComponent<FinishedMinigameAnimation>();
+            animation.ObjPrefab = SceneKit.Prefab(star);
+            animation.colors = new[] { Color.yellow, Color.white, Color.cyan };
+            animation.WaitInSecBetweenObjects = 0.2f;
+            stars.SetActive(false);
+            return stars;
         }
 
         /// <summary>A wound over a spot of the body: clean skin, dirt on it, a pulsing highlight; it follows the spot once enabled.</summary>
