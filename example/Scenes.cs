@@ -31,6 +31,7 @@ namespace Elnetec.Example
             { "Language", LanguageScene.Build },
             { "SoundTest", SoundTestScene.Build },
             { "Main", MainScene.Build },
+            { "MainDebug", MainScene.BuildDebug },
         };
     }
 }

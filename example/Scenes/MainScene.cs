@@ -111,6 +111,165 @@ namespace Elnetec.Example
             disabler.Containers = new[] { walking.CoveringContainer.transform };
             disabler.SquareDistance = 900;
             disabler.CheckPerFrame = 4;
+            BuildLots(map, canvas, walking, modes, maps, segments, roads, vehicles, minigames);
+        }
+
+        static DebugMode debugMode;
+
+        /// <summary>The town with every DebugMode switch on: all segments open, every lot built, labels shown, vehicles forced to a yellow bus.</summary>
+        public static void BuildDebug()
+        {
+            Build();
+            var d = debugMode;
+            d.UnlockAllSegments = d.UnlockAllHouses = d.UnlockAllParks = d.BuildAllHouses = d.BuildAllParks = true;
+            d.ShowDebugLabels = d.ShowMinigameButton = d.AlwaysUnlockable = true;
+            d.ForceVehiclePrefab = Car();
+            d.ForceVehiclePrefab.name = "Bus";
+            d.ForceVehicleColor = Color.yellow;
+        }
+
+        /// <summary>
+        /// The lots (houses in A and B, a park in A) with their managers and shared selection panel,
+        /// the residents, the collectibles and the debug switches (all off).
+        /// </summary>
+        static void BuildLots(Map map, RectTransform canvas, WalkingPlayerManager walking, GameModeManager modes, MapManager maps,
+            SegmentManager segments, RoadTileManager roads, VehicleManager vehicles, MinigameManager minigames)
+        {
+            // House lots face the sidewalk south of them: the player stops 1, residents 3 in front.
+            map.HouseLotContainer = Child("HouseLots", map.gameObject);
+            map.ParkLotContainer = Child("ParkLots", map.gameObject);
+            Lot(map.HouseLotContainer, "A", "LotA1", 6.5f, 10.9f, "Residential");
+            Lot(map.HouseLotContainer, "A", "LotA2", 2, 1, "Residential");
+            Lot(map.HouseLotContainer, "B", "LotB1", 16, 10.9f, "Residential");
+            Lot(map.ParkLotContainer, "A", "ParkLotA", 9, 10.9f, "Park");
+
+            var houses = Manager<HouseLotManager>();
+            houses.AssemblyMinigameIdentifier = "assembly";
+            houses.PaintingMinigameIdentifier = "painting";
+            houses.HouseImagePixelsPerUnit = 256;
+            houses.ResidentialType = LotType(houses, "Residential");
+            var house = PaintingScene.House();
+            Config<HouseConfig>(houses.ResidentialType, "HouseBlue", true).AssembledObjectPrefab = house;
+            Config<HouseConfig>(houses.ResidentialType, "HouseRed", false).AssembledObjectPrefab = house;
+            var bush = new GameObject("Bush");
+            Sprite("BushSprite", bush, 0, 0).AddComponent<AdjustYBasedOnZ>();
+            houses.LotContentDecorationPrefabs = new[] { SceneKit.Prefab(bush) };
+            houses.LotContentDecorationZCoordinates = new[] { -0.6f, -0.4f };
+            var parks = Manager<ParkLotManager>();
+            parks.ParkType = LotType(parks, "Park");
+            Config<ParkConfig>(parks.ParkType, "Playground", true);
+
+            var content = new GameObject("LotContent").AddComponent<LotContent>();
+            content.LotContentImage = Sprite("Image", content.gameObject, 0, 0).GetComponent<SpriteRenderer>();
+            var panel = SceneKit.Ui("SelectionPanel", canvas, 0, 0, SceneKit.Width, SceneKit.Height, false).gameObject;
+            var background = SceneKit.Ui<Button>("SelectionBackground", panel.transform, 0, 0, SceneKit.Width, SceneKit.Height);
+            var buttons = SceneKit.Ui("SelectionButtons", panel.transform, 0, 0, 320, 150, false);
+            buttons.gameObject.AddComponent<HorizontalLayoutGroup>().spacing = 20;
+            var button = SceneKit.Prefab(SceneKit.Ui<Button>("SelectionButton", null, 0, 0, 150, 150).gameObject).GetComponent<Button>();
+            SceneKit.Prefab(content.gameObject);
+            foreach (var lots in new LotManager[] { houses, parks })
+            {
+                lots.LotContentPrefab = content.gameObject;
+                lots.LotContentDepth = 1.6f;
+                lots.SelectionPanel = panel;
+                lots.SelectionButtonContainer = buttons;
+                lots.SelectionButtonPrefab = button;
+                lots.SelectionBackgroundButton = background;
+                lots.GameModeManager = modes;
+                lots.WalkingPlayerManager = walking;
+                lots.MapManager = maps;
+                lots.MinigameManager = minigames;
+                lots.DebugOutput = true;
+            }
+
+            var npcs = Manager<WalkingNPCManager>();
+            npcs.WalkingNPCContainer = Child("Residents", null).transform;
+            npcs.WalkingNPCPrefab = Resident();
+            npcs.NPCsPerHouse = new RandomInt(1, 2);
+            npcs.HouseLotManager = houses;
+            npcs.MapManager = maps;
+            npcs.WalkingPlayerManager = walking;
+            npcs.RoadTileManager = roads;
+            houses.WalkingNPCManager = npcs;
+            // Residents are created inactive; those near the player are switched on.
+            var residents = npcs.WalkingNPCContainer.gameObject.AddComponent<DistanceDisabler>();
+            residents.ReferenceTransform = walking.WalkingPlayerAgent.transform;
+            residents.Containers = new[] { npcs.WalkingNPCContainer };
+            residents.SquareDistance = 900;
+            residents.CheckPerFrame = 4;
+            // The lot managers place saved houses (and their disallowed areas) after the walking
+            // player manager has cleared the old ones; the segment manager stays last.
+            maps.Listeners = maps.Listeners.Where(l => l != segments).Concat(new MonoBehaviour[] { houses, parks, npcs, segments }).ToArray();
+            segments.Listeners = segments.Listeners.Concat(new MonoBehaviour[] { houses, parks }).ToArray();
+
+            var collectibles = Manager<CollectibleManager>();
+            var collectible = Sprite("Collectible", null, 0, 0);
+            Box(collectible, 1, 1, 1);
+            collectibles.CollectiblePrefab = SceneKit.Prefab(collectible);
+            collectibles.CollectibleContainer = Child("Collectibles", null);
+            collectibles.CollectSound = "collectible_collected";
+            collectibles.DebugOutput = true;
+            walking.CollectibleManager = collectibles;
+
+            debugMode = new GameObject("DebugMode").AddComponent<DebugMode>();
+            debugMode.SegmentManager = segments;
+            debugMode.HouseLotManager = houses;
+            debugMode.ParkLotManager = parks;
+            debugMode.CollectibleManager = collectibles;
+            debugMode.VehicleManager = vehicles;
+            var labels = SceneKit.Ui("DebugLabels", canvas, -380, 300, 240, 120, false);
+            SceneKit.Ui("DebugLabel", labels, 0, 30, 240, 40, false).gameObject.AddComponent<Text>().text = "Debug";
+            SceneKit.Button("CollectibleButton", labels, 0, -30, walking.CreateCollectibleAtPlayerPosition, 60, 60);
+            debugMode.DebugLabels = labels.gameObject;
+            debugMode.MinigameButton = SceneKit.Ui<Button>("MinigameButton", canvas, -440, -300, 80, 80).gameObject;
+        }
+
+        /// <summary>A tappable lot under its segment's child of the container, with a fixed identifier for its save keys.</summary>
+        static void Lot(GameObject container, string segment, string name, float x, float z, string type)
+        {
+            var parent = container.transform.Find(segment);
+            var lot = Box(Child(name, parent ? parent.gameObject : Child(segment, container), x, z), 2, 1, 1.6f).gameObject.AddComponent<Lot>();
+            lot.AllowedTypes = new[] { type };
+            lot.gameObject.AddComponent<UniqueIdentifier>().Identifier = name;
+            lot.LotSprite = Sprite("LotSprite", lot.gameObject, x, z);
+            lot.LotContentContainer = Child("Content", lot.gameObject, x, z);
+            lot.Highlight = Sprite("Highlight", lot.gameObject, x, z);
+            lot.Highlight.SetActive(false);
+            // The temporary Animator hiding the stairs until a house is built.
+            Child("Stairs", lot.gameObject, x, z).AddComponent<Animator>().enabled = false;
+        }
+
+        static LotContentType LotType(Component manager, string name)
+        {
+            var type = Child(name, manager.gameObject).AddComponent<LotContentType>();
+            type.Name = name;
+            return type;
+        }
+
+        static T Config<T>(LotContentType type, string name, bool unlocked) where T : LotContentConfig
+        {
+            var config = Child(name, type.gameObject).AddComponent<T>();
+            config.PreviewImage = SceneKit.Blank(200, 200);
+            config.UnlockedByDefault = unlocked;
+            return config;
+        }
+
+        /// <summary>The resident prefab: walks the sidewalks and crossings, its body flips to where it walks.</summary>
+        static GameObject Resident()
+        {
+            var resident = new GameObject("Resident");
+            var agent = resident.AddComponent<NavMeshAgent>();
+            agent.areaMask = Mask("Sidewalk", "Crossing");
+            agent.updateRotation = false;
+            agent.enabled = false;
+            var npc = resident.AddComponent<WalkingNPC>();
+            npc.Animator = resident.AddComponent<Animator>();
+            npc.TransformToFlip = Sprite("Body", resident, 0, 0).transform;
+            npc.ChangeSpriteColor = new[] { Color.red, Color.green, Color.blue };
+            npc.HelloSound = "resident_hello";
+            npc.ExitHouseSound = "resident_exit_house";
+            npc.EnterHouseSound = "resident_enter_house";
+            return SceneKit.Prefab(resident);
         }
 
         /// <summary>The map: per segment its allowed area, road tile, decorations and waypoints.</summary>
