@@ -83,6 +83,7 @@ namespace Elnetec.Tests
             Type("tap CollectibleButton", "wait 0.5", "tap Collectible(Clone)", "wait 0.5");
             Assert.Equal(1, Count("sound: collectible_collected"));
             Assert.All(Get<HouseLotManager>().GetComponentsInChildren<HouseConfig>(), c => Assert.True(c.UnlockedByDefault));
+            Assert.Equal(0, Engine.ExceptionCount);
         }
 
         [Fact]
