@@ -13,7 +13,7 @@ namespace Elnetec.Tests
             Play("assembly", File.ReadAllLines("../../../../example/plays/assembly.txt"));
             Assert.Equal(3, Count("sound: assembly_placed_generic"));
             Assert.Equal(2, Count("sound: assembly_level_finished"));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

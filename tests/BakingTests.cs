@@ -19,14 +19,12 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            Play("baking", ToEating);
-            Type("drag PieSlice#1 FeedingTarget#1", "drag PieSlice#2 FeedingTarget#2",
-                "drag PieSlice#3 FeedingTarget#1", "drag PieSlice#4 FeedingTarget#2", "wait 2");
+            PlayExample("baking");
             Assert.Equal(4, Count("sound: baking_knife_cuts_fruit"));
             Assert.Equal(1, Count("sound: baking_pie_place_in_oven"));
             Assert.Equal(4, Count("sound: baking_eating_pie"));
             Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
         }
 
         [Fact]

@@ -14,17 +14,11 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            Play("berrypicking", "wait 2");
-            Type(Picks);
-            for (var i = 0; i < 4; i++)
-            {
-                Type("drag Berry(Clone) AlfonsFeedingTarget", "wait 0.5", "drag Berry(Clone) MillaFeedingTarget", "wait 0.5");
-            }
-            Type("wait 4");
+            PlayExample("berrypicking");
             Assert.Equal(8, Count("sound: berry_pick_bush"));
             Assert.Equal(4, Count("sound: alfons_satisfied"));
             Assert.Equal(4, Count("sound: milla_satisfied"));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -9,13 +9,12 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            Play("carcharging", "wait 3.5", "drag ChargerHead ChargingPort", "tap WindTurbine", "tap WindTurbine",
-                "drag WindTurbine 800,500 900,500 800,500 900,500", "wait 4");
+            PlayExample("carcharging");
             Assert.Equal(1, Count("sound: car_charging_connecting"));
             Assert.Equal(3, Count("sound: car_charging_big_lamp"));
             Assert.Equal(6, Count("sound: car_charging_green_lamp"));
             Assert.Equal(1, Count("sound: car_charging_car_move_out"));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -21,10 +21,10 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            Play("firefighting", "wait 5", "drag Helmet Alfons", "wait 1.5", "drag HoseHead" + Under(662) + Under(862) + Under(762), "wait 3");
+            PlayExample("firefighting");
             Assert.Equal(1, Count("sound: fire_fighting_helmet_place_on_head"));
             Assert.All(Fires(), fire => Assert.True(fire.IsDone && !fire.gameObject.activeSelf));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

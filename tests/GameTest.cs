@@ -33,6 +33,23 @@ namespace Elnetec.Tests
             Type(commands);
         }
 
+        /// <summary>Loads the scene and types the played-through example that README points to.</summary>
+        protected void PlayExample(string scene)
+        {
+            var folder = AppContext.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(folder, "example", "plays")))
+            {
+                folder = Path.GetDirectoryName(folder.TrimEnd(Path.DirectorySeparatorChar));
+            }
+            Play(scene, File.ReadAllLines(Path.Combine(folder, "example", "plays", scene + ".txt")));
+        }
+
+        /// <summary>The last line that tells how the minigame ended.</summary>
+        protected string Ending
+        {
+            get { return Lines.LastOrDefault(l => l.StartsWith("finished") || l.StartsWith("closed")); }
+        }
+
         protected void Type(params string[] commands)
         {
             foreach (var command in commands)

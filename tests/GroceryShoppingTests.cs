@@ -39,7 +39,7 @@ namespace Elnetec.Tests
             Assert.Equal(1, Count("sound: grocery_buy"));
             Assert.Equal(Manager.ShoppingBagFinishingPosition.anchoredPosition, Manager.ShoppingBag.GetComponent<RectTransform>().anchoredPosition);
             Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
         }
 
         [Fact]

@@ -10,15 +10,14 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            Play("hospital", "wait 2", "drag Pad BottomWound", "wait 3", "drag Plaster BottomWound", "wait 4",
-                "drag Pad TopWound", "wait 3", "drag Plaster#2 TopWound", "wait 3", "drag Fruit Mouth", "wait 3");
+            PlayExample("hospital");
             Assert.Equal(2, Count("sound: hospital_cleaning"));
             Assert.Equal(2, Count("sound: hospital_plastering"));
             Assert.Equal(1, Count("sound: hospital_feeding"));
             Assert.Equal("BottomWound", Host.Find("Plaster").transform.parent.name);
             Assert.Equal("TopWound", Host.Find("Plaster#2").transform.parent.name);
             Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
         }
 
         [Fact]

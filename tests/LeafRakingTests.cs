@@ -28,7 +28,7 @@ namespace Elnetec.Tests
             Type("wait 4");
             Assert.Equal(12, Count("sound: leafraking_leaf_flying"));
             Assert.Equal(6, Host.Find("CompostTarget").transform.childCount);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
     }

@@ -36,7 +36,7 @@ namespace Elnetec.Tests
             var sorted = Mailboxes().SelectMany(b => b.Target.GetComponentsInChildren<MailSortingMail>().Select(m => m.Type == b.Type)).ToArray();
             Assert.Equal(5, sorted.Count(s => s));
             Assert.Equal(5, sorted.Length);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
@@ -52,7 +52,7 @@ namespace Elnetec.Tests
             Type(Sort(5, "PostcardBox", "LetterBox"));
             Assert.Equal(5, Count("sound: mailsorting_mail_back"));
             Assert.Equal(5, Mailboxes()[0].Target.GetComponentsInChildren<MailSortingMail>().Length);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
         }
     }
 }

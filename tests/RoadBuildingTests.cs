@@ -13,12 +13,10 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            var stir = string.Concat(Enumerable.Repeat(" 600,444 800,444", 10));
-            Play("roadbuilding", "wait 3", "tap Bottle1", "wait 2", "tap Bottle2", "wait 2.5", "drag Stirrer" + stir,
-                "wait 3", "drag Truck 60,154", "wait 4", "drag Roller 1000,154", "wait 4");
+            PlayExample("roadbuilding");
             Assert.Equal(2, Count("sound: roadbuilding_bottle_emptying"));
             Assert.Equal(3, Count("sound: reward_small"));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -34,7 +34,7 @@ namespace Elnetec.Tests
             Assert.Equal(2, Count("sound: room_fixing_electric_screwdriver"));
             Assert.True(m.DoorOpen.activeSelf);
             Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
         }
 
         [Fact]

@@ -29,7 +29,7 @@ namespace Elnetec.Tests
             // Segments only where the sun, kite and frame alpha textures are opaque, of an 8x8 grid.
             Assert.Equal(new[] { 40, 44, 48 }, made.OrderBy(n => n));
             Assert.Equal(3, Count("sound: school_finished"));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
     }

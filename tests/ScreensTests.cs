@@ -12,7 +12,7 @@ namespace Elnetec.Tests
         [Fact]
         public void IAPTestLogsInitialisationBuyAndRestoreThenGoesBackToMain()
         {
-            Play("IAPTest", "wait 0.5", "tap Buy", "wait 0.5", "tap Restore", "wait 0.5", "tap Reload", "wait 0.5", "tap Back", "wait 0.5");
+            PlayExample("IAPTest");
             Assert.Equal(2, Count("scene: IAPTest"));
             Assert.Equal(2, Count("OnInitialized\n"));
             Assert.Equal(2, Count("Price: 1,99 €"));
@@ -100,7 +100,7 @@ namespace Elnetec.Tests
         [Fact]
         public void SoundTestPlaysAndStopsBothGroups()
         {
-            Play("SoundTest", "wait 0.5", "tap Play1", "tap Play2", "tap Play1", "tap Stop1", "tap Stop2", "tap Stop2", "wait 1");
+            PlayExample("SoundTest");
             Assert.Equal(2, Count("sound: soundtest_music"));
             Assert.Equal(2, Count("sound: stop soundtest_music"));
             Assert.Equal(1, Count("sound: soundtest_voice"));

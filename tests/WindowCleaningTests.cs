@@ -20,9 +20,9 @@ namespace Elnetec.Tests
         [Fact]
         public void PlayedThroughFinishesWithSuccess()
         {
-            Play("windowcleaning", "wait 2", "drag Spray " + Rows(70) + " 300,464", "wait 2", "drag Rag " + Rows(0), "wait 2", "drag Rake " + Rows(40), "wait 4");
+            PlayExample("windowcleaning");
             Assert.Equal(25, Cells(Color.red));
-            Assert.Equal("finished success=True", Lines.Last(l => l.StartsWith("finished") || l.StartsWith("closed")));
+            Assert.Equal("finished success=True", Ending);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
