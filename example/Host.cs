@@ -75,6 +75,13 @@ namespace Elnetec.Example
                 case "drag" when words.Length >= 3:
                     Drag(words.Skip(1).Select(ScreenPoint).ToArray());
                     return true;
+                case "hold" when words.Length == 3:
+                    var held = ScreenPoint(words[1]);
+                    Pointer.Down(held);
+                    Engine.Run(float.Parse(words[2], CultureInfo.InvariantCulture));
+                    Pointer.Up(held);
+                    Engine.Step(FrameTime);
+                    return true;
                 case "wait" when words.Length == 2:
                     Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     return true;

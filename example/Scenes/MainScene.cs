@@ -99,6 +99,7 @@ namespace Elnetec.Example
             limited.CameraTargetManager = cameraTargets;
             limited.WalkingPlayerManager = walking;
             limited.RoadTileManager = roads;
+            limited.DebugOutput = iap.DebugOutput = true;
 
             minigames.FadeOutToMinigameCurveAndDuration = SceneKit.Curve(0.3f);
             minigames.FadeInCurveAndDuration = SceneKit.Curve(0.3f);
