@@ -18,6 +18,14 @@ namespace Elnetec.Tests
         }
 
         [Fact]
+        public void PartSizesComeFromTheirSprites()
+        {
+            // The wall's placeholder sprite is 400x280 pixels at 100 per unit; PartScale halves it.
+            Play("assembly", "wait 1.5");
+            Assert.Equal(new UnityEngine.Vector2(200, 140), ((UnityEngine.RectTransform)Example.Host.Find("Wall").transform).rect.size);
+        }
+
+        [Fact]
         public void PartDroppedFarFromItsPlaceGoesBack()
         {
             Play("assembly", "wait 2", "drag Wall 900,700", "wait 1");
