@@ -68,6 +68,13 @@ namespace Elnetec.Example
             return art;
         }
 
+        /// <summary>An object that starts inactive.</summary>
+        public static GameObject Hidden(Component component)
+        {
+            component.gameObject.SetActive(false);
+            return component.gameObject;
+        }
+
         public static T Ui<T>(string name, Component parent, float x, float y, float w = 100, float h = 100) where T : Component
         {
             return Ui(name, parent, x, y, w, h).gameObject.AddComponent<T>();

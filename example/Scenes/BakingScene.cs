@@ -18,12 +18,12 @@ namespace Elnetec.Example
             var table = m.Scrollable = SceneKit.Ui("Scrollable", m, 0, 0, 2400, 1000, false);
             m.ScrollingOffset = new Vector2(-350, 0);
 
-            var oven = Art("Oven", table, 700, 60, 320, 300);
-            m.OvenGlassUnlit = Art("OvenGlassUnlit", oven, 0, 0, 200, 120).GetComponent<Image>();
-            m.OvenGlassLit = Art("OvenGlassLit", oven, 0, 0, 200, 120).GetComponent<Image>();
-            m.OvenDoorClosed = Art("OvenDoorClosed", oven, 0, -20, 260, 200).gameObject;
-            m.OvenDoorOpen = Art("OvenDoorOpen", oven, 0, -160, 260, 60).gameObject;
-            m.OvenLamp = Art("OvenLamp", oven, 120, 120, 20, 20).gameObject;
+            var oven = SceneKit.Art("Oven", table, 700, 60, 320, 300);
+            m.OvenGlassUnlit = SceneKit.Art("OvenGlassUnlit", oven, 0, 0, 200, 120).GetComponent<Image>();
+            m.OvenGlassLit = SceneKit.Art("OvenGlassLit", oven, 0, 0, 200, 120).GetComponent<Image>();
+            m.OvenDoorClosed = SceneKit.Art("OvenDoorClosed", oven, 0, -20, 260, 200).gameObject;
+            m.OvenDoorOpen = SceneKit.Art("OvenDoorOpen", oven, 0, -160, 260, 60).gameObject;
+            m.OvenLamp = SceneKit.Art("OvenLamp", oven, 120, 120, 20, 20).gameObject;
             m.OvenLamp.SetActive(false);
             m.BowlTargetInOven = SceneKit.Ui("BowlTargetInOven", table, 700, 30, 10, 10, false);
 
@@ -32,9 +32,9 @@ namespace Elnetec.Example
             m.Bowl.enabled = false;
             m.BowlRandomBounce = m.Bowl.gameObject.AddComponent<RandomBounce>();
             m.BowlRandomBounce.enabled = false;
-            m.BowlLiquid = Art("BowlLiquid", m.Bowl, 0, -20, 200, 60);
+            m.BowlLiquid = SceneKit.Art("BowlLiquid", m.Bowl, 0, -20, 200, 60);
             m.BowlLiquidImage = m.BowlLiquid.GetComponent<Image>();
-            m.BowlFlour = Art("BowlFlour", m.Bowl, 0, -10, 80, 40);
+            m.BowlFlour = SceneKit.Art("BowlFlour", m.Bowl, 0, -10, 80, 40);
             m.BowlFlourImage = m.BowlFlour.GetComponent<Image>();
             m.BowlFlourTargetSize = new Vector2(200, 60);
             var pie = SceneKit.Ui("Pie", m.Bowl, 0, 0, 3000, 3000, false);
@@ -45,11 +45,11 @@ namespace Elnetec.Example
                 slice.GetComponent<Image>().raycastTarget = false;
                 slice.gameObject.AddComponent<DragAndDropRectTransform>().enabled = false;
                 slice.FruitPieceContainer = SceneKit.Ui("FruitPieceContainer", slice, 0, 0, 40, 40, false);
-                slice.FullImage = Hidden(Art("FullImage", slice, 0, 0, 50, 60));
-                slice.FrontImage = Hidden(Art("FrontImage", slice, 0, -15, 50, 30));
-                slice.Touch = Hidden(Touch(slice, 50, 60));
+                slice.FullImage = SceneKit.Hidden(SceneKit.Art("FullImage", slice, 0, 0, 50, 60));
+                slice.FrontImage = SceneKit.Hidden(SceneKit.Art("FrontImage", slice, 0, -15, 50, 30));
+                slice.Touch = SceneKit.Hidden(Touch(slice, 50, 60));
             }
-            m.BowlTouch = Hidden(Touch(m.Bowl, 260, 140));
+            m.BowlTouch = SceneKit.Hidden(Touch(m.Bowl, 260, 140));
             m.AddingWaterParticles = new[] { SceneKit.Particles("AddingWaterParticles", m.Bowl, 0, 30) };
             m.AddingFlourParticles = new[] { SceneKit.Particles("AddingFlourParticles", m.Bowl, 0, 30) };
             m.WhiskingParticles = new[] { SceneKit.Particles("WhiskingParticles", m.Bowl) };
@@ -122,18 +122,6 @@ namespace Elnetec.Example
             m.StirMixPeriod = new RandomFloat(0.8f, 1.2f);
         }
 
-        static RectTransform Art(string name, Component parent, float x, float y, float w, float h)
-        {
-            var art = SceneKit.Ui(name, parent, x, y, w, h);
-            art.GetComponent<Image>().raycastTarget = false;
-            return art;
-        }
-
-        static GameObject Hidden(RectTransform rt)
-        {
-            rt.gameObject.SetActive(false);
-            return rt.gameObject;
-        }
 
         /// <summary>An invisible touch area.</summary>
         static RectTransform Touch(Component parent, float w, float h)

@@ -16,13 +16,13 @@ namespace Elnetec.Example
         public static void Build()
         {
             var m = SceneKit.MinigameRoot<RoomFixingManager>("RoomFixing");
-            var doorClosed = Art("DoorClosed", m, -300, -60, 220, 400).gameObject;
-            m.DoorOpen = Hidden(Art("DoorOpen", m, -300, -60, 220, 400));
+            var doorClosed = SceneKit.Art("DoorClosed", m, -300, -60, 220, 400).gameObject;
+            m.DoorOpen = SceneKit.Hidden(SceneKit.Art("DoorOpen", m, -300, -60, 220, 400));
             var resident = SceneKit.Character("Resident", m.DoorOpen.transform, 0, -80);
             m.CharacterAnimator = resident;
             m.CharacterRenderer = resident.GetComponent<SpriteRenderer>();
             m.CharacterVariations = SceneKit.Variations(resident.gameObject, "girl", "boy");
-            m.HandleDown = Hidden(Art("HandleDown", m, -225, -75, 90, 40));
+            m.HandleDown = SceneKit.Hidden(SceneKit.Art("HandleDown", m, -225, -75, 90, 40));
             m.WaitBeforeHandleDown = 0.5f;
             m.WaitBeforeDoorOpen = 1;
             m.WaitBeforeFinishing = 2;
@@ -49,8 +49,8 @@ namespace Elnetec.Example
             m.FrameNails = new[] { Nail("FrameNail", m, -400, 170), Nail("FrameNail", m, -200, 170) };
             m.FrameNailOffscreenOffset = new Vector2(0, 400);
             m.ScrewContainer = SceneKit.Ui("Screws", m, 0, 0, 10, 10, false);
-            Art("Screw", m.ScrewContainer, -225, 0, 24, 24);
-            Art("Screw", m.ScrewContainer, -225, -120, 24, 24);
+            SceneKit.Art("Screw", m.ScrewContainer, -225, 0, 24, 24);
+            SceneKit.Art("Screw", m.ScrewContainer, -225, -120, 24, 24);
             m.ScrewOffscreenOffset = new Vector2(-700, 0);
             m.ScrewSpriteAnimation = Sprites(3);
             m.ScrewFrameDuration = 0.1f;
@@ -60,7 +60,7 @@ namespace Elnetec.Example
 
             // The frame lies on the door's top until it falls; its art wobbles as it falls.
             m.Frame = Draggable("Frame", m, -300, 170, 260, 60, frameTarget);
-            m.FrameRotatingTransform = Art("Art", m.Frame, 0, 0, 260, 60);
+            m.FrameRotatingTransform = SceneKit.Art("Art", m.Frame, 0, 0, 260, 60);
             m.FrameFloorPosition = new Vector2(-40, -310);
             m.FrameFallingDuration = 1;
             m.FrameFallingPositionCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
@@ -136,18 +136,6 @@ namespace Elnetec.Example
             m.FrameHammerHitRotationCurveAndDuration = m.PictureHammerHitRotationCurveAndDuration = Wobble();
         }
 
-        static RectTransform Art(string name, Component parent, float x, float y, float w, float h)
-        {
-            var art = SceneKit.Ui(name, parent, x, y, w, h);
-            art.GetComponent<Image>().raycastTarget = false;
-            return art;
-        }
-
-        static GameObject Hidden(RectTransform rt)
-        {
-            rt.gameObject.SetActive(false);
-            return rt.gameObject;
-        }
 
         static Sprite Named(string name)
         {
@@ -170,7 +158,7 @@ namespace Elnetec.Example
         /// <summary>A hidden pulsing outline over a drop target.</summary>
         static ColorPulse Guide(string name, RectTransform target)
         {
-            var pulse = Art(name, target, 0, 0, target.sizeDelta.x, target.sizeDelta.y).gameObject.AddComponent<ColorPulse>();
+            var pulse = SceneKit.Art(name, target, 0, 0, target.sizeDelta.x, target.sizeDelta.y).gameObject.AddComponent<ColorPulse>();
             pulse.CurveAndDuration = SceneKit.Curve(0.8f);
             pulse.gameObject.SetActive(false);
             return pulse;
@@ -189,8 +177,8 @@ namespace Elnetec.Example
         static RoomFixingNail Nail(string name, Component parent, float x, float y)
         {
             var nail = SceneKit.Ui(name, parent, x, y, 16, 60, false).gameObject.AddComponent<RoomFixingNail>();
-            nail.NailFull = Art("NailFull", nail, 0, 0, 16, 60).gameObject;
-            nail.NailHead = Hidden(Art("NailHead", nail, 0, 25, 16, 10));
+            nail.NailFull = SceneKit.Art("NailFull", nail, 0, 0, 16, 60).gameObject;
+            nail.NailHead = SceneKit.Hidden(SceneKit.Art("NailHead", nail, 0, 25, 16, 10));
             return nail;
         }
 
@@ -199,7 +187,7 @@ namespace Elnetec.Example
         {
             var hammer = SceneKit.Ui(name, parent, 650, 200, 90, 110);
             pointerDown = hammer.gameObject.AddComponent<PointerDownTrigger>();
-            head = Art("Head", hammer, 0, 0, 90, 110);
+            head = SceneKit.Art("Head", hammer, 0, 0, 90, 110);
             return hammer;
         }
 
@@ -209,12 +197,12 @@ namespace Elnetec.Example
             var rt = SceneKit.Ui("PlacedWallpaper", parent, x, 330, 180, 600, false);
             rt.pivot = new Vector2(0.5f, 1);
             var wallpaper = rt.gameObject.AddComponent<RoomFixingWallpaper>();
-            wallpaper.WallpaperImageRectTransform = Art("WallpaperImage", wallpaper, 0, 0, 180, 0);
+            wallpaper.WallpaperImageRectTransform = SceneKit.Art("WallpaperImage", wallpaper, 0, 0, 180, 0);
             wallpaper.WallpaperImageRectTransform.pivot = new Vector2(0.5f, 1);
             wallpaper.WallpaperImage = wallpaper.WallpaperImageRectTransform.GetComponent<Image>();
             wallpaper.Roll = SceneKit.Ui("Roll", wallpaper, 0, 0, 200, 40, false);
-            wallpaper.RollImage = Art("RollImage", wallpaper.Roll, 0, 0, 200, 40).GetComponent<Image>();
-            wallpaper.ShadowImage = Art("Shadow", wallpaper.Roll, 0, -25, 200, 20).GetComponent<Image>();
+            wallpaper.RollImage = SceneKit.Art("RollImage", wallpaper.Roll, 0, 0, 200, 40).GetComponent<Image>();
+            wallpaper.ShadowImage = SceneKit.Art("Shadow", wallpaper.Roll, 0, -25, 200, 20).GetComponent<Image>();
             wallpaper.ToolContainer = SceneKit.Ui("ToolContainer", wallpaper, 0, 0, 10, 10, false);
             wallpaper.ShadowAlphaCurve = AnimationCurve.Linear(0, 0.6f, 1, 0);
             wallpaper.RollScaleCurve = AnimationCurve.Linear(0, 1, 1, 0.3f);
