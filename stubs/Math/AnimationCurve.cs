@@ -20,19 +20,6 @@ namespace UnityEngine
             m_Keys = new Keyframe[0];
         }
 
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_Keys.Clone(); }
-            set { SetKeys(value); }
-        }
-
-        public int length { get { return m_Keys.Length; } }
-
-        public Keyframe this[int index] { get { return m_Keys[index]; } }
-
-        public WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
-        public WrapMode postWrapMode { get { return m_PostWrapMode; } set { m_PostWrapMode = value; } }
-
         void SetKeys(Keyframe[] keys)
         {
             Keyframe[] copy = keys == null ? new Keyframe[0] : (Keyframe[])keys.Clone();
@@ -52,81 +39,6 @@ namespace UnityEngine
             {
                 m_Keys[i] = copy[order[i]];
             }
-        }
-
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index > 0 && index < m_Keys.Length - 1)
-            {
-                // Smooth automatic tangent: the slope between the neighbours.
-                Keyframe prev = m_Keys[index - 1];
-                Keyframe next = m_Keys[index + 1];
-                float slope = (next.value - prev.value) / (next.time - prev.time);
-                m_Keys[index].inTangent = slope;
-                m_Keys[index].outTangent = slope;
-            }
-            return index;
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Length; i++)
-            {
-                if (m_Keys[i].time == key.time)
-                {
-                    return -1;
-                }
-            }
-            int at = 0;
-            while (at < m_Keys.Length && m_Keys[at].time < key.time)
-            {
-                at++;
-            }
-            Keyframe[] next = new Keyframe[m_Keys.Length + 1];
-            System.Array.Copy(m_Keys, 0, next, 0, at);
-            next[at] = key;
-            System.Array.Copy(m_Keys, at, next, at + 1, m_Keys.Length - at);
-            m_Keys = next;
-            return at;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            if (index < 0 || index >= m_Keys.Length)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            RemoveKey(index);
-            int at = AddKey(key);
-            return at;
-        }
-
-        public void RemoveKey(int index)
-        {
-            if (index < 0 || index >= m_Keys.Length)
-            {
-                throw new ArgumentException("Index out of bounds.");
-            }
-            Keyframe[] next = new Keyframe[m_Keys.Length - 1];
-            System.Array.Copy(m_Keys, 0, next, 0, index);
-            System.Array.Copy(m_Keys, index + 1, next, index, m_Keys.Length - index - 1);
-            m_Keys = next;
-        }
-
-        public void SmoothTangents(int index, float weight)
-        {
-            if (index <= 0 || index >= m_Keys.Length - 1)
-            {
-                m_Keys[index].inTangent = 0f;
-                m_Keys[index].outTangent = 0f;
-                return;
-            }
-            Keyframe prev = m_Keys[index - 1];
-            Keyframe next = m_Keys[index + 1];
-            float slope = (next.value - prev.value) / (next.time - prev.time);
-            m_Keys[index].inTangent = slope;
-            m_Keys[index].outTangent = slope;
         }
 
         public float Evaluate(float time)
@@ -223,11 +135,6 @@ namespace UnityEngine
                 return new AnimationCurve(new Keyframe(timeStart, valueStart));
             }
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
 
         public override bool Equals(object o)

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Color32 (Unity engine): RGBA colour in bytes, converting to and from Color.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -20,32 +19,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        public byte this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return r;
-                    case 1: return g;
-                    case 2: return b;
-                    case 3: return a;
-                    default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Color32 index(" + index + ")!");
-                }
-            }
-        }
-
         internal static byte ToByte(float f)
         {
             return (byte)Math.Round(Mathf.Clamp01(f) * 255f, MidpointRounding.AwayFromZero);
@@ -61,20 +34,6 @@ namespace UnityEngine
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
 
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            return LerpUnclamped(a, b, Mathf.Clamp01(t));
-        }
-
-        public static Color32 LerpUnclamped(Color32 a, Color32 b, float t)
-        {
-            return new Color32(
-                (byte)(a.r + (b.r - a.r) * t),
-                (byte)(a.g + (b.g - a.g) * t),
-                (byte)(a.b + (b.b - a.b) * t),
-                (byte)(a.a + (b.a - a.a) * t));
-        }
-
         public override bool Equals(object other)
         {
             return other is Color32 && Equals((Color32)other);
@@ -88,12 +47,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return (r << 24) | (g << 16) | (b << 8) | a;
-        }
-
-        public override string ToString()
-        {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "RGBA(" + r.ToString(c) + ", " + g.ToString(c) + ", " + b.ToString(c) + ", " + a.ToString(c) + ")";
         }
     }
 }

@@ -31,15 +31,5 @@ namespace UnityEngine
         {
             return m_Origin + m_Direction * distance;
         }
-
-        public override string ToString()
-        {
-            return "Origin: " + m_Origin + ", Dir: " + m_Direction;
-        }
-
-        public string ToString(string format)
-        {
-            return "Origin: " + m_Origin.ToString(format) + ", Dir: " + m_Direction.ToString(format);
-        }
     }
 }
