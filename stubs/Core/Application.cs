@@ -13,11 +13,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
 
         // Settable here (in Unity it comes from the player settings).
@@ -36,14 +31,6 @@ namespace UnityEngine
                 Directory.CreateDirectory(path);
                 return path;
             }
-        }
-
-        public static void Quit()
-        {
-        }
-
-        public static void Quit(int exitCode)
-        {
         }
 
         internal static void ResetStandIn()

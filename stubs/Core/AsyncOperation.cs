@@ -15,13 +15,6 @@ namespace UnityEngine
             get { return m_Done; }
         }
 
-        public float progress
-        {
-            get { return m_Progress; }
-        }
-
-        public int priority { get; set; }
-
         // While false a scene load stops at progress 0.9 and does not activate.
         public bool allowSceneActivation { get; set; } = true;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's component attributes (Unity engine): RequireComponent, DisallowMultipleComponent, SerializeField, AddComponentMenu.
+// Stand-in for Unity's component attributes (Unity engine): RequireComponent, DisallowMultipleComponent and SerializeField.
 using System;
 
 namespace UnityEngine
@@ -14,19 +14,6 @@ namespace UnityEngine
         {
             m_Type0 = requiredComponent;
         }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-        }
-
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent;
-            m_Type1 = requiredComponent2;
-            m_Type2 = requiredComponent3;
-        }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
@@ -37,24 +24,5 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class SerializeField : Attribute
     {
-    }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false, AllowMultiple = false)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public AddComponentMenu(string menuName)
-        {
-            componentMenu = menuName;
-        }
-
-        public AddComponentMenu(string menuName, int order)
-        {
-            componentMenu = menuName;
-            componentOrder = order;
-        }
-
-        public string componentMenu { get; private set; }
-
-        public int componentOrder { get; private set; }
     }
 }

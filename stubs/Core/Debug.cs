@@ -6,11 +6,6 @@ namespace UnityEngine
 {
     public class Debug
     {
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         static string Text(object message)
         {
             return message == null ? "Null" : message.ToString();
@@ -31,11 +26,6 @@ namespace UnityEngine
             Engine.Print("warning: " + Text(message));
         }
 
-        public static void LogWarning(object message, Object context)
-        {
-            LogWarning(message);
-        }
-
         public static void LogError(object message)
         {
             Engine.ErrorCount++;
@@ -47,60 +37,9 @@ namespace UnityEngine
             LogError(message);
         }
 
-        public static void LogFormat(string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogFormat(Object context, string format, params object[] args)
-        {
-            Log(string.Format(format, args));
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
-        public static void LogWarningFormat(Object context, string format, params object[] args)
-        {
-            LogWarning(string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(Object context, string format, params object[] args)
-        {
-            LogError(string.Format(format, args));
-        }
-
         public static void LogException(Exception exception)
         {
             LogError(Describe(exception));
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                LogError("Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                LogError(message);
-            }
         }
 
         // "Type: message at Frame in File.cs:line N" (the first line of the stack trace, folders dropped).
@@ -129,35 +68,7 @@ namespace UnityEngine
             return line;
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest)
         {
         }
 

@@ -57,22 +57,12 @@ namespace UnityEngine
             get { return (Transform)m_Components[0]; }
         }
 
-        public GameObject gameObject
-        {
-            get { return this; }
-        }
-
         public int layer { get; set; }
 
         public string tag
         {
             get { return m_Tag; }
             set { m_Tag = value ?? "Untagged"; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_Tag == tag;
         }
 
         public bool activeSelf
@@ -235,26 +225,9 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return Cast<T>(Collect(typeof(T), false, false, false));
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return Collect(type, false, false, false).ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
         }
 
         public T GetComponentInChildren<T>()
@@ -268,17 +241,6 @@ namespace UnityEngine
             return found.Count > 0 ? (T)(object)found[0] : default(T);
         }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            return GetComponentInChildren(type, false);
-        }
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            List<Component> found = Collect(type, true, includeInactive, true);
-            return found.Count > 0 ? found[0] : null;
-        }
-
         public T[] GetComponentsInChildren<T>()
         {
             return GetComponentsInChildren<T>(false);
@@ -287,11 +249,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             return Cast<T>(Collect(typeof(T), true, includeInactive, false));
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            return Collect(type, true, includeInactive, false).ToArray();
         }
 
         public T GetComponentInParent<T>()
@@ -303,22 +260,6 @@ namespace UnityEngine
         {
             List<Component> found = CollectParents(typeof(T), includeInactive, true);
             return found.Count > 0 ? (T)(object)found[0] : default(T);
-        }
-
-        public Component GetComponentInParent(Type type)
-        {
-            List<Component> found = CollectParents(type, false, true);
-            return found.Count > 0 ? found[0] : null;
-        }
-
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            return Cast<T>(CollectParents(typeof(T), includeInactive, false));
         }
 
         static T[] Cast<T>(List<Component> list)
@@ -396,86 +337,6 @@ namespace UnityEngine
                 }
             }
             return found;
-        }
-
-        // ---- scene-wide lookups (active objects only) ----
-
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject root in Engine.LiveRoots())
-            {
-                if (parts.Length > 1)
-                {
-                    if (root.m_Name == parts[0] && root.activeInHierarchy)
-                    {
-                        Transform t = root.transform.Find(string.Join("/", parts, 1, parts.Length - 1));
-                        if ((object)t != null && t.m_GameObject.activeInHierarchy)
-                        {
-                            return t.m_GameObject;
-                        }
-                    }
-                    continue;
-                }
-                GameObject hit = FindIn(root, g => g.m_Name == name);
-                if ((object)hit != null)
-                {
-                    return hit;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject root in Engine.LiveRoots())
-            {
-                GameObject hit = FindIn(root, g => g.m_Tag == tag);
-                if ((object)hit != null)
-                {
-                    return hit;
-                }
-            }
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> found = new List<GameObject>();
-            foreach (Component c in Engine.ActiveComponents(Message.Count))
-            {
-                if (c is Transform && c.m_GameObject.m_Tag == tag)
-                {
-                    found.Add(c.m_GameObject);
-                }
-            }
-            return found.ToArray();
-        }
-
-        static GameObject FindIn(GameObject g, Predicate<GameObject> match)
-        {
-            if (!g.m_ActiveSelf)
-            {
-                return null;
-            }
-            if (match(g))
-            {
-                return g;
-            }
-            foreach (GameObject child in g.m_Children)
-            {
-                GameObject hit = FindIn(child, match);
-                if ((object)hit != null)
-                {
-                    return hit;
-                }
-            }
-            return null;
         }
     }
 }

@@ -28,20 +28,5 @@ namespace UnityEngine
                 routine.m_Done = true;
             }
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Scheduler.Stop(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Scheduler.StopAll(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

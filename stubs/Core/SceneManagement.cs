@@ -40,40 +40,9 @@ namespace UnityEngine.SceneManagement
             get { return m_Data == null ? null : m_Data.name; }
         }
 
-        public string path
-        {
-            get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; }
-        }
-
-        public int buildIndex
-        {
-            get { return m_Data == null ? -1 : m_Data.buildIndex; }
-        }
-
-        public bool isLoaded
-        {
-            get { return m_Data != null && m_Data.loaded; }
-        }
-
-        public int rootCount
-        {
-            get { return m_Data == null ? 0 : m_Data.roots.Count; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             return m_Data == null ? new GameObject[0] : m_Data.roots.ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
         }
 
         public static bool operator ==(Scene lhs, Scene rhs)
@@ -365,20 +334,6 @@ namespace UnityEngine.SceneManagement
 
         // ---- public API ----
 
-        public static int sceneCount
-        {
-            get
-            {
-                SceneData ensure = ActiveData;
-                return s_Loaded.Count;
-            }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_BuildOrder.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(ActiveData);
@@ -399,16 +354,6 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
-        public static Scene GetSceneAt(int index)
-        {
-            SceneData ensure = ActiveData;
-            if (index < 0 || index >= s_Loaded.Count)
-            {
-                throw new ArgumentException("Index out of range: " + index);
-            }
-            return new Scene(s_Loaded[index]);
-        }
-
         public static Scene GetSceneByName(string name)
         {
             foreach (SceneData s in s_Loaded)
@@ -426,35 +371,10 @@ namespace UnityEngine.SceneManagement
             Queue(sceneName, LoadSceneMode.Single, null);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Queue(sceneName, mode, null);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            Queue(sceneBuildIndex >= 0 && sceneBuildIndex < s_BuildOrder.Count ? s_BuildOrder[sceneBuildIndex] : "#" + sceneBuildIndex, mode, null);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
             return Queue(sceneName, mode, op) ? op : null;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -472,21 +392,6 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             s_Pending.Add(new Pending { name = scene.name, unload = scene.m_Data, op = op });
             return op;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if ((object)go == null || (object)go.m_Parent != null || go.m_Prefab || scene.m_Data == null || !scene.m_Data.loaded)
-            {
-                Debug.LogError("MoveGameObjectToScene needs a root GameObject and a loaded scene.");
-                return;
-            }
-            if (go.m_Scene != null)
-            {
-                go.m_Scene.roots.Remove(go);
-            }
-            scene.m_Data.roots.Add(go);
-            go.m_Scene = scene.m_Data;
         }
     }
 }

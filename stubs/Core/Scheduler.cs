@@ -17,17 +17,6 @@ namespace UnityEngine.StandIn
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in s_Running)
-            {
-                if (ReferenceEquals(co.m_Owner, owner) && ReferenceEquals(co.m_Root, routine))
-                {
-                    co.m_Done = true;
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine co in s_Running)

@@ -16,29 +16,9 @@ namespace UnityEngine
             get { return (float)s_Time; }
         }
 
-        public static double timeAsDouble
-        {
-            get { return s_Time; }
-        }
-
         public static float deltaTime
         {
             get { return s_Delta; }
-        }
-
-        public static float smoothDeltaTime
-        {
-            get { return s_Delta; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)s_Unscaled; }
-        }
-
-        public static float unscaledDeltaTime
-        {
-            get { return s_UnscaledDelta; }
         }
 
         // Simulated like everything else: the frames' unscaled time, not the wall clock.
@@ -47,20 +27,9 @@ namespace UnityEngine
             get { return (float)s_Unscaled; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)(s_Time - s_LevelLoad); }
-        }
-
         public static int frameCount
         {
             get { return s_Frame; }
-        }
-
-        public static float timeScale
-        {
-            get { return s_Scale; }
-            set { s_Scale = value < 0f ? 0f : value; }
         }
 
         public static float fixedDeltaTime { get; set; } = 0.02f;

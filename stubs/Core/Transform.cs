@@ -7,12 +7,6 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-    public enum Space
-    {
-        World = 0,
-        Self = 1
-    }
-
     public class Transform : Component, IEnumerable
     {
         internal Vector3 m_LocalPosition = Vector3.zero;
@@ -33,11 +27,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get { return m_GameObject.Root.transform; }
-        }
-
         public int childCount
         {
             get { return m_GameObject.m_Children.Count; }
@@ -51,45 +40,6 @@ namespace UnityEngine
                 throw new UnityException("Transform child out of bounds");
             }
             return children[index].transform;
-        }
-
-        public Transform Find(string n)
-        {
-            Transform current = this;
-            foreach (string part in n.Split('/'))
-            {
-                if (part.Length == 0)
-                {
-                    continue;
-                }
-                Transform next = null;
-                foreach (GameObject child in current.m_GameObject.m_Children)
-                {
-                    if (child.m_Name == part)
-                    {
-                        next = child.transform;
-                        break;
-                    }
-                }
-                if ((object)next == null)
-                {
-                    return null;
-                }
-                current = next;
-            }
-            return current;
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (GameObject g = m_GameObject; (object)g != null; g = g.m_Parent)
-            {
-                if ((object)parent != null && ReferenceEquals(g, parent.m_GameObject))
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         public void SetParent(Transform p)
@@ -161,14 +111,6 @@ namespace UnityEngine
             Lifecycle.ActivityChanged(go, wasActive);
         }
 
-        public void DetachChildren()
-        {
-            foreach (GameObject child in m_GameObject.m_Children.ToArray())
-            {
-                child.transform.SetParent(null, true);
-            }
-        }
-
         List<GameObject> Siblings()
         {
             GameObject go = m_GameObject;
@@ -194,11 +136,6 @@ namespace UnityEngine
             }
             siblings.Remove(m_GameObject);
             siblings.Insert(Math.Max(0, Math.Min(index, siblings.Count)), m_GameObject);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
         }
 
         public void SetAsLastSibling()
@@ -289,16 +226,6 @@ namespace UnityEngine
             get { return (object)parent == null ? m_LocalScale : Vector3.Scale(parent.lossyScale, m_LocalScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
@@ -310,80 +237,15 @@ namespace UnityEngine
             return (object)parent == null ? p : parent.TransformPoint(p);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = (object)parent == null ? position : parent.InverseTransformPoint(position);
             return Vector3.Scale(Inverse(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z)
-        {
-            return InverseTransformPoint(new Vector3(x, y, z));
-        }
-
         public Vector3 TransformDirection(Vector3 direction)
         {
             return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            Vector3 v = m_LocalRotation * Vector3.Scale(m_LocalScale, vector);
-            return (object)parent == null ? v : parent.TransformVector(v);
-        }
-
-        public Vector3 InverseTransformVector(Vector3 vector)
-        {
-            Vector3 v = (object)parent == null ? vector : parent.InverseTransformVector(vector);
-            return Vector3.Scale(Inverse(m_LocalScale), Quaternion.Inverse(m_LocalRotation) * v);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            Translate(translation, Space.Self);
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z), Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            Rotate(eulers, Space.Self);
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion delta = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self)
-            {
-                localRotation = m_LocalRotation * delta;
-            }
-            else
-            {
-                rotation = delta * rotation;
-            }
-        }
-
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
         }
 
         static Vector3 Inverse(Vector3 s)
