@@ -9,13 +9,7 @@ namespace UnityEngine
     {
         internal const float RayStartZ = -1000f;
 
-        private bool m_Orthographic = true;
         private float m_OrthographicSize = 5f;
-        private float m_FieldOfView = 60f;
-        private float m_Depth;
-        private float m_NearClipPlane = 0.3f;
-        private float m_FarClipPlane = 1000f;
-        private Color m_BackgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         // The first enabled camera on an active object tagged "MainCamera"; of several (Unity leaves
         // their order open), one of the active scene, as a scene loaded on top and made active sees it.
@@ -27,16 +21,6 @@ namespace UnityEngine
                 Camera active = tagged.Find(camera => camera.gameObject.scene == SceneManagement.SceneManager.GetActiveScene());
                 return active != null ? active : tagged.Count > 0 ? tagged[0] : null;
             }
-        }
-
-        public static Camera[] allCameras
-        {
-            get { return EnabledCameras().ToArray(); }
-        }
-
-        public static int allCamerasCount
-        {
-            get { return EnabledCameras().Count; }
         }
 
         private static List<Camera> EnabledCameras()
@@ -55,61 +39,10 @@ namespace UnityEngine
             return cameras;
         }
 
-        public bool orthographic
-        {
-            get { return m_Orthographic; }
-            set { m_Orthographic = value; }
-        }
-
         public float orthographicSize
         {
             get { return m_OrthographicSize; }
             set { m_OrthographicSize = value; }
-        }
-
-        public float fieldOfView
-        {
-            get { return m_FieldOfView; }
-            set { m_FieldOfView = value; }
-        }
-
-        public float depth
-        {
-            get { return m_Depth; }
-            set { m_Depth = value; }
-        }
-
-        public float nearClipPlane
-        {
-            get { return m_NearClipPlane; }
-            set { m_NearClipPlane = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return m_FarClipPlane; }
-            set { m_FarClipPlane = value; }
-        }
-
-        public Color backgroundColor
-        {
-            get { return m_BackgroundColor; }
-            set { m_BackgroundColor = value; }
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
-        }
-
-        public float aspect
-        {
-            get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; }
         }
 
         private float PixelsPerUnit
@@ -129,19 +62,9 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 position)
-        {
-            return ScreenToViewportPoint(WorldToScreenPoint(position));
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             return ScreenToWorldPoint(ViewportToScreenPoint(position));
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            return new Vector3(position.x / Screen.width, position.y / Screen.height, position.z);
         }
 
         public Vector3 ViewportToScreenPoint(Vector3 position)
@@ -154,11 +77,6 @@ namespace UnityEngine
             return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0f)), transform.rotation * Vector3.forward);
         }
 
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            return ScreenPointToRay(ViewportToScreenPoint(position));
-        }
-
         internal override void CopyStandInStateFrom(Component source)
         {
             base.CopyStandInStateFrom(source);
@@ -167,13 +85,7 @@ namespace UnityEngine
             {
                 return;
             }
-            m_Orthographic = other.m_Orthographic;
             m_OrthographicSize = other.m_OrthographicSize;
-            m_FieldOfView = other.m_FieldOfView;
-            m_Depth = other.m_Depth;
-            m_NearClipPlane = other.m_NearClipPlane;
-            m_FarClipPlane = other.m_FarClipPlane;
-            m_BackgroundColor = other.m_BackgroundColor;
         }
     }
 }

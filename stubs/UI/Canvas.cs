@@ -4,8 +4,7 @@ namespace UnityEngine
     public enum RenderMode
     {
         ScreenSpaceOverlay = 0,
-        ScreenSpaceCamera = 1,
-        WorldSpace = 2
+        ScreenSpaceCamera = 1
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -17,8 +16,6 @@ namespace UnityEngine
         private bool m_OverrideSorting;
         private float m_ScaleFactor = 1f;
         private float m_PlaneDistance = 100f;
-        private float m_ReferencePixelsPerUnit = 100f;
-        private bool m_PixelPerfect;
 
         public RenderMode renderMode
         {
@@ -32,58 +29,15 @@ namespace UnityEngine
             set { m_WorldCamera = value; }
         }
 
-        public int sortingOrder
-        {
-            get { return m_SortingOrder; }
-            set { m_SortingOrder = value; }
-        }
-
-        public bool overrideSorting
-        {
-            get { return m_OverrideSorting; }
-            set { m_OverrideSorting = value; }
-        }
-
-        public float scaleFactor
-        {
-            get { return m_ScaleFactor; }
-            set { m_ScaleFactor = value; }
-        }
-
         public float planeDistance
         {
             get { return m_PlaneDistance; }
             set { m_PlaneDistance = value; }
         }
 
-        public float referencePixelsPerUnit
-        {
-            get { return m_ReferencePixelsPerUnit; }
-            set { m_ReferencePixelsPerUnit = value; }
-        }
-
-        public bool pixelPerfect
-        {
-            get { return m_PixelPerfect; }
-            set { m_PixelPerfect = value; }
-        }
-
         public bool isRootCanvas
         {
             get { return ParentCanvas() == null; }
-        }
-
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                for (Canvas up = ParentCanvas(); up != null; up = up.ParentCanvas())
-                {
-                    root = up;
-                }
-                return root;
-            }
         }
 
         // The sorting order that decides what is on top: a nested canvas shares its root's order
@@ -155,8 +109,6 @@ namespace UnityEngine
             m_OverrideSorting = other.m_OverrideSorting;
             m_ScaleFactor = other.m_ScaleFactor;
             m_PlaneDistance = other.m_PlaneDistance;
-            m_ReferencePixelsPerUnit = other.m_ReferencePixelsPerUnit;
-            m_PixelPerfect = other.m_PixelPerfect;
         }
     }
 }

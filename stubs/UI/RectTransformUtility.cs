@@ -17,16 +17,6 @@ namespace UnityEngine
             return new Ray(new Vector3(screenPos.x, screenPos.y, Camera.RayStartZ), new Vector3(0f, 0f, 1f));
         }
 
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
-        {
-            if (cam == null)
-            {
-                return new Vector2(worldPoint.x, worldPoint.y);
-            }
-            Vector3 screen = cam.WorldToScreenPoint(worldPoint);
-            return new Vector2(screen.x, screen.y);
-        }
-
         // Where the screen point's ray meets the rect's plane (local z = 0), in world space.
         public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
         {
@@ -59,11 +49,6 @@ namespace UnityEngine
             Vector3 local = rect.InverseTransformPoint(worldPoint);
             localPoint = new Vector2(local.x, local.y);
             return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
         }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)

@@ -23,18 +23,6 @@ namespace UnityEngine
 
         public static bool fullScreen { get; set; } = true;
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-            fullScreen = fullscreen;
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
-        }
-
         internal static void ResetStandIn()
         {
             s_Width = DefaultWidth;

@@ -7,17 +7,7 @@ namespace UnityEditor.Events
 {
     public static class UnityEventTools
     {
-        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
-        {
-            Add(unityEvent, call, PersistentListenerMode.EventDefined);
-        }
-
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
-        {
-            Add(unityEvent, call, PersistentListenerMode.EventDefined);
-        }
-
-        public static void AddPersistentListener<T0, T1>(UnityEvent<T0, T1> unityEvent, UnityAction<T0, T1> call)
         {
             Add(unityEvent, call, PersistentListenerMode.EventDefined);
         }
@@ -32,35 +22,9 @@ namespace UnityEditor.Events
             Add(unityEvent, call, PersistentListenerMode.Int).m_IntArgument = argument;
         }
 
-        public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument)
-        {
-            Add(unityEvent, call, PersistentListenerMode.Float).m_FloatArgument = argument;
-        }
-
         public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument)
         {
             Add(unityEvent, call, PersistentListenerMode.String).m_StringArgument = argument;
-        }
-
-        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument)
-        {
-            Add(unityEvent, call, PersistentListenerMode.Bool).m_BoolArgument = argument;
-        }
-
-        public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : Object
-        {
-            PersistentCall persistent = Add(unityEvent, call, PersistentListenerMode.Object);
-            persistent.m_ObjectArgument = argument;
-            persistent.m_ObjectArgumentAssemblyTypeName = typeof(T).AssemblyQualifiedName;
-        }
-
-        public static void RemovePersistentListener(UnityEventBase unityEvent, int index)
-        {
-            if (unityEvent == null)
-            {
-                throw new ArgumentNullException("unityEvent");
-            }
-            unityEvent.RemovePersistentCall(index);
         }
 
         private static PersistentCall Add(UnityEventBase unityEvent, Delegate call, PersistentListenerMode mode)

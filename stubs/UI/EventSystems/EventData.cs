@@ -16,11 +16,6 @@ namespace UnityEngine.EventSystems
         {
             m_Used = false;
         }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
     }
 
     public class BaseEventData : AbstractEventData
@@ -31,18 +26,6 @@ namespace UnityEngine.EventSystems
         {
             m_EventSystem = eventSystem;
         }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (m_EventSystem != null)
-                {
-                    m_EventSystem.SetSelectedGameObject(value, this);
-                }
-            }
-        }
     }
 
     public struct RaycastResult
@@ -50,33 +33,14 @@ namespace UnityEngine.EventSystems
         private GameObject m_GameObject;
 
         public float distance;
-        public float index;
-        public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
 
         public GameObject gameObject
         {
             get { return m_GameObject; }
             set { m_GameObject = value; }
-        }
-
-        public bool isValid
-        {
-            get { return m_GameObject != null; }
-        }
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
-        }
-
-        public override string ToString()
-        {
-            return "Name: " + (m_GameObject != null ? m_GameObject.name : "null") + " distance: " + distance + " screenPosition: " + screenPosition;
         }
     }
 
@@ -85,16 +49,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
         }
 
         private GameObject m_PointerPress;
@@ -151,11 +105,6 @@ namespace UnityEngine.EventSystems
         public bool IsPointerMoving()
         {
             return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
         }
 
         public override string ToString()

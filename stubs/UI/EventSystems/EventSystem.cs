@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): current event system, drag threshold, selection.
+// Stand-in for UnityEngine.EventSystems.EventSystem (Unity UI): current event system and drag threshold.
 using System.Collections.Generic;
-using UnityEngine.StandIn;
 
 namespace UnityEngine.EventSystems
 {
@@ -9,9 +8,6 @@ namespace UnityEngine.EventSystems
         private static readonly List<EventSystem> s_EventSystems = new List<EventSystem>();
 
         [SerializeField] private int m_DragThreshold = 10;
-        [SerializeField] private GameObject m_FirstSelected;
-
-        private GameObject m_CurrentSelected;
 
         public static EventSystem current
         {
@@ -31,37 +27,6 @@ namespace UnityEngine.EventSystems
         {
             get { return m_DragThreshold; }
             set { m_DragThreshold = value; }
-        }
-
-        public GameObject firstSelectedGameObject
-        {
-            get { return m_FirstSelected; }
-            set { m_FirstSelected = value; }
-        }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return m_CurrentSelected; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            m_CurrentSelected = selected;
-        }
-
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
-        {
-            m_CurrentSelected = selected;
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return Pointer.IsOverGameObject(-1) || Pointer.IsOverGameObject(0);
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return Pointer.IsOverGameObject(pointerId);
         }
 
         internal static void ResetStandIn()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events.UnityAction delegates (Unity engine): zero to three argument callbacks.
+// Stand-in for UnityEngine.Events.UnityAction delegates (Unity engine): zero to two argument callbacks.
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
@@ -6,6 +6,4 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 }

@@ -16,11 +16,6 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            RemoveCall(call);
-        }
-
         protected override MethodInfo FindMethod_Impl(string name, object targetObj)
         {
             return GetValidMethodInfo(targetObj, name, Type.EmptyTypes);
@@ -57,11 +52,6 @@ namespace UnityEngine.Events
             AddCall(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            RemoveCall(call);
-        }
-
         protected override MethodInfo FindMethod_Impl(string name, object targetObj)
         {
             return GetValidMethodInfo(targetObj, name, new[] { typeof(T0) });
@@ -80,86 +70,6 @@ namespace UnityEngine.Events
                 if (AllowInvoke(call))
                 {
                     ((UnityAction<T0>)call)(arg0);
-                }
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public UnityEvent()
-        {
-        }
-
-        public void AddListener(UnityAction<T0, T1> call)
-        {
-            AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1> call)
-        {
-            RemoveCall(call);
-        }
-
-        protected override MethodInfo FindMethod_Impl(string name, object targetObj)
-        {
-            return GetValidMethodInfo(targetObj, name, new[] { typeof(T0), typeof(T1) });
-        }
-
-        internal override Type[] EventArgumentTypes
-        {
-            get { return new[] { typeof(T0), typeof(T1) }; }
-        }
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            InvokePersistentCalls(new object[] { arg0, arg1 });
-            foreach (Delegate call in RuntimeCallsSnapshot())
-            {
-                if (AllowInvoke(call))
-                {
-                    ((UnityAction<T0, T1>)call)(arg0, arg1);
-                }
-            }
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public UnityEvent()
-        {
-        }
-
-        public void AddListener(UnityAction<T0, T1, T2> call)
-        {
-            AddCall(call);
-        }
-
-        public void RemoveListener(UnityAction<T0, T1, T2> call)
-        {
-            RemoveCall(call);
-        }
-
-        protected override MethodInfo FindMethod_Impl(string name, object targetObj)
-        {
-            return GetValidMethodInfo(targetObj, name, new[] { typeof(T0), typeof(T1), typeof(T2) });
-        }
-
-        internal override Type[] EventArgumentTypes
-        {
-            get { return new[] { typeof(T0), typeof(T1), typeof(T2) }; }
-        }
-
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2)
-        {
-            InvokePersistentCalls(new object[] { arg0, arg1, arg2 });
-            foreach (Delegate call in RuntimeCallsSnapshot())
-            {
-                if (AllowInvoke(call))
-                {
-                    ((UnityAction<T0, T1, T2>)call)(arg0, arg1, arg2);
                 }
             }
         }

@@ -26,21 +26,6 @@ namespace UnityEngine.Events
 
         internal abstract Type[] EventArgumentTypes { get; }
 
-        public int GetPersistentEventCount()
-        {
-            return PersistentCalls.Count;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return index >= 0 && index < PersistentCalls.Count ? PersistentCalls[index].m_Target : null;
-        }
-
-        public string GetPersistentMethodName(int index)
-        {
-            return index >= 0 && index < PersistentCalls.Count ? PersistentCalls[index].m_MethodName : string.Empty;
-        }
-
         public void RemoveAllListeners()
         {
             RuntimeCalls.Clear();
@@ -56,30 +41,11 @@ namespace UnityEngine.Events
             PersistentCalls.Add(call);
         }
 
-        internal void RemovePersistentCall(int index)
-        {
-            if (index >= 0 && index < PersistentCalls.Count)
-            {
-                PersistentCalls.RemoveAt(index);
-            }
-        }
-
         protected void AddCall(Delegate call)
         {
             if (call != null)
             {
                 RuntimeCalls.Add(call);
-            }
-        }
-
-        protected void RemoveCall(Delegate call)
-        {
-            for (int i = RuntimeCalls.Count - 1; i >= 0; i--)
-            {
-                if (RuntimeCalls[i].Equals(call))
-                {
-                    RuntimeCalls.RemoveAt(i);
-                }
             }
         }
 

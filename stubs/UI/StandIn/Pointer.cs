@@ -146,25 +146,6 @@ namespace UnityEngine.StandIn
             }
         }
 
-        // The object a press at this screen point would hit: the topmost UI graphic, else the
-        // nearest collider the main camera's ray meets; null when nothing is there.
-        public static GameObject Raycast(Vector2 pos)
-        {
-            return Cast(pos).gameObject;
-        }
-
-        public static bool IsDown(int pointerId = 0)
-        {
-            PointerState state;
-            return s_Pointers.TryGetValue(pointerId, out state) && state.pressed;
-        }
-
-        internal static bool IsOverGameObject(int pointerId)
-        {
-            PointerState state;
-            return s_Pointers.TryGetValue(pointerId, out state) && state.data.pointerEnter != null;
-        }
-
         internal static void ResetStandIn()
         {
             s_Pointers.Clear();

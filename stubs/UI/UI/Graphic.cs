@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI.Graphic (Unity UI): colour, material and raycast target of a UI element.
+// Stand-in for UnityEngine.UI.Graphic (Unity UI): colour and raycast target of a UI element.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -7,7 +7,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] private Material m_Material;
         [SerializeField] private Color m_Color = Color.white;
         [SerializeField] private bool m_RaycastTarget = true;
 
@@ -25,31 +24,6 @@ namespace UnityEngine.UI
         {
             get { return m_RaycastTarget; }
             set { m_RaycastTarget = value; }
-        }
-
-        public virtual Material defaultMaterial
-        {
-            get { return null; }
-        }
-
-        public virtual Material material
-        {
-            get { return m_Material != null ? m_Material : defaultMaterial; }
-            set
-            {
-                m_Material = value;
-                SetMaterialDirty();
-            }
-        }
-
-        public virtual Material materialForRendering
-        {
-            get { return material; }
-        }
-
-        public virtual Texture mainTexture
-        {
-            get { return null; }
         }
 
         public RectTransform rectTransform
@@ -110,7 +84,6 @@ namespace UnityEngine.UI
             Graphic other = source as Graphic;
             if (!ReferenceEquals(other, null))
             {
-                m_Material = other.m_Material;
                 m_Color = other.m_Color;
                 m_RaycastTarget = other.m_RaycastTarget;
             }

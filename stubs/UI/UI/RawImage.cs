@@ -19,17 +19,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public Rect uvRect
-        {
-            get { return m_UVRect; }
-            set { m_UVRect = value; }
-        }
-
-        public override Texture mainTexture
-        {
-            get { return m_Texture; }
-        }
-
         public override void SetNativeSize()
         {
             if (m_Texture == null)

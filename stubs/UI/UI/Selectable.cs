@@ -19,26 +19,9 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
-        }
-
         public virtual bool IsInteractable()
         {
             return m_Interactable;
-        }
-
-        protected bool IsPressed()
-        {
-            return IsActive() && isPointerInside && isPointerDown;
         }
 
         private void Awake()

@@ -4,8 +4,6 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         [SerializeField] private string m_Text = string.Empty;
-        [SerializeField] private int m_FontSize = 14;
-        [SerializeField] private bool m_RichText = true;
 
         public virtual string text
         {
@@ -21,18 +19,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public int fontSize
-        {
-            get { return m_FontSize; }
-            set { m_FontSize = value; }
-        }
-
-        public bool supportRichText
-        {
-            get { return m_RichText; }
-            set { m_RichText = value; }
-        }
-
         internal override void CopyStandInStateFrom(Component source)
         {
             base.CopyStandInStateFrom(source);
@@ -40,8 +26,6 @@ namespace UnityEngine.UI
             if (!ReferenceEquals(other, null))
             {
                 m_Text = other.m_Text;
-                m_FontSize = other.m_FontSize;
-                m_RichText = other.m_RichText;
             }
         }
     }
