@@ -74,11 +74,6 @@ namespace UnityEngine
             Write();
         }
 
-        public static void Save()
-        {
-            Write();
-        }
-
         public static void SetInt(string key, int value)
         {
             Set(key, new Entry { kind = Kind.Int, intValue = value });
@@ -101,20 +96,10 @@ namespace UnityEngine
             return Entries.TryGetValue(key, out e) && e.kind == Kind.Int ? e.intValue : defaultValue;
         }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
         public static float GetFloat(string key, float defaultValue)
         {
             Entry e;
             return Entries.TryGetValue(key, out e) && e.kind == Kind.Float ? e.floatValue : defaultValue;
-        }
-
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
         }
 
         public static string GetString(string key, string defaultValue)

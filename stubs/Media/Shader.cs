@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Shader (Unity engine): a named shader object and property ids; nothing is compiled.
+// Stand-in for UnityEngine.Shader (Unity engine): a named shader object; nothing is compiled.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,8 +6,6 @@ namespace UnityEngine
     public sealed class Shader : Object
     {
         static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-        static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-        static readonly List<string> idNames = new List<string>();
 
         Shader()
         {
@@ -27,25 +25,6 @@ namespace UnityEngine
                 found[name] = shader;
             }
             return shader;
-        }
-
-        public bool isSupported { get { return true; } }
-
-        public static int PropertyToID(string name)
-        {
-            int id;
-            if (!ids.TryGetValue(name, out id))
-            {
-                id = idNames.Count;
-                ids[name] = id;
-                idNames.Add(name);
-            }
-            return id;
-        }
-
-        internal static string NameOfID(int id)
-        {
-            return id >= 0 && id < idNames.Count ? idNames[id] : "#" + id;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.SystemInfo (Unity engine): facts about the machine the game runs on.
 using System;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -9,7 +8,6 @@ namespace UnityEngine
 {
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
         static string uniqueIdentifier;
 
         // Stable for the machine: a SHA-1 of /etc/machine-id (or the machine name where that is missing).
@@ -57,15 +55,5 @@ namespace UnityEngine
                 return (int)Math.Min(int.MaxValue, bytes / (1024L * 1024L));
             }
         }
-
-        public static string deviceModel { get { return "PC"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
-        public static string graphicsDeviceName { get { return "Stand-in renderer"; } }
-        public static int graphicsMemorySize { get { return 0; } }
-        public static bool supportsRenderTextures { get { return true; } }
-        public static int maxTextureSize { get { return 16384; } }
     }
 }

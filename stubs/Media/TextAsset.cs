@@ -20,7 +20,6 @@ namespace UnityEngine
         }
 
         public string text { get { return content; } }
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
 
         public override string ToString()
         {

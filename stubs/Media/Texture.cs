@@ -24,29 +24,12 @@ namespace UnityEngine
             set { throw new NotSupportedException("Texture.height can not be set on this texture type."); }
         }
 
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
-
-        public Vector2 texelSize
-        {
-            get { return new Vector2(texWidth > 0 ? 1f / texWidth : 0f, texHeight > 0 ? 1f / texHeight : 0f); }
-        }
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2,
     }
 
     public enum TextureWrapMode
     {
         Repeat = 0,
-        Clamp = 1,
         Mirror = 2,
-        MirrorOnce = 3,
     }
 }
