@@ -1,16 +1,7 @@
-// Stand-in for UnityEngine.AudioListener (Unity audio module): the listener and its global volume.
+// Stand-in for UnityEngine.AudioListener (Unity audio module): the listener.
 namespace UnityEngine
 {
     public sealed class AudioListener : Behaviour
     {
-        static float listenerVolume = 1f;
-
-        public static float volume
-        {
-            get { return listenerVolume; }
-            set { listenerVolume = value; }
-        }
-
-        public static bool pause { get; set; }
     }
 }

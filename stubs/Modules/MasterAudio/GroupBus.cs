@@ -5,10 +5,5 @@ namespace DarkTonic.MasterAudio
     {
         public string busName;
         public float volume = 1f;
-
-        public string name
-        {
-            get { return busName; }
-        }
     }
 }

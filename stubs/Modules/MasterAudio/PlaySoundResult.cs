@@ -4,7 +4,6 @@ namespace DarkTonic.MasterAudio
     public class PlaySoundResult
     {
         public bool SoundPlayed { get; set; }
-        public bool SoundScheduled { get; set; }
         public SoundGroupVariation ActingVariation { get; set; }
     }
 }

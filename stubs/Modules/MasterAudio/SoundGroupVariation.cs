@@ -22,11 +22,6 @@ namespace DarkTonic.MasterAudio
             }
         }
 
-        public bool IsPlaying
-        {
-            get { return VarAudio != null && VarAudio.isPlaying; }
-        }
-
         public void AdjustVolume(float volumePercentage)
         {
             if (VarAudio != null)

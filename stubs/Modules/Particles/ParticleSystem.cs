@@ -41,13 +41,6 @@ namespace UnityEngine
                 get { return system.maxParticlesValue; }
                 set { system.maxParticlesValue = Math.Max(0, value); }
             }
-
-            // Unity's default is true; the stand-in starts stopped unless a host switches this on.
-            public bool playOnAwake
-            {
-                get { return system.playOnAwakeValue; }
-                set { system.playOnAwakeValue = value; }
-            }
         }
 
         float startSpeedValue = 5f;
@@ -67,31 +60,6 @@ namespace UnityEngine
         {
             get { return maxParticlesValue; }
             set { maxParticlesValue = Math.Max(0, value); }
-        }
-
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
-        public bool isEmitting
-        {
-            get { return playing; }
-        }
-
-        public bool isStopped
-        {
-            get { return !playing && live.Count == 0; }
-        }
-
-        public int particleCount
-        {
-            get { return live.Count; }
-        }
-
-        public bool IsAlive()
-        {
-            return playing || live.Count > 0;
         }
 
         public void Play()
@@ -118,27 +86,6 @@ namespace UnityEngine
             foreach (ParticleSystem system in Systems(withChildren))
             {
                 system.playing = false;
-            }
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system.live.Clear();
-            }
-        }
-
-        public void Emit(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EmitOne();
             }
         }
 
@@ -169,11 +116,6 @@ namespace UnityEngine
                     live.Add(particles[i]);
                 }
             }
-        }
-
-        public void SetParticles(Particle[] particles)
-        {
-            SetParticles(particles, particles == null ? 0 : particles.Length);
         }
 
         private void Awake()
