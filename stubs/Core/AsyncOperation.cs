@@ -7,7 +7,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
-        internal float m_Progress;
         Action<AsyncOperation> m_Completed;
 
         public bool isDone
@@ -40,7 +39,6 @@ namespace UnityEngine
         internal void Complete()
         {
             m_Done = true;
-            m_Progress = 1f;
             Action<AsyncOperation> handlers = m_Completed;
             m_Completed = null;
             if (handlers == null)

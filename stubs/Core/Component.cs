@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Component (Unity engine): base of everything attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -35,11 +33,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()

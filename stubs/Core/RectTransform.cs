@@ -19,13 +19,13 @@ namespace UnityEngine
         public Vector2 sizeDelta
         {
             get { return m_SizeDelta; }
-            set { m_SizeDelta = value; hasChanged = true; }
+            set { m_SizeDelta = value; }
         }
 
         public Vector2 pivot
         {
             get { return m_Pivot; }
-            set { m_Pivot = value; hasChanged = true; }
+            set { m_Pivot = value; }
         }
 
         public Vector2 anchoredPosition
@@ -53,7 +53,6 @@ namespace UnityEngine
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
         {
             m_SizeDelta = axis == Axis.Horizontal ? new Vector2(size, m_SizeDelta.y) : new Vector2(m_SizeDelta.x, size);
-            hasChanged = true;
         }
 
         internal override void CopyStandInStateFrom(Component source)

@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int handle;
-        public int buildIndex;
         public bool loaded;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
@@ -77,7 +76,6 @@ namespace UnityEngine.SceneManagement
         }
 
         static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
-        static readonly List<string> s_BuildOrder = new List<string>();
         static readonly List<SceneData> s_Loaded = new List<SceneData>();
         static readonly List<Pending> s_Pending = new List<Pending>();
         static SceneData s_Active;
@@ -93,10 +91,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void Register(string name, Action build)
         {
-            if (!s_Builders.ContainsKey(name))
-            {
-                s_BuildOrder.Add(name);
-            }
             s_Builders[name] = build;
         }
 
@@ -121,7 +115,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_Ddol == null)
                 {
-                    s_Ddol = new SceneData { name = "DontDestroyOnLoad", handle = s_NextHandle++, buildIndex = -1, loaded = true };
+                    s_Ddol = new SceneData { name = "DontDestroyOnLoad", handle = s_NextHandle++, loaded = true };
                 }
                 return s_Ddol;
             }
@@ -139,15 +133,15 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_Active == null)
                 {
-                    s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : NewScene("Untitled", -1);
+                    s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : NewScene("Untitled");
                 }
                 return s_Active;
             }
         }
 
-        static SceneData NewScene(string name, int buildIndex)
+        static SceneData NewScene(string name)
         {
-            SceneData s = new SceneData { name = name, handle = s_NextHandle++, buildIndex = buildIndex, loaded = true };
+            SceneData s = new SceneData { name = name, handle = s_NextHandle++, loaded = true };
             s_Loaded.Add(s);
             return s;
         }
@@ -155,7 +149,6 @@ namespace UnityEngine.SceneManagement
         internal static void ResetStandIn()
         {
             s_Builders.Clear();
-            s_BuildOrder.Clear();
             s_Loaded.Clear();
             s_Pending.Clear();
             s_Active = null;
@@ -173,7 +166,6 @@ namespace UnityEngine.SceneManagement
             {
                 if (p.op != null && !p.op.allowSceneActivation)
                 {
-                    p.op.m_Progress = 0.9f;
                     break;
                 }
                 s_Pending.Remove(p);
@@ -203,11 +195,10 @@ namespace UnityEngine.SceneManagement
                 }
             }
             SceneData previous = s_Active;
-            SceneData scene = NewScene(p.name, s_BuildOrder.IndexOf(p.name));
+            SceneData scene = NewScene(p.name);
             if (p.mode == LoadSceneMode.Single)
             {
                 s_Active = scene;
-                Time.s_LevelLoad = Time.s_Time;
             }
             s_Building = scene;
             Engine.Building = true;

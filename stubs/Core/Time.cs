@@ -5,9 +5,7 @@ namespace UnityEngine
     {
         internal static double s_Time;
         internal static double s_Unscaled;
-        internal static double s_LevelLoad;
         static float s_Delta;
-        static float s_UnscaledDelta;
         static int s_Frame;
         static float s_Scale = 1f;
 
@@ -32,12 +30,9 @@ namespace UnityEngine
             get { return s_Frame; }
         }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
         internal static void Advance(float dt)
         {
             s_Frame++;
-            s_UnscaledDelta = dt;
             s_Delta = dt * s_Scale;
             s_Time += s_Delta;
             s_Unscaled += dt;
@@ -47,12 +42,9 @@ namespace UnityEngine
         {
             s_Time = 0;
             s_Unscaled = 0;
-            s_LevelLoad = 0;
             s_Delta = 0f;
-            s_UnscaledDelta = 0f;
             s_Frame = 0;
             s_Scale = 1f;
-            fixedDeltaTime = 0.02f;
         }
     }
 }

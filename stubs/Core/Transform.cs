@@ -17,8 +17,6 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         // ---- hierarchy ----
 
         public Transform parent
@@ -107,7 +105,6 @@ namespace UnityEngine
                 rotation = worldRotation;
                 m_LocalScale = (object)target == null ? worldScale : Divide(worldScale, parent.lossyScale);
             }
-            hasChanged = true;
             Lifecycle.ActivityChanged(go, wasActive);
         }
 
@@ -180,19 +177,19 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
-            set { m_LocalPosition = value; hasChanged = true; }
+            set { m_LocalPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return m_LocalRotation; }
-            set { m_LocalRotation = value; hasChanged = true; }
+            set { m_LocalRotation = value; }
         }
 
         public Vector3 localScale
         {
             get { return m_LocalScale; }
-            set { m_LocalScale = value; hasChanged = true; }
+            set { m_LocalScale = value; }
         }
 
         public Vector3 localEulerAngles

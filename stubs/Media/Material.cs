@@ -1,16 +1,14 @@
-// Stand-in for UnityEngine.Material (Unity engine): a shader with stored property values; nothing is drawn.
+// Stand-in for UnityEngine.Material (Unity engine): stored colour properties; nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class Material : Object
     {
-        Shader materialShader;
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
         public Material(Shader shader)
         {
-            materialShader = shader;
             colors["_Color"] = Color.white;
         }
 

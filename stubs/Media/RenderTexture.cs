@@ -6,8 +6,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         static RenderTexture current;
-        int depthBits;
-        RenderTextureFormat renderFormat;
         bool created;
 
         public RenderTexture(int width, int height, int depth)
@@ -19,8 +17,6 @@ namespace UnityEngine
         {
             texWidth = width;
             texHeight = height;
-            depthBits = depth;
-            renderFormat = format;
         }
 
         public static RenderTexture active

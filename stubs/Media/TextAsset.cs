@@ -1,12 +1,9 @@
-// Stand-in for UnityEngine.TextAsset (Unity engine): text (and its bytes) shipped as an asset.
-using System.Text;
-
+// Stand-in for UnityEngine.TextAsset (Unity engine): text shipped as an asset.
 namespace UnityEngine
 {
     public class TextAsset : Object
     {
         readonly string content;
-        readonly byte[] data;
 
         public TextAsset()
             : this(string.Empty)
@@ -16,7 +13,6 @@ namespace UnityEngine
         public TextAsset(string text)
         {
             content = text ?? string.Empty;
-            data = Encoding.UTF8.GetBytes(content);
         }
 
         public string text { get { return content; } }

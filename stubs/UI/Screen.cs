@@ -19,16 +19,10 @@ namespace UnityEngine
             get { return s_Height; }
         }
 
-        public static float dpi { get; set; } = 96f;
-
-        public static bool fullScreen { get; set; } = true;
-
         internal static void ResetStandIn()
         {
             s_Width = DefaultWidth;
             s_Height = DefaultHeight;
-            dpi = 96f;
-            fullScreen = true;
         }
     }
 }

@@ -1,9 +1,8 @@
-// Stand-in for DarkTonic.MasterAudio.GroupBus (Master Audio asset): a named bus with its volume.
+// Stand-in for DarkTonic.MasterAudio.GroupBus (Master Audio asset): a bus and its volume.
 namespace DarkTonic.MasterAudio
 {
     public class GroupBus
     {
-        public string busName;
         public float volume = 1f;
     }
 }

@@ -51,7 +51,6 @@ namespace DarkTonic.MasterAudio
             if (!buses.TryGetValue(busName, out bus))
             {
                 bus = new GroupBus();
-                bus.busName = busName;
                 buses[busName] = bus;
             }
             return bus;
@@ -96,7 +95,6 @@ namespace DarkTonic.MasterAudio
             }
             source.Play();
             PlaySoundResult result = new PlaySoundResult();
-            result.SoundPlayed = true;
             result.ActingVariation = variation;
             return result;
         }

@@ -3,7 +3,6 @@ namespace DarkTonic.MasterAudio
 {
     public class PlaySoundResult
     {
-        public bool SoundPlayed { get; set; }
         public SoundGroupVariation ActingVariation { get; set; }
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
             public float remainingLifetime { get; set; }
-            public float startLifetime { get; set; }
-            public Color32 startColor { get; set; }
         }
 
         public struct MainModule
@@ -159,9 +157,7 @@ namespace UnityEngine
             Particle p = new Particle();
             p.position = transform.position;
             p.velocity = (transform.rotation * Vector3.forward) * startSpeedValue;
-            p.startLifetime = startLifetimeValue;
             p.remainingLifetime = startLifetimeValue;
-            p.startColor = new Color32(255, 255, 255, 255);
             live.Add(p);
         }
 

@@ -16,7 +16,7 @@ namespace UnityEngine.EventSystems
         Drop = 6,
         InitializePotentialDrag = 12,
         BeginDrag = 13,
-        EndDrag = 14,
+        EndDrag = 14
     }
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler,

@@ -31,14 +31,12 @@ namespace UnityEngine.StandIn
             data.delta = Vector2.zero;
             data.position = pos;
             RaycastResult hit = Cast(pos);
-            data.pointerCurrentRaycast = hit;
             GameObject over = hit.gameObject;
 
             data.eligibleForClick = true;
             data.dragging = false;
             data.useDragThreshold = true;
             data.pressPosition = pos;
-            data.pointerPressRaycast = hit;
             HandleEnterExit(data, over);
 
             GameObject pressed = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
@@ -57,7 +55,6 @@ namespace UnityEngine.StandIn
             }
             data.clickTime = now;
             data.pointerPress = pressed;
-            data.rawPointerPress = over;
 
             data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
             if (data.pointerDrag != null)
@@ -78,7 +75,6 @@ namespace UnityEngine.StandIn
             data.delta = pos - data.position;
             data.position = pos;
             RaycastResult hit = Cast(pos);
-            data.pointerCurrentRaycast = hit;
             HandleEnterExit(data, hit.gameObject);
             if (!state.pressed || !data.IsPointerMoving() || data.pointerDrag == null)
             {
@@ -96,7 +92,6 @@ namespace UnityEngine.StandIn
                     ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                     data.eligibleForClick = false;
                     data.pointerPress = null;
-                    data.rawPointerPress = null;
                 }
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
             }
@@ -112,7 +107,6 @@ namespace UnityEngine.StandIn
             data.delta = pos - data.position;
             data.position = pos;
             RaycastResult hit = Cast(pos);
-            data.pointerCurrentRaycast = hit;
             if (!state.pressed)
             {
                 return;
@@ -132,7 +126,6 @@ namespace UnityEngine.StandIn
             }
             data.eligibleForClick = false;
             data.pointerPress = null;
-            data.rawPointerPress = null;
             if (data.pointerDrag != null && data.dragging)
             {
                 ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
@@ -180,11 +173,9 @@ namespace UnityEngine.StandIn
         {
             List<GameObject> objects = UIHierarchyWalk.ActiveObjects();
             RaycastResult result = new RaycastResult();
-            result.screenPosition = pos;
 
             Graphic best = null;
             int bestOrder = 0;
-            Vector3 bestPoint = Vector3.zero;
             foreach (GameObject go in objects)
             {
                 foreach (Graphic graphic in go.GetComponents<Graphic>())
@@ -209,15 +200,12 @@ namespace UnityEngine.StandIn
                     {
                         best = graphic;
                         bestOrder = order;
-                        RectTransformUtility.ScreenPointToWorldPointInRectangle(rect, pos, cam, out bestPoint);
                     }
                 }
             }
             if (best != null)
             {
                 result.gameObject = best.gameObject;
-                result.sortingOrder = bestOrder;
-                result.worldPosition = bestPoint;
                 return result;
             }
 
@@ -237,8 +225,6 @@ namespace UnityEngine.StandIn
                     {
                         nearest = hit.distance;
                         result.gameObject = go;
-                        result.distance = hit.distance;
-                        result.worldPosition = ray.origin + ray.direction * hit.distance;
                     }
                 }
             }

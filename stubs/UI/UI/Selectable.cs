@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
 
         private bool isPointerInside;
         private bool isPointerDown;
@@ -22,14 +21,6 @@ namespace UnityEngine.UI
         public virtual bool IsInteractable()
         {
             return m_Interactable;
-        }
-
-        private void Awake()
-        {
-            if (m_TargetGraphic == null)
-            {
-                m_TargetGraphic = GetComponent<Graphic>();
-            }
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -58,8 +49,6 @@ namespace UnityEngine.UI
             isPointerInside = false;
         }
 
-        // The target graphic is kept when Instantiate already set it (remapped into the clone);
-        // a graphic on the source's own object maps to the same component of the clone.
         internal override void CopyStandInStateFrom(Component source)
         {
             base.CopyStandInStateFrom(source);
@@ -69,19 +58,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_Interactable = other.m_Interactable;
-            Graphic sourceGraphic = other.m_TargetGraphic;
-            if (sourceGraphic != null && (m_TargetGraphic == null || ReferenceEquals(m_TargetGraphic, sourceGraphic)))
-            {
-                m_TargetGraphic = sourceGraphic;
-                if (sourceGraphic.gameObject == other.gameObject)
-                {
-                    Graphic own = GetComponent(sourceGraphic.GetType()) as Graphic;
-                    if (own != null)
-                    {
-                        m_TargetGraphic = own;
-                    }
-                }
-            }
         }
     }
 }
