@@ -84,8 +84,6 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle = 1;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         // ---- internal plumbing for the engine ----
 
@@ -155,8 +153,6 @@ namespace UnityEngine.SceneManagement
             s_Ddol = null;
             s_Building = null;
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
 
         // Runs the loads and unloads asked for before this frame.
@@ -191,10 +187,8 @@ namespace UnityEngine.SceneManagement
                 foreach (SceneData old in s_Loaded.ToArray())
                 {
                     s_Loaded.Remove(old);
-                    FireUnloaded(old);
                 }
             }
-            SceneData previous = s_Active;
             SceneData scene = NewScene(p.name);
             if (p.mode == LoadSceneMode.Single)
             {
@@ -217,10 +211,6 @@ namespace UnityEngine.SceneManagement
             }
             Engine.Print("scene: " + p.name);
             Lifecycle.AwakeAll();
-            if (s_Active != previous && previous != null)
-            {
-                FireActiveChanged(previous, s_Active);
-            }
             UnityAction<Scene, LoadSceneMode> loaded = sceneLoaded;
             if (loaded != null)
             {
@@ -252,12 +242,7 @@ namespace UnityEngine.SceneManagement
                 if (s_Active == scene)
                 {
                     s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
-                    if (s_Active != null)
-                    {
-                        FireActiveChanged(scene, s_Active);
-                    }
                 }
-                FireUnloaded(scene);
             }
             p.op.Complete();
         }
@@ -270,46 +255,6 @@ namespace UnityEngine.SceneManagement
             }
             scene.roots.Clear();
             scene.loaded = false;
-        }
-
-        static void FireUnloaded(SceneData scene)
-        {
-            UnityAction<Scene> unloaded = sceneUnloaded;
-            if (unloaded == null)
-            {
-                return;
-            }
-            foreach (UnityAction<Scene> handler in unloaded.GetInvocationList())
-            {
-                try
-                {
-                    handler(new Scene(scene));
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
-            }
-        }
-
-        static void FireActiveChanged(SceneData from, SceneData to)
-        {
-            UnityAction<Scene, Scene> changed = activeSceneChanged;
-            if (changed == null)
-            {
-                return;
-            }
-            foreach (UnityAction<Scene, Scene> handler in changed.GetInvocationList())
-            {
-                try
-                {
-                    handler(new Scene(from), new Scene(to));
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
-            }
         }
 
         static bool Queue(string sceneName, LoadSceneMode mode, AsyncOperation op)
@@ -336,12 +281,7 @@ namespace UnityEngine.SceneManagement
             {
                 return false;
             }
-            SceneData previous = ActiveData;
             s_Active = scene.m_Data;
-            if (previous != s_Active)
-            {
-                FireActiveChanged(previous, s_Active);
-            }
             return true;
         }
 
