@@ -21,11 +21,6 @@ namespace UnityEngine
             Allocate(width, height, textureFormat, mipChain);
         }
 
-        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear)
-            : this(width, height, textureFormat, mipChain)
-        {
-        }
-
         void Allocate(int w, int h, TextureFormat f, bool mipChain)
         {
             if (w <= 0 || h <= 0)
@@ -229,15 +224,6 @@ namespace UnityEngine
             return (Color[])pixels.Clone();
         }
 
-        public Color[] GetPixels(int miplevel)
-        {
-            if (miplevel != 0)
-            {
-                throw new ArgumentException("Only mip level 0 is held by the Texture2D stand-in.");
-            }
-            return GetPixels();
-        }
-
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             CheckBlock(x, y, blockWidth, blockHeight);
@@ -314,24 +300,10 @@ namespace UnityEngine
         {
         }
 
-        public void Apply(bool updateMipmaps)
-        {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-        }
-
         // Unity re-allocates on resize and leaves the contents undefined; here they become transparent.
         public bool Resize(int width, int height)
         {
             Allocate(width, height, textureFormat, hasMipChain);
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            Allocate(width, height, format, hasMipMap);
             return true;
         }
 
