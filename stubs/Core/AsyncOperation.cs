@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AsyncOperation (Unity engine): progress of a scene load or unload, done at a later frame.
+// Stand-in for UnityEngine.AsyncOperation (Unity engine): a scene load or unload, done at a later frame.
 using System;
 using UnityEngine.StandIn;
 
@@ -14,7 +14,7 @@ namespace UnityEngine
             get { return m_Done; }
         }
 
-        // While false a scene load stops at progress 0.9 and does not activate.
+        // While false a scene load waits and does not activate.
         public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
