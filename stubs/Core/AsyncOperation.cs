@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AsyncOperation (Unity engine): progress of a scene load or unload, done at a later frame.
+// Stand-in for UnityEngine.AsyncOperation (Unity engine): a scene load or unload, done at a later frame.
 using System;
 using UnityEngine.StandIn;
 
@@ -7,7 +7,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_Done;
-        internal float m_Progress;
         Action<AsyncOperation> m_Completed;
 
         public bool isDone
@@ -15,14 +14,7 @@ namespace UnityEngine
             get { return m_Done; }
         }
 
-        public float progress
-        {
-            get { return m_Progress; }
-        }
-
-        public int priority { get; set; }
-
-        // While false a scene load stops at progress 0.9 and does not activate.
+        // While false a scene load waits and does not activate.
         public bool allowSceneActivation { get; set; } = true;
 
         public event Action<AsyncOperation> completed
@@ -47,7 +39,6 @@ namespace UnityEngine
         internal void Complete()
         {
             m_Done = true;
-            m_Progress = 1f;
             Action<AsyncOperation> handlers = m_Completed;
             m_Completed = null;
             if (handlers == null)

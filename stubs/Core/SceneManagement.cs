@@ -16,7 +16,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int handle;
-        public int buildIndex;
         public bool loaded;
         public readonly List<GameObject> roots = new List<GameObject>();
     }
@@ -40,40 +39,9 @@ namespace UnityEngine.SceneManagement
             get { return m_Data == null ? null : m_Data.name; }
         }
 
-        public string path
-        {
-            get { return m_Data == null ? "" : "Assets/Scenes/" + m_Data.name + ".unity"; }
-        }
-
-        public int buildIndex
-        {
-            get { return m_Data == null ? -1 : m_Data.buildIndex; }
-        }
-
-        public bool isLoaded
-        {
-            get { return m_Data != null && m_Data.loaded; }
-        }
-
-        public int rootCount
-        {
-            get { return m_Data == null ? 0 : m_Data.roots.Count; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Data != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             return m_Data == null ? new GameObject[0] : m_Data.roots.ToArray();
-        }
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            rootGameObjects.AddRange(GetRootGameObjects());
         }
 
         public static bool operator ==(Scene lhs, Scene rhs)
@@ -108,7 +76,6 @@ namespace UnityEngine.SceneManagement
         }
 
         static readonly Dictionary<string, Action> s_Builders = new Dictionary<string, Action>();
-        static readonly List<string> s_BuildOrder = new List<string>();
         static readonly List<SceneData> s_Loaded = new List<SceneData>();
         static readonly List<Pending> s_Pending = new List<Pending>();
         static SceneData s_Active;
@@ -117,17 +84,11 @@ namespace UnityEngine.SceneManagement
         static int s_NextHandle = 1;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         // ---- internal plumbing for the engine ----
 
         internal static void Register(string name, Action build)
         {
-            if (!s_Builders.ContainsKey(name))
-            {
-                s_BuildOrder.Add(name);
-            }
             s_Builders[name] = build;
         }
 
@@ -152,7 +113,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_Ddol == null)
                 {
-                    s_Ddol = new SceneData { name = "DontDestroyOnLoad", handle = s_NextHandle++, buildIndex = -1, loaded = true };
+                    s_Ddol = new SceneData { name = "DontDestroyOnLoad", handle = s_NextHandle++, loaded = true };
                 }
                 return s_Ddol;
             }
@@ -170,15 +131,15 @@ namespace UnityEngine.SceneManagement
             {
                 if (s_Active == null)
                 {
-                    s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : NewScene("Untitled", -1);
+                    s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : NewScene("Untitled");
                 }
                 return s_Active;
             }
         }
 
-        static SceneData NewScene(string name, int buildIndex)
+        static SceneData NewScene(string name)
         {
-            SceneData s = new SceneData { name = name, handle = s_NextHandle++, buildIndex = buildIndex, loaded = true };
+            SceneData s = new SceneData { name = name, handle = s_NextHandle++, loaded = true };
             s_Loaded.Add(s);
             return s;
         }
@@ -186,15 +147,12 @@ namespace UnityEngine.SceneManagement
         internal static void ResetStandIn()
         {
             s_Builders.Clear();
-            s_BuildOrder.Clear();
             s_Loaded.Clear();
             s_Pending.Clear();
             s_Active = null;
             s_Ddol = null;
             s_Building = null;
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
 
         // Runs the loads and unloads asked for before this frame.
@@ -204,7 +162,6 @@ namespace UnityEngine.SceneManagement
             {
                 if (p.op != null && !p.op.allowSceneActivation)
                 {
-                    p.op.m_Progress = 0.9f;
                     break;
                 }
                 s_Pending.Remove(p);
@@ -230,15 +187,12 @@ namespace UnityEngine.SceneManagement
                 foreach (SceneData old in s_Loaded.ToArray())
                 {
                     s_Loaded.Remove(old);
-                    FireUnloaded(old);
                 }
             }
-            SceneData previous = s_Active;
-            SceneData scene = NewScene(p.name, s_BuildOrder.IndexOf(p.name));
+            SceneData scene = NewScene(p.name);
             if (p.mode == LoadSceneMode.Single)
             {
                 s_Active = scene;
-                Time.s_LevelLoad = Time.s_Time;
             }
             s_Building = scene;
             Engine.Building = true;
@@ -257,10 +211,6 @@ namespace UnityEngine.SceneManagement
             }
             Engine.Print("scene: " + p.name);
             Lifecycle.AwakeAll();
-            if (s_Active != previous && previous != null)
-            {
-                FireActiveChanged(previous, s_Active);
-            }
             UnityAction<Scene, LoadSceneMode> loaded = sceneLoaded;
             if (loaded != null)
             {
@@ -292,12 +242,7 @@ namespace UnityEngine.SceneManagement
                 if (s_Active == scene)
                 {
                     s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : null;
-                    if (s_Active != null)
-                    {
-                        FireActiveChanged(scene, s_Active);
-                    }
                 }
-                FireUnloaded(scene);
             }
             p.op.Complete();
         }
@@ -310,46 +255,6 @@ namespace UnityEngine.SceneManagement
             }
             scene.roots.Clear();
             scene.loaded = false;
-        }
-
-        static void FireUnloaded(SceneData scene)
-        {
-            UnityAction<Scene> unloaded = sceneUnloaded;
-            if (unloaded == null)
-            {
-                return;
-            }
-            foreach (UnityAction<Scene> handler in unloaded.GetInvocationList())
-            {
-                try
-                {
-                    handler(new Scene(scene));
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
-            }
-        }
-
-        static void FireActiveChanged(SceneData from, SceneData to)
-        {
-            UnityAction<Scene, Scene> changed = activeSceneChanged;
-            if (changed == null)
-            {
-                return;
-            }
-            foreach (UnityAction<Scene, Scene> handler in changed.GetInvocationList())
-            {
-                try
-                {
-                    handler(new Scene(from), new Scene(to));
-                }
-                catch (Exception e)
-                {
-                    Engine.ReportException(e);
-                }
-            }
         }
 
         static bool Queue(string sceneName, LoadSceneMode mode, AsyncOperation op)
@@ -365,20 +270,6 @@ namespace UnityEngine.SceneManagement
 
         // ---- public API ----
 
-        public static int sceneCount
-        {
-            get
-            {
-                SceneData ensure = ActiveData;
-                return s_Loaded.Count;
-            }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return s_BuildOrder.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(ActiveData);
@@ -390,23 +281,8 @@ namespace UnityEngine.SceneManagement
             {
                 return false;
             }
-            SceneData previous = ActiveData;
             s_Active = scene.m_Data;
-            if (previous != s_Active)
-            {
-                FireActiveChanged(previous, s_Active);
-            }
             return true;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            SceneData ensure = ActiveData;
-            if (index < 0 || index >= s_Loaded.Count)
-            {
-                throw new ArgumentException("Index out of range: " + index);
-            }
-            return new Scene(s_Loaded[index]);
         }
 
         public static Scene GetSceneByName(string name)
@@ -426,35 +302,10 @@ namespace UnityEngine.SceneManagement
             Queue(sceneName, LoadSceneMode.Single, null);
         }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode)
-        {
-            Queue(sceneName, mode, null);
-        }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-        }
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            Queue(sceneBuildIndex >= 0 && sceneBuildIndex < s_BuildOrder.Count ? s_BuildOrder[sceneBuildIndex] : "#" + sceneBuildIndex, mode, null);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             AsyncOperation op = new AsyncOperation();
             return Queue(sceneName, mode, op) ? op : null;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            return UnloadSceneAsync(GetSceneByName(sceneName));
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
@@ -472,21 +323,6 @@ namespace UnityEngine.SceneManagement
             AsyncOperation op = new AsyncOperation();
             s_Pending.Add(new Pending { name = scene.name, unload = scene.m_Data, op = op });
             return op;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if ((object)go == null || (object)go.m_Parent != null || go.m_Prefab || scene.m_Data == null || !scene.m_Data.loaded)
-            {
-                Debug.LogError("MoveGameObjectToScene needs a root GameObject and a loaded scene.");
-                return;
-            }
-            if (go.m_Scene != null)
-            {
-                go.m_Scene.roots.Remove(go);
-            }
-            scene.m_Data.roots.Add(go);
-            go.m_Scene = scene.m_Data;
         }
     }
 }

@@ -19,28 +19,10 @@ namespace UnityEngine
             get { return s_Height; }
         }
 
-        public static float dpi { get; set; } = 96f;
-
-        public static bool fullScreen { get; set; } = true;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-            fullScreen = fullscreen;
-        }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
-        }
-
         internal static void ResetStandIn()
         {
             s_Width = DefaultWidth;
             s_Height = DefaultHeight;
-            dpi = 96f;
-            fullScreen = true;
         }
     }
 }

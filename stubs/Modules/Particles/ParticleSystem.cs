@@ -11,8 +11,6 @@ namespace UnityEngine
             public Vector3 position { get; set; }
             public Vector3 velocity { get; set; }
             public float remainingLifetime { get; set; }
-            public float startLifetime { get; set; }
-            public Color32 startColor { get; set; }
         }
 
         public struct MainModule
@@ -41,13 +39,6 @@ namespace UnityEngine
                 get { return system.maxParticlesValue; }
                 set { system.maxParticlesValue = Math.Max(0, value); }
             }
-
-            // Unity's default is true; the stand-in starts stopped unless a host switches this on.
-            public bool playOnAwake
-            {
-                get { return system.playOnAwakeValue; }
-                set { system.playOnAwakeValue = value; }
-            }
         }
 
         float startSpeedValue = 5f;
@@ -67,31 +58,6 @@ namespace UnityEngine
         {
             get { return maxParticlesValue; }
             set { maxParticlesValue = Math.Max(0, value); }
-        }
-
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
-        public bool isEmitting
-        {
-            get { return playing; }
-        }
-
-        public bool isStopped
-        {
-            get { return !playing && live.Count == 0; }
-        }
-
-        public int particleCount
-        {
-            get { return live.Count; }
-        }
-
-        public bool IsAlive()
-        {
-            return playing || live.Count > 0;
         }
 
         public void Play()
@@ -118,27 +84,6 @@ namespace UnityEngine
             foreach (ParticleSystem system in Systems(withChildren))
             {
                 system.playing = false;
-            }
-        }
-
-        public void Clear()
-        {
-            Clear(true);
-        }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system.live.Clear();
-            }
-        }
-
-        public void Emit(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EmitOne();
             }
         }
 
@@ -169,11 +114,6 @@ namespace UnityEngine
                     live.Add(particles[i]);
                 }
             }
-        }
-
-        public void SetParticles(Particle[] particles)
-        {
-            SetParticles(particles, particles == null ? 0 : particles.Length);
         }
 
         private void Awake()
@@ -217,9 +157,7 @@ namespace UnityEngine
             Particle p = new Particle();
             p.position = transform.position;
             p.velocity = (transform.rotation * Vector3.forward) * startSpeedValue;
-            p.startLifetime = startLifetimeValue;
             p.remainingLifetime = startLifetimeValue;
-            p.startColor = new Color32(255, 255, 255, 255);
             live.Add(p);
         }
 

@@ -16,32 +16,12 @@ namespace UnityEngine.EventSystems
         {
             m_Used = false;
         }
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
     }
 
     public class BaseEventData : AbstractEventData
     {
-        private readonly EventSystem m_EventSystem;
-
         public BaseEventData(EventSystem eventSystem)
         {
-            m_EventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (m_EventSystem != null)
-                {
-                    m_EventSystem.SetSelectedGameObject(value, this);
-                }
-            }
         }
     }
 
@@ -49,34 +29,10 @@ namespace UnityEngine.EventSystems
     {
         private GameObject m_GameObject;
 
-        public float distance;
-        public float index;
-        public int depth;
-        public int sortingLayer;
-        public int sortingOrder;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
-
         public GameObject gameObject
         {
             get { return m_GameObject; }
             set { m_GameObject = value; }
-        }
-
-        public bool isValid
-        {
-            get { return m_GameObject != null; }
-        }
-
-        public void Clear()
-        {
-            this = default(RaycastResult);
-        }
-
-        public override string ToString()
-        {
-            return "Name: " + (m_GameObject != null ? m_GameObject.name : "null") + " distance: " + distance + " screenPosition: " + screenPosition;
         }
     }
 
@@ -84,17 +40,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
-        public enum FramePressState
-        {
-            Pressed,
-            Released,
-            PressedAndReleased,
-            NotChanged
+            Left = 0
         }
 
         private GameObject m_PointerPress;
@@ -110,7 +56,6 @@ namespace UnityEngine.EventSystems
             pressPosition = Vector2.zero;
             clickTime = 0f;
             clickCount = 0;
-            scrollDelta = Vector2.zero;
             useDragThreshold = true;
             dragging = false;
             button = InputButton.Left;
@@ -118,10 +63,7 @@ namespace UnityEngine.EventSystems
 
         public GameObject pointerEnter { get; set; }
         public GameObject lastPress { get; private set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; }
         public Vector2 position { get; set; }
@@ -129,7 +71,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
@@ -151,11 +92,6 @@ namespace UnityEngine.EventSystems
         public bool IsPointerMoving()
         {
             return delta.sqrMagnitude > 0f;
-        }
-
-        public bool IsScrolling()
-        {
-            return scrollDelta.sqrMagnitude > 0f;
         }
 
         public override string ToString()

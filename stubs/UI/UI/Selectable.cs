@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
     {
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
 
         private bool isPointerInside;
         private bool isPointerDown;
@@ -19,34 +18,9 @@ namespace UnityEngine.UI
             set { m_Interactable = value; }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
-        public Image image
-        {
-            get { return m_TargetGraphic as Image; }
-            set { m_TargetGraphic = value; }
-        }
-
         public virtual bool IsInteractable()
         {
             return m_Interactable;
-        }
-
-        protected bool IsPressed()
-        {
-            return IsActive() && isPointerInside && isPointerDown;
-        }
-
-        private void Awake()
-        {
-            if (m_TargetGraphic == null)
-            {
-                m_TargetGraphic = GetComponent<Graphic>();
-            }
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -75,8 +49,6 @@ namespace UnityEngine.UI
             isPointerInside = false;
         }
 
-        // The target graphic is kept when Instantiate already set it (remapped into the clone);
-        // a graphic on the source's own object maps to the same component of the clone.
         internal override void CopyStandInStateFrom(Component source)
         {
             base.CopyStandInStateFrom(source);
@@ -86,19 +58,6 @@ namespace UnityEngine.UI
                 return;
             }
             m_Interactable = other.m_Interactable;
-            Graphic sourceGraphic = other.m_TargetGraphic;
-            if (sourceGraphic != null && (m_TargetGraphic == null || ReferenceEquals(m_TargetGraphic, sourceGraphic)))
-            {
-                m_TargetGraphic = sourceGraphic;
-                if (sourceGraphic.gameObject == other.gameObject)
-                {
-                    Graphic own = GetComponent(sourceGraphic.GetType()) as Graphic;
-                    if (own != null)
-                    {
-                        m_TargetGraphic = own;
-                    }
-                }
-            }
         }
     }
 }
