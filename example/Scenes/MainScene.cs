@@ -228,8 +228,8 @@ namespace Elnetec.Example
         /// <summary>A tappable lot under its segment's child of the container, with a fixed identifier for its save keys.</summary>
         static void Lot(GameObject container, string segment, string name, float x, float z, string type)
         {
-            var parent = container.transform.Find(segment);
-            var lot = Box(Child(name, parent ? parent.gameObject : Child(segment, container), x, z), 2, 1, 1.6f).gameObject.AddComponent<Lot>();
+            var parent = container.GetChildren().FirstOrDefault(c => c.name == segment);
+            var lot = Box(Child(name, parent ? parent : Child(segment, container), x, z), 2, 1, 1.6f).gameObject.AddComponent<Lot>();
             lot.AllowedTypes = new[] { type };
             lot.gameObject.AddComponent<UniqueIdentifier>().Identifier = name;
             lot.LotSprite = Sprite("LotSprite", lot.gameObject, x, z);
