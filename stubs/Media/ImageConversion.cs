@@ -35,13 +35,8 @@ namespace UnityEngine
             }
         }
 
-        public static bool LoadImage(this Texture2D tex, byte[] data)
-        {
-            return LoadImage(tex, data, false);
-        }
-
         // Only PNG data decodes (JPG is not supported by the stand-in); on failure the texture is left as it was.
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable)
+        public static bool LoadImage(this Texture2D tex, byte[] data)
         {
             if (tex == null)
             {

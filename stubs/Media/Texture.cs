@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Texture (Unity engine): base of textures, with size and sampling settings.
+// Stand-in for UnityEngine.Texture (Unity engine): base of textures, with their size.
 using System;
 
 namespace UnityEngine
@@ -23,13 +23,5 @@ namespace UnityEngine
             get { return texHeight; }
             set { throw new NotSupportedException("Texture.height can not be set on this texture type."); }
         }
-
-        public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Mirror = 2,
     }
 }

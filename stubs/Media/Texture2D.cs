@@ -172,44 +172,6 @@ namespace UnityEngine
             }
         }
 
-        int WrapCoordinate(int c, int size)
-        {
-            switch (wrapMode)
-            {
-                case TextureWrapMode.Repeat:
-                    c %= size;
-                    return c < 0 ? c + size : c;
-                case TextureWrapMode.Mirror:
-                    int period = size * 2;
-                    c %= period;
-                    if (c < 0)
-                    {
-                        c += period;
-                    }
-                    return c < size ? c : period - 1 - c;
-                default:
-                    return c < 0 ? 0 : (c >= size ? size - 1 : c);
-            }
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            return pixels[WrapCoordinate(y, texHeight) * texWidth + WrapCoordinate(x, texWidth)];
-        }
-
-        public Color GetPixelBilinear(float u, float v)
-        {
-            float fx = u * texWidth - 0.5f;
-            float fy = v * texHeight - 0.5f;
-            int x0 = (int)Math.Floor(fx);
-            int y0 = (int)Math.Floor(fy);
-            float tx = fx - x0;
-            float ty = fy - y0;
-            Color bottom = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-            Color top = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-            return Color.LerpUnclamped(bottom, top, ty);
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= texWidth || y >= texHeight)
@@ -264,27 +226,6 @@ namespace UnityEngine
                 result[i] = pixels[i];
             }
             return result;
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            SetPixels32(0, 0, texWidth, texHeight, colors);
-        }
-
-        public void SetPixels32(int x, int y, int blockWidth, int blockHeight, Color32[] colors)
-        {
-            CheckBlock(x, y, blockWidth, blockHeight);
-            if (colors == null || colors.Length < blockWidth * blockHeight)
-            {
-                throw new ArgumentException("Array size must be at least width*height");
-            }
-            for (int row = 0; row < blockHeight; row++)
-            {
-                for (int col = 0; col < blockWidth; col++)
-                {
-                    pixels[(y + row) * texWidth + x + col] = Store(colors[row * blockWidth + col]);
-                }
-            }
         }
 
         void CheckBlock(int x, int y, int blockWidth, int blockHeight)
