@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Sprite (Unity engine): a rectangle of a texture with a pivot and pixels-per-unit.
-using System;
-
 namespace UnityEngine
 {
     public sealed class Sprite : Object
@@ -48,17 +46,8 @@ namespace UnityEngine
 
         public Texture2D texture { get { return spriteTexture; } }
         public Rect rect { get { return spriteRect; } }
-        public Rect textureRect { get { return spriteRect; } }
-        public Vector2 textureRectOffset { get { return Vector2.zero; } }
         public float pixelsPerUnit { get { return spritePixelsPerUnit; } }
-        public Vector4 border { get { return spriteBorder; } }
         public bool packed { get { return false; } }
-
-        // Unity gives the pivot in pixels from the rect's bottom-left corner.
-        public Vector2 pivot
-        {
-            get { return new Vector2(normalizedPivot.x * spriteRect.width, normalizedPivot.y * spriteRect.height); }
-        }
 
         // Local bounds in world units: rect size over pixelsPerUnit, placed so the pivot is at the origin.
         public Bounds bounds

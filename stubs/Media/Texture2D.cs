@@ -8,8 +8,6 @@ namespace UnityEngine
         Color[] pixels;
         TextureFormat textureFormat;
         bool hasMipChain;
-        static Texture2D white;
-        static Texture2D black;
 
         public Texture2D(int width, int height)
             : this(width, height, TextureFormat.RGBA32, true)
@@ -49,61 +47,6 @@ namespace UnityEngine
         {
             get { return texHeight; }
             set { throw new NotSupportedException("Texture2D.height is read-only; use Resize."); }
-        }
-
-        public TextureFormat format { get { return textureFormat; } }
-        public bool isReadable { get { return true; } }
-
-        public int mipmapCount
-        {
-            get
-            {
-                if (!hasMipChain)
-                {
-                    return 1;
-                }
-                int count = 1;
-                for (int size = Math.Max(texWidth, texHeight); size > 1; size >>= 1)
-                {
-                    count++;
-                }
-                return count;
-            }
-        }
-
-        public static Texture2D whiteTexture
-        {
-            get
-            {
-                if (white == null)
-                {
-                    white = Filled(Color.white, "UnityWhite");
-                }
-                return white;
-            }
-        }
-
-        public static Texture2D blackTexture
-        {
-            get
-            {
-                if (black == null)
-                {
-                    black = Filled(new Color(0f, 0f, 0f, 0f), "UnityBlack");
-                }
-                return black;
-            }
-        }
-
-        static Texture2D Filled(Color color, string textureName)
-        {
-            Texture2D t = new Texture2D(4, 4, TextureFormat.RGBA32, false);
-            t.name = textureName;
-            for (int i = 0; i < t.pixels.Length; i++)
-            {
-                t.pixels[i] = color;
-            }
-            return t;
         }
 
         // What the format keeps of a colour: 8-bit channels are clamped and quantized, missing channels fixed.

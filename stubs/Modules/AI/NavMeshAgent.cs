@@ -8,8 +8,6 @@ namespace UnityEngine.AI
         const float SnapDistance = 1f;
 
         float agentSpeed = 3.5f;
-        float agentAngularSpeed = 120f;
-        float agentAcceleration = 8f;
         float agentStoppingDistance;
         int agentAreaMask = NavMesh.AllAreas;
         bool agentUpdatePosition = true;
@@ -31,41 +29,10 @@ namespace UnityEngine.AI
             set { agentSpeed = value; }
         }
 
-        public float angularSpeed
-        {
-            get { return agentAngularSpeed; }
-            set { agentAngularSpeed = value; }
-        }
-
-        public float acceleration
-        {
-            get { return agentAcceleration; }
-            set { agentAcceleration = value; }
-        }
-
-        public float stoppingDistance
-        {
-            get { return agentStoppingDistance; }
-            set { agentStoppingDistance = value; }
-        }
-
         public int areaMask
         {
             get { return agentAreaMask; }
             set { agentAreaMask = value; }
-        }
-
-        public bool updatePosition
-        {
-            get { return agentUpdatePosition; }
-            set
-            {
-                if (value && !agentUpdatePosition)
-                {
-                    transform.position = nextPosition;
-                }
-                agentUpdatePosition = value;
-            }
         }
 
         public bool updateRotation
@@ -97,25 +64,6 @@ namespace UnityEngine.AI
             get { return corners != null && nextCorner < corners.Length; }
         }
 
-        public bool pathPending
-        {
-            get { return false; }
-        }
-
-        public NavMeshPathStatus pathStatus
-        {
-            get { return hasPath ? currentStatus : NavMeshPathStatus.PathInvalid; }
-        }
-
-        public bool isOnNavMesh
-        {
-            get
-            {
-                Vector3 onMesh;
-                return isActiveAndEnabled && MeshPosition(out onMesh);
-            }
-        }
-
         public Vector3 nextPosition
         {
             get { return agentUpdatePosition || !positionKnown ? transform.position : simulatedPosition; }
@@ -127,25 +75,6 @@ namespace UnityEngine.AI
                 {
                     transform.position = value;
                 }
-            }
-        }
-
-        public float remainingDistance
-        {
-            get
-            {
-                if (!hasPath)
-                {
-                    return 0f;
-                }
-                float total = 0f;
-                Vector3 from = nextPosition;
-                for (int i = nextCorner; i < corners.Length; i++)
-                {
-                    total += Distance(from, corners[i]);
-                    from = corners[i];
-                }
-                return total;
             }
         }
 
@@ -256,11 +185,6 @@ namespace UnityEngine.AI
             return true;
         }
 
-        public void Move(Vector3 offset)
-        {
-            nextPosition = nextPosition + offset;
-        }
-
         private void OnEnable()
         {
             simulatedPosition = transform.position;
@@ -325,8 +249,6 @@ namespace UnityEngine.AI
                 return;
             }
             agentSpeed = other.agentSpeed;
-            agentAngularSpeed = other.agentAngularSpeed;
-            agentAcceleration = other.agentAcceleration;
             agentStoppingDistance = other.agentStoppingDistance;
             agentAreaMask = other.agentAreaMask;
             agentUpdatePosition = other.agentUpdatePosition;

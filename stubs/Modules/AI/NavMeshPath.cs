@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.AI.NavMeshPath and NavMeshPathStatus (Unity AI module): a path's corners and status.
-using System;
-
 namespace UnityEngine.AI
 {
     public enum NavMeshPathStatus
@@ -25,13 +23,6 @@ namespace UnityEngine.AI
             get { return pathStatus; }
         }
 
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int count = Math.Min(results.Length, points.Length);
-            Array.Copy(points, results, count);
-            return count;
-        }
-
         public void ClearCorners()
         {
             points = new Vector3[0];
@@ -47,11 +38,6 @@ namespace UnityEngine.AI
         internal int CornerCount
         {
             get { return points.Length; }
-        }
-
-        internal Vector3 Corner(int index)
-        {
-            return points[index];
         }
 
         public override string ToString()

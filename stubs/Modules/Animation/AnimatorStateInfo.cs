@@ -15,21 +15,6 @@ namespace UnityEngine
             get { return 1f; }
         }
 
-        public float length
-        {
-            get { return 1f; }
-        }
-
-        public float speed
-        {
-            get { return 1f; }
-        }
-
-        public bool loop
-        {
-            get { return false; }
-        }
-
         // Accepts the plain state name or its "Layer.State" full path form.
         public bool IsName(string name)
         {

@@ -6,10 +6,7 @@ namespace UnityEngine
         float sourceVolume = 1f;
         float sourcePitch = 1f;
         AudioClip sourceClip;
-        bool sourceLoop;
-        bool sourceMute;
         bool sourcePlayOnAwake = true;
-        float sourceSpatialBlend;
         bool playing;
 
         public float volume
@@ -24,42 +21,6 @@ namespace UnityEngine
             set { sourcePitch = value; }
         }
 
-        public AudioClip clip
-        {
-            get { return sourceClip; }
-            set { sourceClip = value; }
-        }
-
-        public bool loop
-        {
-            get { return sourceLoop; }
-            set { sourceLoop = value; }
-        }
-
-        public bool mute
-        {
-            get { return sourceMute; }
-            set { sourceMute = value; }
-        }
-
-        public bool playOnAwake
-        {
-            get { return sourcePlayOnAwake; }
-            set { sourcePlayOnAwake = value; }
-        }
-
-        public float spatialBlend
-        {
-            get { return sourceSpatialBlend; }
-            set { sourceSpatialBlend = value; }
-        }
-
-        // Nothing is heard, so a started clip plays until stopped.
-        public bool isPlaying
-        {
-            get { return playing; }
-        }
-
         public void Play()
         {
             playing = true;
@@ -68,19 +29,6 @@ namespace UnityEngine
         public void Stop()
         {
             playing = false;
-        }
-
-        public void Pause()
-        {
-            playing = false;
-        }
-
-        public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
         }
 
         private void OnEnable()
@@ -105,10 +53,7 @@ namespace UnityEngine
                 sourceVolume = other.sourceVolume;
                 sourcePitch = other.sourcePitch;
                 sourceClip = other.sourceClip;
-                sourceLoop = other.sourceLoop;
-                sourceMute = other.sourceMute;
                 sourcePlayOnAwake = other.sourcePlayOnAwake;
-                sourceSpatialBlend = other.sourceSpatialBlend;
             }
         }
     }

@@ -18,15 +18,6 @@ namespace UnityEngine
             set { boxSize = value; }
         }
 
-        // The world box: the eight local corners through the transform, enclosed axis-aligned.
-        internal override Bounds WorldBounds()
-        {
-            Vector3 min;
-            Vector3 max;
-            WorldBox(out min, out max);
-            return new Bounds((min + max) * 0.5f, max - min);
-        }
-
         void WorldBox(out Vector3 min, out Vector3 max)
         {
             min = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Collider (Unity physics module): its own enabled flag, world bounds and ray tests.
+// Stand-in for UnityEngine.Collider (Unity physics module): its own enabled flag and ray tests.
 using System;
 
 namespace UnityEngine
@@ -6,28 +6,11 @@ namespace UnityEngine
     public class Collider : Component
     {
         bool colliderEnabled = true;
-        bool trigger;
 
         public bool enabled
         {
             get { return colliderEnabled; }
             set { colliderEnabled = value; }
-        }
-
-        public bool isTrigger
-        {
-            get { return trigger; }
-            set { trigger = value; }
-        }
-
-        public Rigidbody attachedRigidbody
-        {
-            get { return GetComponentInParent<Rigidbody>(); }
-        }
-
-        public Bounds bounds
-        {
-            get { return WorldBounds(); }
         }
 
         // A disabled collider, or one on an inactive object, is not in the physics scene and is never hit.
@@ -57,11 +40,6 @@ namespace UnityEngine
             return true;
         }
 
-        internal virtual Bounds WorldBounds()
-        {
-            return new Bounds(transform.position, Vector3.zero);
-        }
-
         internal virtual bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {
             distance = 0f;
@@ -76,7 +54,6 @@ namespace UnityEngine
             if (other != null)
             {
                 colliderEnabled = other.colliderEnabled;
-                trigger = other.trigger;
             }
         }
 
@@ -149,18 +126,6 @@ namespace UnityEngine
         {
             float length = (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
             return length > 0f ? new Vector3(v.x / length, v.y / length, v.z / length) : Vector3.zero;
-        }
-
-        // Unity's lossyScale, taken as the product of the local scales up the hierarchy.
-        internal static Vector3 LossyScale(Transform t)
-        {
-            Vector3 scale = Vector3.one;
-            for (; t != null; t = t.parent)
-            {
-                Vector3 s = t.localScale;
-                scale = new Vector3(scale.x * s.x, scale.y * s.y, scale.z * s.z);
-            }
-            return scale;
         }
     }
 }

@@ -14,15 +14,5 @@ namespace UnityEngine
             get { return hitCollider; }
             internal set { hitCollider = value; }
         }
-
-        public Transform transform
-        {
-            get { return hitCollider != null ? hitCollider.transform : null; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return hitCollider != null ? hitCollider.attachedRigidbody : null; }
-        }
     }
 }

@@ -17,11 +17,6 @@ namespace UnityEngine.Purchasing
             return new ConfigurationBuilder();
         }
 
-        public HashSet<ProductDefinition> products
-        {
-            get { return definitions; }
-        }
-
         // Adding an id twice keeps the first definition, as a set of products does.
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {

@@ -1,6 +1,5 @@
 // Stand-in for the Unity IAP product types (UnityEngine.Purchasing): Product, its definition and metadata, the collection, purchase arguments.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
@@ -90,19 +89,9 @@ namespace UnityEngine.Purchasing
             get { return products; }
         }
 
-        public HashSet<Product> set
-        {
-            get { return new HashSet<Product>(products); }
-        }
-
         public Product WithID(string id)
         {
             return Array.Find(products, p => p.definition.id == id);
-        }
-
-        public Product WithStoreSpecificID(string id)
-        {
-            return Array.Find(products, p => p.definition.storeSpecificId == id);
         }
     }
 

@@ -109,10 +109,6 @@ namespace UnityEngine.Purchasing
             });
         }
 
-        public void ConfirmPendingPurchase(Product product)
-        {
-        }
-
         public T GetExtension<T>() where T : IStoreExtension
         {
             object self = this;

@@ -7,10 +7,6 @@ namespace UnityEngine.Purchasing.Security
         {
         }
 
-        public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string googleBundleId, string appleBundleId)
-        {
-        }
-
         // Every receipt is refused: the stand-in holds no store keys, so it can confirm nothing.
         public IPurchaseReceipt[] Validate(string unityIAPReceipt)
         {
