@@ -7,7 +7,6 @@ namespace UnityEngine
         Rect spriteRect;
         Vector2 normalizedPivot;
         float spritePixelsPerUnit;
-        Vector4 spriteBorder;
 
         Sprite()
         {
@@ -40,7 +39,6 @@ namespace UnityEngine
             sprite.spriteRect = rect;
             sprite.normalizedPivot = pivot;
             sprite.spritePixelsPerUnit = pixelsPerUnit;
-            sprite.spriteBorder = border;
             return sprite;
         }
 

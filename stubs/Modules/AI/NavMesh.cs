@@ -61,8 +61,6 @@ namespace UnityEngine.AI
         {
             hit = new NavMeshHit();
             hit.position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-            hit.distance = float.PositiveInfinity;
-            hit.normal = Vector3.zero;
             int best = -1;
             float bestDistance = float.PositiveInfinity;
             Vector3 bestPoint = Vector3.zero;
@@ -86,10 +84,6 @@ namespace UnityEngine.AI
                 return false;
             }
             hit.position = bestPoint;
-            hit.distance = bestDistance;
-            hit.hit = true;
-            hit.mask = areas[best].index < 32 ? 1 << areas[best].index : 0;
-            hit.normal = new Vector3(0f, 1f, 0f);
             return true;
         }
 

@@ -8,15 +8,11 @@ namespace UnityEngine.AI
         const float SnapDistance = 1f;
 
         float agentSpeed = 3.5f;
-        float agentStoppingDistance;
         int agentAreaMask = NavMesh.AllAreas;
-        bool agentUpdatePosition = true;
         bool agentUpdateRotation = true;
         bool agentIsStopped;
         Vector3 agentVelocity;
         Vector3 agentDestination;
-        Vector3 simulatedPosition;
-        bool positionKnown;
 
         // Current path: its corners and the index of the corner walked towards.
         Vector3[] corners;
@@ -66,16 +62,8 @@ namespace UnityEngine.AI
 
         public Vector3 nextPosition
         {
-            get { return agentUpdatePosition || !positionKnown ? transform.position : simulatedPosition; }
-            set
-            {
-                simulatedPosition = value;
-                positionKnown = true;
-                if (agentUpdatePosition)
-                {
-                    transform.position = value;
-                }
-            }
+            get { return transform.position; }
+            set { transform.position = value; }
         }
 
         // The remaining path, starting at the agent's position, as Unity hands it out (a copy).
@@ -178,17 +166,9 @@ namespace UnityEngine.AI
         {
             ResetPath();
             agentVelocity = Vector3.zero;
-            simulatedPosition = newPosition;
-            positionKnown = true;
             transform.position = newPosition;
             agentDestination = newPosition;
             return true;
-        }
-
-        private void OnEnable()
-        {
-            simulatedPosition = transform.position;
-            positionKnown = true;
         }
 
         private void OnDisable()
@@ -227,7 +207,7 @@ namespace UnityEngine.AI
                 position = corner;
                 nextCorner++;
             }
-            if (!hasPath || (nextCorner == corners.Length - 1 && Distance(position, corners[nextCorner]) <= agentStoppingDistance))
+            if (!hasPath || (nextCorner == corners.Length - 1 && Distance(position, corners[nextCorner]) <= 0f))
             {
                 ResetPath();
             }
@@ -249,9 +229,7 @@ namespace UnityEngine.AI
                 return;
             }
             agentSpeed = other.agentSpeed;
-            agentStoppingDistance = other.agentStoppingDistance;
             agentAreaMask = other.agentAreaMask;
-            agentUpdatePosition = other.agentUpdatePosition;
             agentUpdateRotation = other.agentUpdateRotation;
             agentIsStopped = other.agentIsStopped;
         }

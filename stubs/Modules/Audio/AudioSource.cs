@@ -1,13 +1,10 @@
-// Stand-in for UnityEngine.AudioSource (Unity audio module): keeps its settings and play state; plays no sound.
+// Stand-in for UnityEngine.AudioSource (Unity audio module): keeps its volume and pitch; plays no sound.
 namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
         float sourceVolume = 1f;
         float sourcePitch = 1f;
-        AudioClip sourceClip;
-        bool sourcePlayOnAwake = true;
-        bool playing;
 
         public float volume
         {
@@ -23,25 +20,10 @@ namespace UnityEngine
 
         public void Play()
         {
-            playing = true;
         }
 
         public void Stop()
         {
-            playing = false;
-        }
-
-        private void OnEnable()
-        {
-            if (sourcePlayOnAwake && sourceClip != null)
-            {
-                playing = true;
-            }
-        }
-
-        private void OnDisable()
-        {
-            playing = false;
         }
 
         internal override void CopyStandInStateFrom(Component source)
@@ -52,8 +34,6 @@ namespace UnityEngine
             {
                 sourceVolume = other.sourceVolume;
                 sourcePitch = other.sourcePitch;
-                sourceClip = other.sourceClip;
-                sourcePlayOnAwake = other.sourcePlayOnAwake;
             }
         }
     }

@@ -34,12 +34,12 @@ namespace UnityEngine
             }
         }
 
-        internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal override bool Intersect(Vector3 origin, Vector3 direction, out float distance)
         {
             Vector3 min;
             Vector3 max;
             WorldBox(out min, out max);
-            return IntersectBox(min, max, origin, direction, out distance, out normal);
+            return IntersectBox(min, max, origin, direction, out distance);
         }
 
         internal override void CopyStandInStateFrom(Component source)

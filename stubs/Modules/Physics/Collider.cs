@@ -28,22 +28,17 @@ namespace UnityEngine
                 return false;
             }
             float distance;
-            Vector3 normal;
-            if (!Intersect(origin, direction, out distance, out normal) || distance > maxDistance)
+            if (!Intersect(origin, direction, out distance) || distance > maxDistance)
             {
                 return false;
             }
-            hitInfo.collider = this;
             hitInfo.distance = distance;
-            hitInfo.point = origin + direction * distance;
-            hitInfo.normal = normal;
             return true;
         }
 
-        internal virtual bool Intersect(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal virtual bool Intersect(Vector3 origin, Vector3 direction, out float distance)
         {
             distance = 0f;
-            normal = Vector3.zero;
             return false;
         }
 
@@ -58,7 +53,7 @@ namespace UnityEngine
         }
 
         // The ray against an axis-aligned box (slab test); a ray starting inside hits at distance 0.
-        internal static bool IntersectBox(Vector3 min, Vector3 max, Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        internal static bool IntersectBox(Vector3 min, Vector3 max, Vector3 origin, Vector3 direction, out float distance)
         {
             float[] o = { origin.x, origin.y, origin.z };
             float[] d = { direction.x, direction.y, direction.z };
@@ -66,10 +61,7 @@ namespace UnityEngine
             float[] hi = { max.x, max.y, max.z };
             float near = 0f;
             float far = float.PositiveInfinity;
-            int nearAxis = -1;
-            float nearSign = 0f;
             distance = 0f;
-            normal = Vector3.zero;
             for (int axis = 0; axis < 3; axis++)
             {
                 if (Math.Abs(d[axis]) < 1e-12f)
@@ -82,19 +74,15 @@ namespace UnityEngine
                 }
                 float t1 = (lo[axis] - o[axis]) / d[axis];
                 float t2 = (hi[axis] - o[axis]) / d[axis];
-                float sign = -1f;
                 if (t1 > t2)
                 {
                     float swap = t1;
                     t1 = t2;
                     t2 = swap;
-                    sign = 1f;
                 }
                 if (t1 > near)
                 {
                     near = t1;
-                    nearAxis = axis;
-                    nearSign = sign;
                 }
                 far = Math.Min(far, t2);
                 if (near > far)
@@ -103,22 +91,6 @@ namespace UnityEngine
                 }
             }
             distance = near;
-            if (nearAxis == 0)
-            {
-                normal = new Vector3(nearSign, 0f, 0f);
-            }
-            else if (nearAxis == 1)
-            {
-                normal = new Vector3(0f, nearSign, 0f);
-            }
-            else if (nearAxis == 2)
-            {
-                normal = new Vector3(0f, 0f, nearSign);
-            }
-            else
-            {
-                normal = new Vector3(-direction.x, -direction.y, -direction.z);
-            }
             return true;
         }
 

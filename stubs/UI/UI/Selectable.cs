@@ -1,16 +1,13 @@
-// Stand-in for UnityEngine.UI.Selectable (Unity UI): interactable state and pointer tracking of controls.
+// Stand-in for UnityEngine.UI.Selectable (Unity UI): interactable state of controls, which take the pointer's press and release.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     [DisallowMultipleComponent]
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] private bool m_Interactable = true;
-
-        private bool isPointerInside;
-        private bool isPointerDown;
 
         public bool interactable
         {
@@ -25,28 +22,10 @@ namespace UnityEngine.UI
 
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                isPointerDown = true;
-            }
         }
 
         public virtual void OnPointerUp(PointerEventData eventData)
         {
-            if (eventData.button == PointerEventData.InputButton.Left)
-            {
-                isPointerDown = false;
-            }
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-            isPointerInside = true;
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            isPointerInside = false;
         }
 
         internal override void CopyStandInStateFrom(Component source)
