@@ -16,16 +16,15 @@ namespace UnityEngine
             }
             int w = tex.width;
             int h = tex.height;
-            bool alpha = tex.HasAlpha;
             Color32[] colors = tex.GetPixels32();
-            PngBuilder builder = PngBuilder.Create(w, h, alpha);
+            PngBuilder builder = PngBuilder.Create(w, h, true);
             for (int y = 0; y < h; y++)
             {
                 int pngRow = h - 1 - y;
                 for (int x = 0; x < w; x++)
                 {
                     Color32 c = colors[y * w + x];
-                    builder.SetPixel(new Pixel(c.r, c.g, c.b, alpha ? c.a : (byte)255, false), x, pngRow);
+                    builder.SetPixel(new Pixel(c.r, c.g, c.b, c.a, false), x, pngRow);
                 }
             }
             using (MemoryStream stream = new MemoryStream())
@@ -78,7 +77,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            tex.ReplaceContents(w, h, TextureFormat.ARGB32, colors);
+            tex.ReplaceContents(w, h, colors);
             return true;
         }
     }

@@ -6,8 +6,6 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         Color[] pixels;
-        TextureFormat textureFormat;
-        bool hasMipChain;
 
         public Texture2D(int width, int height)
             : this(width, height, TextureFormat.RGBA32, true)
@@ -16,10 +14,10 @@ namespace UnityEngine
 
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
-            Allocate(width, height, textureFormat, mipChain);
+            Allocate(width, height);
         }
 
-        void Allocate(int w, int h, TextureFormat f, bool mipChain)
+        void Allocate(int w, int h)
         {
             if (w <= 0 || h <= 0)
             {
@@ -27,8 +25,6 @@ namespace UnityEngine
             }
             texWidth = w;
             texHeight = h;
-            textureFormat = f;
-            hasMipChain = mipChain;
             pixels = new Color[w * h];
             Color empty = Store(Color.clear);
             for (int i = 0; i < pixels.Length; i++)
@@ -49,70 +45,15 @@ namespace UnityEngine
             set { throw new NotSupportedException("Texture2D.height is read-only; use Resize."); }
         }
 
-        // What the format keeps of a colour: 8-bit channels are clamped and quantized, missing channels fixed.
+        // What the texture keeps of a colour: four 8-bit channels, clamped and quantized.
         Color Store(Color c)
         {
-            switch (textureFormat)
-            {
-                case TextureFormat.RGBAFloat:
-                    return c;
-                case TextureFormat.RGBAHalf:
-                    return new Color((float)(Half)c.r, (float)(Half)c.g, (float)(Half)c.b, (float)(Half)c.a);
-                case TextureFormat.RFloat:
-                    return new Color(c.r, 0f, 0f, 1f);
-                case TextureFormat.RHalf:
-                    return new Color((float)(Half)c.r, 0f, 0f, 1f);
-                case TextureFormat.RGFloat:
-                    return new Color(c.r, c.g, 0f, 1f);
-                case TextureFormat.RGHalf:
-                    return new Color((float)(Half)c.r, (float)(Half)c.g, 0f, 1f);
-                case TextureFormat.Alpha8:
-                    return new Color(1f, 1f, 1f, Quantize(c.a, 255f));
-                case TextureFormat.R8:
-                    return new Color(Quantize(c.r, 255f), 0f, 0f, 1f);
-                case TextureFormat.R16:
-                    return new Color(Quantize(c.r, 65535f), 0f, 0f, 1f);
-                case TextureFormat.RG16:
-                    return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), 0f, 1f);
-                case TextureFormat.RGB24:
-                case TextureFormat.DXT1:
-                    return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), Quantize(c.b, 255f), 1f);
-                case TextureFormat.RGB565:
-                    return new Color(Quantize(c.r, 31f), Quantize(c.g, 63f), Quantize(c.b, 31f), 1f);
-                case TextureFormat.ARGB4444:
-                case TextureFormat.RGBA4444:
-                    return new Color(Quantize(c.r, 15f), Quantize(c.g, 15f), Quantize(c.b, 15f), Quantize(c.a, 15f));
-                default:
-                    return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), Quantize(c.b, 255f), Quantize(c.a, 255f));
-            }
+            return new Color(Quantize(c.r, 255f), Quantize(c.g, 255f), Quantize(c.b, 255f), Quantize(c.a, 255f));
         }
 
         static float Quantize(float v, float steps)
         {
             return (float)Math.Round(Mathf.Clamp01(v) * steps, MidpointRounding.AwayFromZero) / steps;
-        }
-
-        internal bool HasAlpha
-        {
-            get
-            {
-                switch (textureFormat)
-                {
-                    case TextureFormat.RGB24:
-                    case TextureFormat.RGB565:
-                    case TextureFormat.DXT1:
-                    case TextureFormat.R8:
-                    case TextureFormat.R16:
-                    case TextureFormat.RG16:
-                    case TextureFormat.RHalf:
-                    case TextureFormat.RGHalf:
-                    case TextureFormat.RFloat:
-                    case TextureFormat.RGFloat:
-                        return false;
-                    default:
-                        return true;
-                }
-            }
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -187,13 +128,13 @@ namespace UnityEngine
         // Unity re-allocates on resize and leaves the contents undefined; here they become transparent.
         public bool Resize(int width, int height)
         {
-            Allocate(width, height, textureFormat, hasMipChain);
+            Allocate(width, height);
             return true;
         }
 
-        internal void ReplaceContents(int w, int h, TextureFormat f, Color[] colors)
+        internal void ReplaceContents(int w, int h, Color[] colors)
         {
-            Allocate(w, h, f, hasMipChain);
+            Allocate(w, h);
             for (int i = 0; i < pixels.Length; i++)
             {
                 pixels[i] = Store(colors[i]);

@@ -28,10 +28,10 @@ namespace UnityEngine.Purchasing
             return this;
         }
 
-        // The definitions in the order they were added (only those still in the set).
+        // The definitions in the order they were added.
         internal List<ProductDefinition> OrderedProducts()
         {
-            return ordered.FindAll(d => definitions.Contains(d));
+            return ordered;
         }
     }
 

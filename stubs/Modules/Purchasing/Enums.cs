@@ -14,7 +14,6 @@ namespace UnityEngine.Purchasing
     public enum PurchaseFailureReason
     {
         ExistingPurchasePending = 1,
-        ProductUnavailable = 2,
         PaymentDeclined = 5
     }
 

@@ -82,11 +82,6 @@ namespace UnityEngine.Purchasing
                 Debug.LogWarning("Trying to purchase null Product");
                 return;
             }
-            if (!product.availableToPurchase)
-            {
-                Store.Answer(listener, () => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
-                return;
-            }
             if (pending != null)
             {
                 Store.Answer(listener, () => listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));

@@ -8,11 +8,8 @@ namespace UnityEngine.Events
     {
         EventDefined,
         Void,
-        Object,
         Int,
-        Float,
-        String,
-        Bool
+        String
     }
 
     [Serializable]
@@ -21,12 +18,8 @@ namespace UnityEngine.Events
         [SerializeField] internal Object m_Target;
         [SerializeField] internal string m_MethodName;
         [SerializeField] internal PersistentListenerMode m_Mode = PersistentListenerMode.EventDefined;
-        [SerializeField] internal Object m_ObjectArgument;
-        [SerializeField] internal string m_ObjectArgumentAssemblyTypeName;
         [SerializeField] internal int m_IntArgument;
-        [SerializeField] internal float m_FloatArgument;
         [SerializeField] internal string m_StringArgument;
-        [SerializeField] internal bool m_BoolArgument;
 
         [NonSerialized] private MethodInfo cachedMethod;
         [NonSerialized] private Type cachedForType;
@@ -41,13 +34,8 @@ namespace UnityEngine.Events
             {
                 case PersistentListenerMode.EventDefined: return eventArgumentTypes;
                 case PersistentListenerMode.Void: return Type.EmptyTypes;
-                case PersistentListenerMode.Object:
-                    Type t = string.IsNullOrEmpty(m_ObjectArgumentAssemblyTypeName) ? null : Type.GetType(m_ObjectArgumentAssemblyTypeName, false);
-                    return new[] { t ?? typeof(Object) };
                 case PersistentListenerMode.Int: return new[] { typeof(int) };
-                case PersistentListenerMode.Float: return new[] { typeof(float) };
-                case PersistentListenerMode.String: return new[] { typeof(string) };
-                default: return new[] { typeof(bool) };
+                default: return new[] { typeof(string) };
             }
         }
 
@@ -57,11 +45,8 @@ namespace UnityEngine.Events
             {
                 case PersistentListenerMode.EventDefined: return eventArguments;
                 case PersistentListenerMode.Void: return new object[0];
-                case PersistentListenerMode.Object: return new object[] { m_ObjectArgument };
                 case PersistentListenerMode.Int: return new object[] { m_IntArgument };
-                case PersistentListenerMode.Float: return new object[] { m_FloatArgument };
-                case PersistentListenerMode.String: return new object[] { m_StringArgument };
-                default: return new object[] { m_BoolArgument };
+                default: return new object[] { m_StringArgument };
             }
         }
 
