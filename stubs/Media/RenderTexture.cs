@@ -6,7 +6,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         static RenderTexture current;
-        bool created;
 
         public RenderTexture(int width, int height, int depth)
             : this(width, height, depth, RenderTextureFormat.Default)
@@ -25,31 +24,10 @@ namespace UnityEngine
             set { current = value; }
         }
 
-        public override int width
-        {
-            get { return texWidth; }
-            set { CheckNotCreated("width"); texWidth = value; }
-        }
-
-        public override int height
-        {
-            get { return texHeight; }
-            set { CheckNotCreated("height"); texHeight = value; }
-        }
-
         public bool useMipMap { get; set; }
-
-        void CheckNotCreated(string property)
-        {
-            if (created)
-            {
-                Debug.LogError("Setting " + property + " of already created render texture is not supported!");
-            }
-        }
 
         public bool Create()
         {
-            created = true;
             return true;
         }
 

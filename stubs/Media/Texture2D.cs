@@ -33,18 +33,6 @@ namespace UnityEngine
             }
         }
 
-        public override int width
-        {
-            get { return texWidth; }
-            set { throw new NotSupportedException("Texture2D.width is read-only; use Resize."); }
-        }
-
-        public override int height
-        {
-            get { return texHeight; }
-            set { throw new NotSupportedException("Texture2D.height is read-only; use Resize."); }
-        }
-
         // What the texture keeps of a colour: four 8-bit channels, clamped and quantized.
         Color Store(Color c)
         {

@@ -44,7 +44,6 @@ namespace UnityEngine
         float startSpeedValue = 5f;
         float startLifetimeValue = 5f;
         int maxParticlesValue = 1000;
-        bool playOnAwakeValue;
         bool playing;
         readonly List<Particle> live = new List<Particle>();
 
@@ -60,28 +59,19 @@ namespace UnityEngine
             set { maxParticlesValue = Math.Max(0, value); }
         }
 
+        // With its children, as Unity's Play() does.
         public void Play()
         {
-            Play(true);
-        }
-
-        public void Play(bool withChildren)
-        {
-            foreach (ParticleSystem system in Systems(withChildren))
+            foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
             {
                 system.playing = true;
             }
         }
 
+        // Emission stops, with the children's; particles already out live on until their lifetime ends.
         public void Stop()
         {
-            Stop(true);
-        }
-
-        // Emission stops; particles already out live on until their lifetime ends.
-        public void Stop(bool withChildren)
-        {
-            foreach (ParticleSystem system in Systems(withChildren))
+            foreach (ParticleSystem system in GetComponentsInChildren<ParticleSystem>(true))
             {
                 system.playing = false;
             }
@@ -113,14 +103,6 @@ namespace UnityEngine
                 {
                     live.Add(particles[i]);
                 }
-            }
-        }
-
-        private void Awake()
-        {
-            if (playOnAwakeValue)
-            {
-                playing = true;
             }
         }
 
@@ -161,15 +143,6 @@ namespace UnityEngine
             live.Add(p);
         }
 
-        IEnumerable<ParticleSystem> Systems(bool withChildren)
-        {
-            if (!withChildren)
-            {
-                return new ParticleSystem[] { this };
-            }
-            return GetComponentsInChildren<ParticleSystem>(true);
-        }
-
         internal override void CopyStandInStateFrom(Component source)
         {
             base.CopyStandInStateFrom(source);
@@ -179,7 +152,6 @@ namespace UnityEngine
                 startSpeedValue = other.startSpeedValue;
                 startLifetimeValue = other.startLifetimeValue;
                 maxParticlesValue = other.maxParticlesValue;
-                playOnAwakeValue = other.playOnAwakeValue;
             }
         }
     }
