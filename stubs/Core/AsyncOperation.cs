@@ -14,9 +14,6 @@ namespace UnityEngine
             get { return m_Done; }
         }
 
-        // While false a scene load waits and does not activate.
-        public bool allowSceneActivation { get; set; } = true;
-
         public event Action<AsyncOperation> completed
         {
             add

@@ -160,10 +160,6 @@ namespace UnityEngine.SceneManagement
         {
             foreach (Pending p in s_Pending.ToArray())
             {
-                if (p.op != null && !p.op.allowSceneActivation)
-                {
-                    break;
-                }
                 s_Pending.Remove(p);
                 if (p.unload != null)
                 {

@@ -12,15 +12,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return s_EventSystems.Count > 0 ? s_EventSystems[0] : null; }
-            set
-            {
-                int index = s_EventSystems.IndexOf(value);
-                if (index > 0)
-                {
-                    s_EventSystems.RemoveAt(index);
-                    s_EventSystems.Insert(0, value);
-                }
-            }
         }
 
         public int pixelDragThreshold

@@ -16,7 +16,6 @@ namespace UnityEngine.UI
             set
             {
                 m_Color = value;
-                SetVerticesDirty();
             }
         }
 
@@ -48,25 +47,6 @@ namespace UnityEngine.UI
                 }
                 return null;
             }
-        }
-
-        public virtual void SetAllDirty()
-        {
-            SetLayoutDirty();
-            SetVerticesDirty();
-            SetMaterialDirty();
-        }
-
-        public virtual void SetLayoutDirty()
-        {
-        }
-
-        public virtual void SetVerticesDirty()
-        {
-        }
-
-        public virtual void SetMaterialDirty()
-        {
         }
 
         public virtual void SetNativeSize()

@@ -1,33 +1,16 @@
 // Stand-in for UnityEngine.UI.Image (Unity UI): a Graphic showing a Sprite.
-using System;
-
 namespace UnityEngine.UI
 {
     public class Image : MaskableGraphic
     {
         [SerializeField] private Sprite m_Sprite;
-        [NonSerialized] private Sprite m_OverrideSprite;
 
         public Sprite sprite
         {
             get { return m_Sprite; }
             set
             {
-                if (!ReferenceEquals(m_Sprite, value))
-                {
-                    m_Sprite = value;
-                    SetAllDirty();
-                }
-            }
-        }
-
-        public Sprite overrideSprite
-        {
-            get { return m_OverrideSprite != null ? m_OverrideSprite : sprite; }
-            set
-            {
-                m_OverrideSprite = value;
-                SetAllDirty();
+                m_Sprite = value;
             }
         }
 
@@ -35,14 +18,13 @@ namespace UnityEngine.UI
         // pixels per unit) over the sprite's pixels per unit.
         public override void SetNativeSize()
         {
-            Sprite active = overrideSprite;
+            Sprite active = sprite;
             if (active == null)
             {
                 return;
             }
             float scale = 100f / active.pixelsPerUnit;
             rectTransform.sizeDelta = new Vector2(active.rect.width * scale, active.rect.height * scale);
-            SetAllDirty();
         }
 
         internal override void CopyStandInStateFrom(Component source)

@@ -4,29 +4,14 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         [SerializeField] private Texture m_Texture;
-        [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 
         public Texture texture
         {
             get { return m_Texture; }
             set
             {
-                if (!ReferenceEquals(m_Texture, value))
-                {
-                    m_Texture = value;
-                    SetAllDirty();
-                }
+                m_Texture = value;
             }
-        }
-
-        public override void SetNativeSize()
-        {
-            if (m_Texture == null)
-            {
-                return;
-            }
-            rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
-            SetAllDirty();
         }
 
         internal override void CopyStandInStateFrom(Component source)
@@ -36,7 +21,6 @@ namespace UnityEngine.UI
             if (!ReferenceEquals(other, null))
             {
                 m_Texture = other.m_Texture;
-                m_UVRect = other.m_UVRect;
             }
         }
     }

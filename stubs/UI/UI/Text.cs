@@ -10,12 +10,7 @@ namespace UnityEngine.UI
             get { return m_Text; }
             set
             {
-                string next = value ?? string.Empty;
-                if (m_Text != next)
-                {
-                    m_Text = next;
-                    SetVerticesDirty();
-                }
+                m_Text = value ?? string.Empty;
             }
         }
 

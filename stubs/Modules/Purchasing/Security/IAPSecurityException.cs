@@ -3,10 +3,6 @@ namespace UnityEngine.Purchasing.Security
 {
     public class IAPSecurityException : System.Exception
     {
-        public IAPSecurityException()
-        {
-        }
-
         public IAPSecurityException(string message) : base(message)
         {
         }
