@@ -7,8 +7,6 @@ namespace UnityEngine
     public class AnimationCurve : IEquatable<AnimationCurve>
     {
         [SerializeField] Keyframe[] m_Keys;
-        [SerializeField] WrapMode m_PreWrapMode = WrapMode.ClampForever;
-        [SerializeField] WrapMode m_PostWrapMode = WrapMode.ClampForever;
 
         public AnimationCurve(params Keyframe[] keys)
         {
@@ -54,14 +52,6 @@ namespace UnityEngine
             }
             float start = m_Keys[0].time;
             float end = m_Keys[count - 1].time;
-            if (time < start)
-            {
-                time = Wrap(time, start, end, m_PreWrapMode);
-            }
-            else if (time > end)
-            {
-                time = Wrap(time, start, end, m_PostWrapMode);
-            }
             if (time <= start)
             {
                 return m_Keys[0].value;
@@ -76,24 +66,6 @@ namespace UnityEngine
                 i++;
             }
             return EvaluateSegment(m_Keys[i], m_Keys[i + 1], time);
-        }
-
-        static float Wrap(float time, float start, float end, WrapMode mode)
-        {
-            float span = end - start;
-            if (span <= 0f)
-            {
-                return start;
-            }
-            if (mode == WrapMode.Loop)
-            {
-                return start + Mathf.Repeat(time - start, span);
-            }
-            if (mode == WrapMode.PingPong)
-            {
-                return start + Mathf.PingPong(time - start, span);
-            }
-            return Mathf.Clamp(time, start, end);
         }
 
         static float EvaluateSegment(Keyframe k0, Keyframe k1, float time)
@@ -152,7 +124,7 @@ namespace UnityEngine
             {
                 return true;
             }
-            if (m_Keys.Length != other.m_Keys.Length || m_PreWrapMode != other.m_PreWrapMode || m_PostWrapMode != other.m_PostWrapMode)
+            if (m_Keys.Length != other.m_Keys.Length)
             {
                 return false;
             }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Canvas (Unity engine): render mode, camera and sorting order of a UI tree.
+// Stand-in for UnityEngine.Canvas (Unity engine): render mode and camera of a UI tree.
 namespace UnityEngine
 {
     public enum RenderMode
@@ -12,9 +12,6 @@ namespace UnityEngine
     {
         private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         private Camera m_WorldCamera;
-        private int m_SortingOrder;
-        private bool m_OverrideSorting;
-        private float m_ScaleFactor = 1f;
         private float m_PlaneDistance = 100f;
 
         public RenderMode renderMode
@@ -40,26 +37,6 @@ namespace UnityEngine
             get { return ParentCanvas() == null; }
         }
 
-        // The sorting order that decides what is on top: a nested canvas shares its root's order
-        // unless it overrides sorting.
-        internal int EffectiveSortingOrder
-        {
-            get
-            {
-                Canvas c = this;
-                while (!c.m_OverrideSorting)
-                {
-                    Canvas up = c.ParentCanvas();
-                    if (up == null)
-                    {
-                        break;
-                    }
-                    c = up;
-                }
-                return c.m_SortingOrder;
-            }
-        }
-
         // A root ScreenSpaceCamera canvas sits planeDistance in front of its camera and fills the
         // camera's (orthographic) view, as Unity keeps it every frame.
         private void LateUpdate()
@@ -70,8 +47,8 @@ namespace UnityEngine
             }
             Transform view = m_WorldCamera.transform;
             RectTransform rect = (RectTransform)transform;
-            float scale = 2f * m_WorldCamera.orthographicSize / Screen.height * m_ScaleFactor;
-            rect.sizeDelta = new Vector2(Screen.width, Screen.height) / m_ScaleFactor;
+            float scale = 2f * m_WorldCamera.orthographicSize / Screen.height;
+            rect.sizeDelta = new Vector2(Screen.width, Screen.height);
             rect.rotation = view.rotation;
             rect.position = view.position + view.forward * m_PlaneDistance;
             rect.localScale = new Vector3(scale, scale, scale);
@@ -105,9 +82,6 @@ namespace UnityEngine
             {
                 m_WorldCamera = other.m_WorldCamera;
             }
-            m_SortingOrder = other.m_SortingOrder;
-            m_OverrideSorting = other.m_OverrideSorting;
-            m_ScaleFactor = other.m_ScaleFactor;
             m_PlaneDistance = other.m_PlaneDistance;
         }
     }

@@ -175,7 +175,6 @@ namespace UnityEngine.StandIn
             RaycastResult result = new RaycastResult();
 
             Graphic best = null;
-            int bestOrder = 0;
             foreach (GameObject go in objects)
             {
                 foreach (Graphic graphic in go.GetComponents<Graphic>())
@@ -195,12 +194,8 @@ namespace UnityEngine.StandIn
                     {
                         continue;
                     }
-                    int order = canvas.EffectiveSortingOrder;
-                    if (best == null || order >= bestOrder)
-                    {
-                        best = graphic;
-                        bestOrder = order;
-                    }
+                    // Canvases all sort alike, so the last hit in hierarchy order is the one drawn on top.
+                    best = graphic;
                 }
             }
             if (best != null)
