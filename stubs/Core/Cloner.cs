@@ -15,7 +15,7 @@ namespace UnityEngine.StandIn
         static readonly Assembly s_Engine = typeof(Object).Assembly;
         static readonly Dictionary<Type, FieldInfo[]> s_Fields = new Dictionary<Type, FieldInfo[]>();
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, bool posed, Vector3 position, Quaternion rotation)
+        internal static Object Instantiate(Object original, Transform parent, bool worldStays)
         {
             if (!original)
             {
@@ -51,8 +51,8 @@ namespace UnityEngine.StandIn
 
             Transform src = source.transform;
             Transform ct = clone.transform;
-            Vector3 worldPosition = posed ? position : src.position;
-            Quaternion worldRotation = posed ? rotation : src.rotation;
+            Vector3 worldPosition = src.position;
+            Quaternion worldRotation = src.rotation;
             Vector3 worldScale = src.lossyScale;
             if (!parent)
             {
@@ -70,11 +70,8 @@ namespace UnityEngine.StandIn
                 {
                     ct.position = worldPosition;
                     ct.rotation = worldRotation;
-                    if (!posed)
-                    {
-                        Vector3 ps = parent.lossyScale;
-                        ct.m_LocalScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
-                    }
+                    Vector3 ps = parent.lossyScale;
+                    ct.m_LocalScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
                 }
             }
             if (!Engine.Building)

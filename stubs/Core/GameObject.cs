@@ -258,7 +258,7 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>(bool includeInactive)
         {
-            List<Component> found = CollectParents(typeof(T), includeInactive, true);
+            List<Component> found = CollectParents(typeof(T), includeInactive);
             return found.Count > 0 ? (T)(object)found[0] : default(T);
         }
 
@@ -315,7 +315,7 @@ namespace UnityEngine
             return false;
         }
 
-        List<Component> CollectParents(Type type, bool includeInactive, bool first)
+        List<Component> CollectParents(Type type, bool includeInactive)
         {
             List<Component> found = new List<Component>();
             for (GameObject g = this; (object)g != null; g = g.m_Parent)
@@ -329,10 +329,7 @@ namespace UnityEngine
                     if (type.IsInstanceOfType(c))
                     {
                         found.Add(c);
-                        if (first)
-                        {
-                            return found;
-                        }
+                        return found;
                     }
                 }
             }

@@ -192,12 +192,12 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Cloner.Instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
+            return Cloner.Instantiate(original, null, false);
         }
 
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
         {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
+            return Cloner.Instantiate(original, parent, instantiateInWorldSpace);
         }
 
         public static T Instantiate<T>(T original) where T : Object
