@@ -20,6 +20,7 @@ namespace UnityEngine.UI
             return m_Interactable;
         }
 
+        // Handling the press keeps it from the parents, as a control does; the stand-in draws no pressed state.
         public virtual void OnPointerDown(PointerEventData eventData)
         {
         }
