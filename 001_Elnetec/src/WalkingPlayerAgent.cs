@@ -39,15 +39,13 @@ namespace Elnetec
         Vector3 innerObjectLocalPosition;
         float nextFootstepTimestamp;
 
-        // Also while the inner object hides in a vehicle.
-        Animator Animator
-        {
-            get { return InnerObject.GetComponentInChildren<Animator>(true); }
-        }
+        Animator Animator;
 
         void Awake()
         {
             innerObjectLocalPosition = InnerObject.transform.localPosition;
+            // Found once, including inactive children: the inner object hides while he drives.
+            Animator = InnerObject.GetComponentInChildren<Animator>(true);
         }
 
         public void GoTowardsDestination(Vector3 destination)
