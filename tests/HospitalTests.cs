@@ -14,6 +14,8 @@ namespace Elnetec.Tests
             Assert.Equal(2, Count("sound: hospital_cleaning"));
             Assert.Equal(2, Count("sound: hospital_plastering"));
             Assert.Equal(1, Count("sound: hospital_feeding"));
+            Assert.Equal("sound: hospital_finishing", Lines[Lines.Count - 2]);
+            Assert.NotNull(Host.Find("Star(Clone)"));
             Assert.Equal("BottomWound", Host.Find("Plaster").transform.parent.name);
             Assert.Equal("TopWound", Host.Find("Plaster#2").transform.parent.name);
             Assert.Equal(0, Engine.ExceptionCount);

@@ -29,24 +29,27 @@ namespace Elnetec.Tests
         [Fact]
         public void ChosenHouseIsAssembledPaintedAndStandsOnTheLotWithDecorationsAndResidentsAlsoAtTheNextStart()
         {
-            Play("Main", "wait 1", "tap LotA1", "wait 0.5", "tap HouseBlue");
+            Play("Main", "wait 1", "tap LotA2", "wait 0.5", "tap HouseBlue");
             Type(File.ReadAllLines("../../../../example/plays/assembly.txt"));
             Type(File.ReadAllLines("../../../../example/plays/painting.txt"));
             Type("wait 3");
             Assert.Equal(2, Count("finished success=True"));
-            Assert.Equal(new Vector3(6.5f, 0, 9.9f), Pos("Alfons"));
-            var lot = Lot("LotA1");
+            // Alfons stands on the strip in front of the house and walks from there to the path west of it.
+            Assert.InRange(Pos("Alfons").z, 0f, 0.4f);
+            Type("drag 512,384 454,384", "wait 2");
+            Assert.InRange(Pos("Alfons").x, 0f, 1f);
+            var lot = Lot("LotA2");
             Assert.Equal("HouseBlue", lot.PlacedContent.Config.Identifier);
             Assert.Equal(512, lot.PlacedContent.LotContentImage.sprite.texture.width);
             Assert.Equal(2, lot.LotContentContainer.GetComponentsInChildren<AdjustYBasedOnZ>().Length);
             Assert.Contains(Get<WalkingNPCManager>().WalkingNPCs, npc => npc.Home == lot);
-            Assert.Equal("HouseBlue", GameState.GetString(Key("LotA1", "Config"), ""));
-            Assert.True(GameState.GetBool(Key("LotA1", "TextureSaved"), false));
-            Assert.Equal(512, GameState.GetTexture(Key("LotA1", "Texture")).width);
+            Assert.Equal("HouseBlue", GameState.GetString(Key("LotA2", "Config"), ""));
+            Assert.True(GameState.GetBool(Key("LotA2", "TextureSaved"), false));
+            Assert.Equal(512, GameState.GetTexture(Key("LotA2", "Texture")).width);
             Play("Main", "wait 0.5");
-            Assert.Equal("HouseBlue", Lot("LotA1").PlacedContent.Config.Identifier);
-            Assert.Equal(512, Lot("LotA1").PlacedContent.LotContentImage.sprite.texture.width);
-            Assert.Null(Lot("LotA2").PlacedContent);
+            Assert.Equal("HouseBlue", Lot("LotA2").PlacedContent.Config.Identifier);
+            Assert.Equal(512, Lot("LotA2").PlacedContent.LotContentImage.sprite.texture.width);
+            Assert.Null(Lot("LotA1").PlacedContent);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Globalization;
 using Elnetec.Example;
 using UnityEngine;
@@ -24,12 +25,19 @@ namespace Elnetec.Tests
         }
 
         [Fact]
-        public void SplashFadesInTheLogoThenIntroLoadsAndIsTracked()
+        public void SplashFadesInTheLogoThenIntroOpensTheTownAndOffersTheFullVersion()
         {
             Play("Splash", "wait 1");
             Assert.InRange(Host.Find("Logo").GetComponent<Image>().color.a, 0.3f, 0.99f);
             Type("wait 0.6");
-            Assert.Equal(new[] { "scene: Splash", "scene: Intro", "Tracking scene: Intro" }, Lines);
+            Assert.Equal(new[] { "scene: Splash", "scene: Intro", "Tracking scene: Intro" }, Lines.Take(3));
+            Assert.Contains("[Elnetec.MapManager] Loaded map: Town", Lines);
+            Assert.Null(Host.Find("BigPanel"));
+            Type("wait 2");
+            Assert.Equal("1,99 €", Host.Find("PriceLabel").GetComponent<Text>().text);
+            Type("tap BigPanelCloseButton", "drag 512,384 666,384", "wait 2");
+            Assert.Null(Host.Find("BigPanel"));
+            Assert.InRange(Host.Find("Alfons").transform.position.x, 6.5f, 7.5f);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
@@ -40,9 +48,12 @@ namespace Elnetec.Tests
             GameState.FullVersionWasUnlocked = true;
             PlayerPrefs.SetInt("reset_game", 1);
             Play("Splash", "wait 0.1");
-            Assert.Equal(new[] { "scene: Splash", "scene: Intro", "Tracking scene: Intro" }, Lines);
+            Assert.Equal(new[] { "scene: Splash", "scene: Intro", "Tracking scene: Intro" }, Lines.Take(3));
             Assert.False(GameState.HasKey("score") || PlayerPrefs.HasKey("reset_game"));
             Assert.True(GameState.FullVersionWasUnlocked);
+            // In the full version the town offers nothing.
+            Type("wait 3");
+            Assert.Null(Host.Find("BigPanel"));
 
             // The monitor lives on (DontDestroyOnLoad) and checks again when the app is paused or resumed.
             GameState.SetInt("score", 4);

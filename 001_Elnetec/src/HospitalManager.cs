@@ -395,9 +395,14 @@ namespace Elnetec {
             success = true;
             currentState = State.Finishing;
 
-            // The two waits are chained, so Finish runs after WaitBeforeFinishing plus
-            // WaitAfterFinishing.
-            this.CallAfterDelay(WaitBeforeFinishing, () => { this.CallAfterDelay(WaitAfterFinishing, Finish); });
+            // The particles, stars and sound come after WaitBeforeFinishing, and Finish
+            // WaitAfterFinishing after them.
+            this.CallAfterDelay(WaitBeforeFinishing, () => {
+                FinishingParticles.Play();
+                FinishedAnimation.SetActive(true);
+                FinishingSound.PlaySoundGroup();
+                this.CallAfterDelay(WaitAfterFinishing, Finish);
+            });
         }
     }
 }

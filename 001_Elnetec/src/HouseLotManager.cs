@@ -139,12 +139,10 @@ namespace Elnetec
                 {
                     if (wasWalking)
                     {
-                        // This only tests whether an allowed spot exists nearby; the warp then
-                        // goes to targetPosition, not to desiredPosition.
                         var desiredPosition = WalkingPlayerManager.GetAllowedWalkingPositionNearPosition(targetPosition, 10f, false);
                         if (desiredPosition.HasValue)
                         {
-                            WalkingPlayerManager.WalkingPlayerAgent.Warp(targetPosition);
+                            WalkingPlayerManager.WalkingPlayerAgent.Warp(desiredPosition.Value);
                         }
                     }
 

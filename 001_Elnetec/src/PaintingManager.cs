@@ -111,9 +111,9 @@ namespace Elnetec
                 containerColorSplash.gameObject.SetActive(false);
             }
 
-            // The screenshot canvas is parented under the house container so it renders the
-            // painted house into ScreenshotRenderTexture.
-            GameObject screenshotObject = ScreenshotCanvas.InstantiateAsChild(AssembledObjectContainer);
+            // The house container is cloned into the screenshot canvas and offset there, so the
+            // canvas renders the painted house into ScreenshotRenderTexture.
+            GameObject screenshotObject = AssembledObjectContainer.InstantiateAsChild(ScreenshotCanvas);
             screenshotObject.GetComponent<RectTransform>().anchoredPosition = ScreenshotOffset;
 
             // Waits two frames so the freshly created screenshot canvas has rendered into the

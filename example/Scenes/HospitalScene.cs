@@ -49,13 +49,14 @@ namespace Elnetec.Example
             manager.WaitBeforeFinishing = 1;
             manager.WaitAfterFinishing = 1;
             manager.FinishedAnimation = FinishedAnimation(manager);
+            manager.FinishingParticles = manager.FinishedAnimation.GetComponent<ParticleSystem>();
             foreach (var field in typeof(HospitalManager).GetFields().Where(f => f.Name.EndsWith("Sound")))
             {
                 field.SetValue(manager, "hospital_" + field.Name.Substring(0, field.Name.Length - 5).ToLowerInvariant());
             }
         }
 
-        /// <summary>The stars of a finished minigame (inactive, as HospitalManager.FinishedAnimation holds it).</summary>
+        /// <summary>The stars of a finished minigame and their particles (inactive, as HospitalManager.FinishedAnimation holds it).</summary>
         static GameObject FinishedAnimation(HospitalManager manager)
         {
             var star = new GameObject("Star", typeof(SpriteRenderer), typeof(Animator));

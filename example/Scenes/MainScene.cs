@@ -19,12 +19,15 @@ namespace Elnetec.Example
         public static void Build()
         {
             // The baked NavMesh: a road z 4..8 with a crossing in A at x 4..6, sidewalks on both
-            // sides, grass (no NavMesh) z 0..2 and 10..12.
+            // sides, grass (no NavMesh) z 0..2 and 10..12 but for a path at x 0..1 to the strip
+            // z 0..0.4 in front of LotA2.
             NavMesh.AddStandInArea(new Rect(0, 4, 4, 4), "Road");
             NavMesh.AddStandInArea(new Rect(4, 4, 2, 4), "Crossing");
             NavMesh.AddStandInArea(new Rect(6, 4, 24, 4), "Road");
             NavMesh.AddStandInArea(new Rect(0, 2, 30, 2), "Sidewalk");
             NavMesh.AddStandInArea(new Rect(0, 8, 30, 2), "Sidewalk");
+            NavMesh.AddStandInArea(new Rect(0, 0, 1, 2), "Sidewalk");
+            NavMesh.AddStandInArea(new Rect(1, 0, 3, 0.4f), "Sidewalk");
 
             var camera = new GameObject("Main Camera", typeof(Camera), typeof(FollowingCamera), typeof(CameraTargetManager));
             camera.tag = "MainCamera";
@@ -140,7 +143,7 @@ namespace Elnetec.Example
             map.HouseLotContainer = Child("HouseLots", map.gameObject);
             map.ParkLotContainer = Child("ParkLots", map.gameObject);
             Lot(map.HouseLotContainer, "A", "LotA1", 6.5f, 10.9f, "Residential");
-            Lot(map.HouseLotContainer, "A", "LotA2", 2, 1, "Residential");
+            Lot(map.HouseLotContainer, "A", "LotA2", 2, 1.2f, "Residential");
             Lot(map.HouseLotContainer, "B", "LotB1", 16, 10.9f, "Residential");
             Lot(map.ParkLotContainer, "A", "ParkLotA", 9, 10.9f, "Park");
 

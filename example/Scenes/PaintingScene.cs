@@ -37,7 +37,7 @@ namespace Elnetec.Example
 
             var screenshot = SceneKit.Ui("ScreenshotCanvas", null, 0, 0, 512, 512, false);
             screenshot.gameObject.AddComponent<Canvas>();
-            manager.ScreenshotCanvas = SceneKit.Prefab(screenshot.gameObject);
+            manager.ScreenshotCanvas = screenshot.gameObject;
             manager.ScreenshotRenderTexture = new RenderTexture(512, 512, 24) { name = "HouseScreenshot" };
             manager.CanvasMaterial = Material("PaintingCanvas");
             manager.OverlayMaterial = Material("PaintingOverlay");
