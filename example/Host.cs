@@ -113,21 +113,30 @@ namespace Elnetec.Example
             Engine.Step(FrameTime);
         }
 
-        /// <summary>"x,y" in screen pixels, or an object's name ("name#n" for the n-th of that name).</summary>
+        /// <summary>"x,y" in screen pixels, or an object's name ("name#n" for the n-th of that name); only on the screen.</summary>
         public static Vector2 ScreenPoint(string token)
         {
             var parts = token.Split(',');
+            Vector2 point;
             if (parts.Length == 2 && float.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
                 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var y))
             {
-                return new Vector2(x, y);
+                point = new Vector2(x, y);
             }
-            var found = Find(token);
-            if (found == null)
+            else
             {
-                throw new ArgumentException("no active object named " + token);
+                var found = Find(token);
+                if (found == null)
+                {
+                    throw new ArgumentException("no active object named " + token);
+                }
+                point = Camera.main.WorldToScreenPoint(found.transform.position);
             }
-            return Camera.main.WorldToScreenPoint(found.transform.position);
+            if (point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
+            {
+                throw new ArgumentException("off screen: " + token);
+            }
+            return point;
         }
 
         public static GameObject Find(string token)

@@ -18,9 +18,11 @@ namespace Elnetec.Tests
         }
 
         [Fact]
-        public void SunTapWhileDiggingChangesNothing()
+        public void SunTapWhileDiggingIsOffScreenAndChangesNothing()
         {
+            // The sun rests above the screen until its phase; the host refuses a touch there.
             Play("planting", "wait 2", "tap Sun", "wait 1", "tap Shovel", "wait 1");
+            Assert.Contains("off screen: Sun", Lines);
             Assert.Equal(0, Count("sound: planting_sun_shining"));
             Assert.Equal(1, Count("sound: planting_shovel_dig"));
             Assert.DoesNotContain(Lines, l => l.StartsWith("finished"));

@@ -66,6 +66,7 @@ namespace Elnetec.Example
             manager.ScannerOffscreenPosition = new Vector2(230, -450);
             manager.ScannerOnscreenPosition = new Vector2(230, 90);
             manager.Scanner = SceneKit.Ui<DragAndDropRectTransform>("Scanner", cart, 230, -450, 80, 80);
+            manager.Scanner.HoverWhenIdle = true;
             manager.ScannerBeam = SceneKit.Art("ScannerBeam", manager.Scanner, 0, -60, 20, 60).gameObject;
 
             manager.WalletOffscreenPosition = new Vector2(300, -600);
