@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 
 namespace Elnetec.Example
 {
@@ -82,6 +83,9 @@ namespace Elnetec.Example
                     Pointer.Up(held);
                     Engine.Step(FrameTime);
                     return true;
+                case "show" when words.Length == 2:
+                    Show(words[1]);
+                    return true;
                 case "wait" when words.Length == 2:
                     Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
                     return true;
@@ -113,6 +117,31 @@ namespace Elnetec.Example
             Engine.Step(FrameTime);
         }
 
+        /// <summary>One line of what the screen shows of an object, active or not: its screen point, text and sprite.</summary>
+        static void Show(string token)
+        {
+            var found = Find(token, true);
+            if (found == null)
+            {
+                throw new ArgumentException("no object named " + token);
+            }
+            var point = Camera.main.WorldToScreenPoint(found.transform.position);
+            var line = FormattableString.Invariant($"{token}: active={found.activeInHierarchy} at {point.x:0.#},{point.y:0.#}");
+            var text = found.GetComponent<Text>();
+            if (text != null)
+            {
+                line += " text=\"" + text.text + "\"";
+            }
+            var image = found.GetComponent<Image>();
+            var renderer = found.GetComponent<SpriteRenderer>();
+            var sprite = image != null ? image.sprite : renderer != null ? renderer.sprite : null;
+            if (sprite != null)
+            {
+                line += " sprite=" + sprite.name;
+            }
+            Engine.Print(line);
+        }
+
         /// <summary>"x,y" in screen pixels, or an object's name ("name#n" for the n-th of that name); only on the screen.</summary>
         public static Vector2 ScreenPoint(string token)
         {
@@ -139,7 +168,8 @@ namespace Elnetec.Example
             return point;
         }
 
-        public static GameObject Find(string token)
+        /// <summary>The object of that name ("name#n" for the n-th), among the active ones unless inactive ones count too.</summary>
+        public static GameObject Find(string token, bool inactive = false)
         {
             var name = token;
             var index = 1;
@@ -148,7 +178,7 @@ namespace Elnetec.Example
             {
                 name = token.Substring(0, hash);
             }
-            return All().Where(o => o.name == name && o.activeInHierarchy).Skip(index - 1).FirstOrDefault();
+            return All().Where(o => o.name == name && (inactive || o.activeInHierarchy)).Skip(index - 1).FirstOrDefault();
         }
 
         static IEnumerable<GameObject> All()

@@ -5,7 +5,7 @@ namespace Elnetec.Example
 {
     /// <summary>
     /// The example host: loads the scene named on the command line, then plays the commands typed
-    /// on standard input (tap, drag, hold, wait, quit), one a line.
+    /// on standard input (tap, drag, hold, wait, show, quit), one a line.
     /// </summary>
     public static class Program
     {

@@ -71,16 +71,14 @@ namespace Elnetec.Tests
             try
             {
                 CultureInfo.CurrentUICulture = new CultureInfo("de-DE");
-                Play("Language", "wait 0.1");
+                Play("Language", "wait 0.1", "show Title", "show Banner");
             }
             finally
             {
                 CultureInfo.CurrentUICulture = culture;
             }
-            Assert.Equal("Willkommen in der Stadt!", Host.Find("Title").GetComponent<Text>().text);
-            var banner = Host.Find("Banner");
-            Assert.Equal("banner_de", banner.GetComponent<Image>().sprite.name);
-            Assert.Equal(Vector2.zero, (Vector2)banner.transform.position);
+            Assert.Contains("Title: active=True at 512,584 text=\"Willkommen in der Stadt!\"", Lines);
+            Assert.Contains("Banner: active=True at 0,0 sprite=banner_de", Lines);
         }
 
         [Fact]
