@@ -124,6 +124,7 @@ namespace Elnetec.Example
             var arm = SceneKit.Button("CashierArm", cashier, 160, 40, manager.OnBuyButtonClick, 50, 120);
             arm.interactable = false;
             manager.CashierArm = arm.gameObject.AddComponent<RandomBounce>();
+            manager.CashierArm.enabled = false;
             var glow = SceneKit.Art("ArmGlow", arm, 0, 0, 50, 120).gameObject.AddComponent<ColorPulse>();
             glow.CurveAndDuration = SceneKit.Curve(0.6f);
             glow.enabled = false;
