@@ -39,13 +39,13 @@ namespace Elnetec
         Vector3 innerObjectLocalPosition;
         float nextFootstepTimestamp;
 
-        Animator Animator;
+        Animator animator;
 
         void Awake()
         {
             innerObjectLocalPosition = InnerObject.transform.localPosition;
             // Found once, including inactive children: the inner object hides while he drives.
-            Animator = InnerObject.GetComponentInChildren<Animator>(true);
+            animator = InnerObject.GetComponentInChildren<Animator>(true);
         }
 
         public void GoTowardsDestination(Vector3 destination)
@@ -60,12 +60,12 @@ namespace Elnetec
 
         public void Wave()
         {
-            Animator.SetTrigger("Wave");
+            animator.SetTrigger("Wave");
         }
 
         public void Jump(JumpType jumpType)
         {
-            Animator.SetTrigger(jumpType.ToString());
+            animator.SetTrigger(jumpType.ToString());
         }
 
         public void SetFacingTowards(Vector3 position)
@@ -148,7 +148,7 @@ namespace Elnetec
         void Update()
         {
             var walking = walkingDestination.HasValue && Step(walkingDestination.Value);
-            Animator.SetBool("Walking", walking);
+            animator.SetBool("Walking", walking);
             if (walking && Time.time > nextFootstepTimestamp)
             {
                 var sound = DoesPositionSoundLikeSidewalk(transform.position) ? SidewalkFootstepSound : FootstepSound;
