@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -13,8 +12,7 @@ namespace Elnetec.Tests
             Play("assembly", File.ReadAllLines("../../../../example/plays/assembly.txt"));
             Assert.Equal(3, Count("sound: assembly_placed_generic"));
             Assert.Equal(2, Count("sound: assembly_level_finished"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Linq;
 using Elnetec.Example;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -23,8 +22,7 @@ namespace Elnetec.Tests
             Assert.Equal(4, Count("sound: baking_knife_cuts_fruit"));
             Assert.Equal(1, Count("sound: baking_pie_place_in_oven"));
             Assert.Equal(4, Count("sound: baking_eating_pie"));
-            Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Linq;
 using Elnetec.Example;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -18,8 +17,7 @@ namespace Elnetec.Tests
             Assert.Equal(8, Count("sound: berry_pick_bush"));
             Assert.Equal(4, Count("sound: alfons_satisfied"));
             Assert.Equal(4, Count("sound: milla_satisfied"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -14,8 +13,7 @@ namespace Elnetec.Tests
             Assert.Equal(3, Count("sound: car_charging_big_lamp"));
             Assert.Equal(6, Count("sound: car_charging_green_lamp"));
             Assert.Equal(1, Count("sound: car_charging_car_move_out"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Linq;
 using Elnetec.Example;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -15,8 +14,7 @@ namespace Elnetec.Tests
             Assert.Equal(4, Count("sound: crossing_paint_splash"));
             Assert.Equal(1, Count("sound: crossing_brush_out"));
             Assert.All(Host.Find("CrossingPainting").GetComponent<CrossingPaintingManager>().Lines, l => Assert.Equal(1f, l.Progress));
-            Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -24,8 +23,7 @@ namespace Elnetec.Tests
             PlayExample("firefighting");
             Assert.Equal(1, Count("sound: fire_fighting_helmet_place_on_head"));
             Assert.All(Fires(), fire => Assert.True(fire.IsDone && !fire.gameObject.activeSelf));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -13,8 +12,7 @@ namespace Elnetec.Tests
             Assert.Equal(6, Count("sound: fruit_pick_tree"));
             Assert.Equal(3, Count("sound: alfons_satisfied"));
             Assert.Equal(3, Count("sound: milla_satisfied"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
     }
 }

@@ -50,6 +50,13 @@ namespace Elnetec.Tests
             get { return Lines.LastOrDefault(l => l.StartsWith("finished") || l.StartsWith("closed")); }
         }
 
+        /// <summary>The minigame ended with success and nothing threw.</summary>
+        protected void AssertFinishedWithSuccess()
+        {
+            Assert.Equal("finished success=True", Ending);
+            Assert.Equal(0, Engine.ExceptionCount);
+        }
+
         protected void Type(params string[] commands)
         {
             foreach (var command in commands)

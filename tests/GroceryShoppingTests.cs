@@ -1,7 +1,6 @@
 using System.Linq;
 using Elnetec.Example;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -38,8 +37,7 @@ namespace Elnetec.Tests
             Assert.Equal(6, Manager.ShoppingBagContainer.childCount);
             Assert.Equal(1, Count("sound: grocery_buy"));
             Assert.Equal(Manager.ShoppingBagFinishingPosition.anchoredPosition, Manager.ShoppingBag.GetComponent<RectTransform>().anchoredPosition);
-            Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

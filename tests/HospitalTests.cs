@@ -1,6 +1,5 @@
 using System.Linq;
 using Elnetec.Example;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -16,8 +15,7 @@ namespace Elnetec.Tests
             Assert.Equal(1, Count("sound: hospital_feeding"));
             Assert.Equal("BottomWound", Host.Find("Plaster").transform.parent.name);
             Assert.Equal("TopWound", Host.Find("Plaster#2").transform.parent.name);
-            Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System.Linq;
 using Elnetec.Example;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -28,8 +27,7 @@ namespace Elnetec.Tests
             Type("wait 4");
             Assert.Equal(12, Count("sound: leafraking_leaf_flying"));
             Assert.Equal(6, Host.Find("CompostTarget").transform.childCount);
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
     }
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -36,8 +35,7 @@ namespace Elnetec.Tests
             var sorted = Mailboxes().SelectMany(b => b.Target.GetComponentsInChildren<MailSortingMail>().Select(m => m.Type == b.Type)).ToArray();
             Assert.Equal(5, sorted.Count(s => s));
             Assert.Equal(5, sorted.Length);
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]
@@ -52,7 +50,7 @@ namespace Elnetec.Tests
             Type(Sort(5, "PostcardBox", "LetterBox"));
             Assert.Equal(5, Count("sound: mailsorting_mail_back"));
             Assert.Equal(5, Mailboxes()[0].Target.GetComponentsInChildren<MailSortingMail>().Length);
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
     }
 }

@@ -27,8 +27,7 @@ namespace Elnetec.Tests
             Assert.Null(Host.Find("Window").GetComponent<PaintablePart>());
             Assert.Equal((512, 512), (captured.width, captured.height));
             Assert.Equal(2, Count("sound: build_color_apply"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Theory]

@@ -14,7 +14,7 @@ namespace Elnetec.Tests
             Assert.Equal(3, Count("sound: planting_shovel_fill"));
             Assert.Equal(3, Count("sound: planting_cloud_watering"));
             Assert.Equal(2, Count("sound: planting_sun_shining"));
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Linq;
 using Elnetec.Example;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -16,8 +15,7 @@ namespace Elnetec.Tests
             PlayExample("roadbuilding");
             Assert.Equal(2, Count("sound: roadbuilding_bottle_emptying"));
             Assert.Equal(3, Count("sound: reward_small"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Linq;
 using Elnetec.Example;
 using UnityEngine;
-using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -33,8 +32,7 @@ namespace Elnetec.Tests
             Assert.All(m.FrameNails.Append(m.PictureNail), n => Assert.True(n.NailHead.activeSelf));
             Assert.Equal(2, Count("sound: room_fixing_electric_screwdriver"));
             Assert.True(m.DoorOpen.activeSelf);
-            Assert.Equal(0, Engine.ExceptionCount);
-            Assert.Equal("finished success=True", Ending);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Elnetec.Example;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Elnetec.Tests
@@ -29,8 +28,7 @@ namespace Elnetec.Tests
             // Segments only where the sun, kite and frame alpha textures are opaque, of an 8x8 grid.
             Assert.Equal(new[] { 40, 44, 48 }, made.OrderBy(n => n));
             Assert.Equal(3, Count("sound: school_finished"));
-            Assert.Equal("finished success=True", Ending);
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
     }
 }

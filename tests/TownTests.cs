@@ -94,14 +94,13 @@ namespace Elnetec.Tests
             var stir = string.Concat(Enumerable.Repeat(" 600,444 800,444", 10));
             Play("Main", "wait 1", "tap RoadUnlockerB", "wait 4", "tap Bottle1", "wait 2", "tap Bottle2", "wait 2.5",
                 "drag Stirrer" + stir, "wait 3", "drag Truck 60,154", "wait 4", "drag Roller 1000,154", "wait 4");
-            Assert.Equal("finished success=True", Ending);
             Assert.Equal(new[] { "A", "B" }, Get<SegmentManager>().UnlockedSegments);
             Assert.Null(Host.Find("RoadBuilding"));
             Type("drag 512,384 900,384", "wait 4", "tap RoadUnlockerC", "wait 1");
             Assert.NotNull(Host.Find("SmallPanel"));
             Assert.False(Get<SegmentManager>().IsSegmentUnlocked("C"));
             Assert.Equal(1, Count("[Elnetec.MinigameManager] Starting minigame: roadbuilding"));
-            Assert.Equal(0, Engine.ExceptionCount);
+            AssertFinishedWithSuccess();
         }
 
         [Fact]
