@@ -66,6 +66,7 @@ namespace Elnetec.Example
             manager.ScannerOffscreenPosition = new Vector2(230, -450);
             manager.ScannerOnscreenPosition = new Vector2(230, 90);
             manager.Scanner = SceneKit.Ui<DragAndDropRectTransform>("Scanner", cart, 230, -450, 80, 80);
+            manager.Scanner.HoverWhenIdle = true;
             manager.ScannerBeam = SceneKit.Art("ScannerBeam", manager.Scanner, 0, -60, 20, 60).gameObject;
 
             manager.WalletOffscreenPosition = new Vector2(300, -600);
@@ -123,6 +124,7 @@ namespace Elnetec.Example
             var arm = SceneKit.Button("CashierArm", cashier, 160, 40, manager.OnBuyButtonClick, 50, 120);
             arm.interactable = false;
             manager.CashierArm = arm.gameObject.AddComponent<RandomBounce>();
+            manager.CashierArm.enabled = false;
             var glow = SceneKit.Art("ArmGlow", arm, 0, 0, 50, 120).gameObject.AddComponent<ColorPulse>();
             glow.CurveAndDuration = SceneKit.Curve(0.6f);
             glow.enabled = false;
