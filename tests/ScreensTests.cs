@@ -1,5 +1,5 @@
-using System.Linq;
 using System.Globalization;
+using System.Linq;
 using Elnetec.Example;
 using UnityEngine;
 using UnityEngine.StandIn;

@@ -118,13 +118,11 @@ namespace Elnetec.Example
             BuildLots(map, canvas, walking, modes, maps, segments, roads, vehicles, minigames);
         }
 
-        static DebugMode debugMode;
-
         /// <summary>The town with every DebugMode switch on: all segments open, every lot built, labels shown, vehicles forced to a yellow bus.</summary>
         public static void BuildDebug()
         {
             Build();
-            var d = debugMode;
+            var d = Object.FindObjectOfType<DebugMode>();
             d.UnlockAllSegments = d.UnlockAllHouses = d.UnlockAllParks = d.BuildAllHouses = d.BuildAllParks = true;
             d.ShowDebugLabels = d.ShowMinigameButton = d.AlwaysUnlockable = true;
             d.ForceVehiclePrefab = Car();
@@ -215,7 +213,7 @@ namespace Elnetec.Example
             collectibles.DebugOutput = true;
             walking.CollectibleManager = collectibles;
 
-            debugMode = new GameObject("DebugMode").AddComponent<DebugMode>();
+            var debugMode = new GameObject("DebugMode").AddComponent<DebugMode>();
             debugMode.SegmentManager = segments;
             debugMode.HouseLotManager = houses;
             debugMode.ParkLotManager = parks;
