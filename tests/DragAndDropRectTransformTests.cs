@@ -41,6 +41,18 @@ namespace Elnetec.Tests
             Assert.Equal(1, backs);
         }
 
+        [Fact]
+        public void ItemWithoutTargetGoesBackToItsSiblingIndex()
+        {
+            var item = Item(false);
+            item.KeepTrackOfSiblingPosition = true;
+            SceneKit.Ui("Other", item.transform.parent, 0, 0, 10, 10, false);
+            item.transform.SetAsLastSibling();
+            Type("drag Item 300,300", "wait 1");
+            Assert.Equal(1, backs);
+            Assert.Equal(1, item.transform.GetSiblingIndex());
+        }
+
         /// <summary>The berry on the top slot of the stalk once feeding has begun.</summary>
         Transform FeedingBerry()
         {

@@ -67,11 +67,11 @@ public class AnalyticsTracker : MonoBehaviour {
   private static string CurrentlyTrackedLevel = string.Empty;
 
   private void LevelWasLoaded(Scene scene, LoadSceneMode m) {
-    if (Array.IndexOf(SceneAutoLogDiscard, SceneManager.GetActiveScene().name) == -1) {
-      TrackScreen(SceneManager.GetActiveScene().name);
-      Debug.Log("Tracking scene: " + SceneManager.GetActiveScene().name);
+    if (Array.IndexOf(SceneAutoLogDiscard, scene.name) == -1) {
+      TrackScreen(scene.name);
+      Debug.Log("Tracking scene: " + scene.name);
     } else
-      Debug.Log("NOT tracking scene: " + SceneManager.GetActiveScene().name);
+      Debug.Log("NOT tracking scene: " + scene.name);
   }
 
   public static void TrackEvent(string customEventName) {

@@ -59,5 +59,11 @@ namespace Elnetec
                 Play();
             }
         }
+
+        void OnDisable()
+        {
+            // Disabling stops the coroutine, so its handle goes too and OnEnable can play again.
+            coroutine = null;
+        }
     }
 }

@@ -632,7 +632,7 @@ namespace Elnetec
 				Destroy(BowlRandomBounce);
 				Destroy(pointerDownTrigger);
 				PieDropSound.PlaySoundGroup();
-				StartCoroutine(Bowl.transform.AnimateScale(bowlOriginalScale, BowlScaleDownCurveAndDuration));
+				StartCoroutine(Bowl.transform.AnimateScale(bowlOriginalScale, BowlScaleBackCurveAndDuration));
 				StartCoroutine(Bowl.rectTransform.AnimateAnchoredPosition(bowlOriginalPosition, BowlBackToTableCurveAndDuration, () =>
 				{
 					StartScrollingBack();

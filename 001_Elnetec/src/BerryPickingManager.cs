@@ -302,11 +302,17 @@ namespace Elnetec
                         particles.Play();
                     }
 
-                    shake.StopShaking();
+                    if (shake)
+                    {
+                        shake.StopShaking();
+                    }
                 });
                 d.OnBack.AddListener(_ =>
                 {
-                    shake.StartShaking();
+                    if (shake)
+                    {
+                        shake.StartShaking();
+                    }
                 });
                 d.OnPlaced.AddListener(_ =>
                 {

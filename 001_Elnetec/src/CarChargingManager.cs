@@ -210,7 +210,7 @@ namespace Elnetec
         void StartDragging()
         {
             currentState = State.Dragging;
-            ConnectorBounce.StopBouncing();
+            ConnectorBounce.StartBouncing();
         }
 
         void OnChargerPlaced()

@@ -229,11 +229,13 @@ namespace Elnetec
 
 		/// <summary>
 		/// calledFromEndDrag is true when FinishDragging is the caller. That caller resets the drag
-		/// state itself, so FinishDragging is not entered again.
+		/// state itself, so FinishDragging is not entered again. A drag still in progress is
+		/// ended through FinishDragging, which sends the element back once.
 		/// </summary>
 		void GoBack (bool calledFromEndDrag) {
 			if (dragging && !calledFromEndDrag) {
 				FinishDragging (true);
+				return;
 			}
 
 			if (parentWasChanged) {
@@ -309,15 +311,15 @@ namespace Elnetec
                 OnBegin.Invoke(this);
             }
 
+			if (KeepTrackOfSiblingPosition) {
+				originalSiblingIndex = rectTransform.GetSiblingIndex ();
+				if (DebugOutput) {
+					Debug.Log ("item had siblingIndex: " + originalSiblingIndex);
+				}
+			}
+
             if (Target)
 			{
-				if (KeepTrackOfSiblingPosition) {
-					originalSiblingIndex = rectTransform.GetSiblingIndex ();
-					if (DebugOutput) {
-						Debug.Log ("item had siblingIndex: " + originalSiblingIndex);
-					}
-				}
-
 				// The world position is kept, so the element stays put while later positions are
 				// measured in Target's space. The smoothing is resynced for the same reason.
 				rectTransform.SetParent(Target, true);

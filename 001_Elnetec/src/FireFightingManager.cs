@@ -180,7 +180,7 @@ namespace Elnetec
 					fireHardSoundResult.ActingVariation.AdjustVolume(FireHardVolumeCurve.Evaluate(totalPercentage));
 					// The hit sound follows how fast the average drops per frame, scaled by 64 so
 					// small changes reach the curve; a fall of 0.01 gives 0.64.
-					fireHitWaterSoundResult.ActingVariation.AdjustVolume(FireHitWaterSoundCurve.Evaluate(64 * (totalPercentage - previousPercentage)));
+					fireHitWaterSoundResult.ActingVariation.AdjustVolume(FireHitWaterSoundCurve.Evaluate(64 * (previousPercentage - totalPercentage)));
 
 					previousPercentage = totalPercentage;
 				}));

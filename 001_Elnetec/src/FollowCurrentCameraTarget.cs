@@ -13,6 +13,10 @@ namespace Elnetec
 
         void LateUpdate()
         {
+            if (!FollowingCamera.Target)
+            {
+                return;
+            }
             var pos = FollowingCamera.Target.transform;
             if (FollowingCamera.Target.AudioListenerShouldFollowParent)
             {

@@ -140,10 +140,10 @@ namespace Elnetec
                     var target = fruitPositionsInBasket[fruitPositionsInBasketIndex];
                     fruitPositionsInBasketIndex += 1;
                     // Fixed at tap time for this fruit. It is true for whichever tap fills the
-                    // last slot or reaches NumberOfFruits, whichever comes first. With 6 fruits
-                    // and 8 slots, the 6th tap is the last; with 4 slots, the 4th is.
+                    // last slot or picks the last fruit placed on the tree, whichever comes first.
+                    // With 6 fruits and 8 slots, the 6th tap is the last; with 4 slots, the 4th is.
                     var thisIsTheLast = fruitPositionsInBasketIndex == fruitPositionsInBasket.Length ||
-                        fruitPositionsInBasketIndex == NumberOfFruits;
+                        fruitPositionsInBasketIndex == fruits.Count;
                     // World position is kept, so the fruit stays where it is on screen. Its
                     // anchored position becomes an offset from the slot, and animating it to zero
                     // flies it into the slot.
@@ -237,11 +237,17 @@ namespace Elnetec
                     {
                         particle.Play();
                     }
-                    randomShake.StopShaking();
+                    if (randomShake)
+                    {
+                        randomShake.StopShaking();
+                    }
                 });
                 dragAndDrop.OnBack.AddListener(delegate (DragAndDropRectTransform _)
                 {
-                    randomShake.StartShaking();
+                    if (randomShake)
+                    {
+                        randomShake.StartShaking();
+                    }
                 });
                 dragAndDrop.OnPlaced.AddListener(delegate (DragAndDropRectTransform _)
                 {

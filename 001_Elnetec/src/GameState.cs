@@ -84,10 +84,11 @@ namespace Elnetec
             {
                 Directory.CreateDirectory(folder);
                 // FileMode.Create overwrites an earlier picture. Errors are logged, not thrown.
-                var file = File.Open(filename, FileMode.Create);
-                var binary = new BinaryWriter(file);
-                binary.Write(bytes);
-                file.Close();               
+                using (var file = File.Open(filename, FileMode.Create))
+                {
+                    var binary = new BinaryWriter(file);
+                    binary.Write(bytes);
+                }
             }
             catch (System.Exception e)
             {

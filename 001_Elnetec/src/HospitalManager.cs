@@ -224,7 +224,7 @@ namespace Elnetec {
             PlasterContainer.gameObject.SetActive(true);
             PlasterContainerMoveInSound.PlaySoundGroup();
             StartCoroutine(PlasterContainer
-                .AnimateAnchoredPosition(plasterContainerOriginalAnchoredPosition, PadContainerMoveInCurveAndDuration,
+                .AnimateAnchoredPosition(plasterContainerOriginalAnchoredPosition, PlasterContainerMoveInCurveAndDuration,
                     () => { }));
 
             plasterPlaced = false;

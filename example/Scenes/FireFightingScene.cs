@@ -77,7 +77,7 @@ namespace Elnetec.Example
             manager.FireSoftVolumeCurve = AnimationCurve.Linear(0, 0, 0.4f, 1);
             manager.FireMediumVolumeCurve = AnimationCurve.Linear(0.3f, 0, 0.7f, 1);
             manager.FireHardVolumeCurve = AnimationCurve.Linear(0.6f, 0, 1, 1);
-            manager.FireHitWaterSoundCurve = AnimationCurve.Linear(-1, 1, 0, 0);
+            manager.FireHitWaterSoundCurve = AnimationCurve.Linear(0, 0, 1, 1);
         }
     }
 }
