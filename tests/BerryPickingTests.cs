@@ -21,6 +21,17 @@ namespace Elnetec.Tests
         }
 
         [Fact]
+        public void BushesWithRoomForFewerBerriesStillBringTheCharactersIn()
+        {
+            // Spots 80 and 90 apart, so at most three of each bush's four berries find room.
+            BerryPickingScene.Build();
+            Object.FindObjectOfType<BerryPickingManager>().MinDistance = 100;
+            Type("wait 2");
+            Type(Picks);
+            Assert.Equal(1, Count("sound: alfons_hello"));
+        }
+
+        [Fact]
         public void BerryDroppedFarFromEveryCharacterGoesBackToTheStalk()
         {
             Play("berrypicking", "wait 2");

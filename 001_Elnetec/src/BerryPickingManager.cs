@@ -110,14 +110,15 @@ namespace Elnetec
             // give 4 berries per bush and 8 berries in total.
             var berriesPerBush = stalkPositions.Length / 2;
             numberOfBerries = berriesPerBush * bushNumber;
-            // The count assumes each bush yields berriesPerBush positions. With fewer, it never
-            // reaches zero and the characters never walk in.
+            // A bush with room for fewer berries takes the missing ones off both counts below.
             numberOfBerriesLeftOnTheBushes = numberOfBerries;
 
             for (int bushIndex = 0; bushIndex < bushNumber; bushIndex++)
             {
                 var bushGo = Bushes[bushIndex];
                 var positions = bushGo.RandomChildren(berriesPerBush, MinDistance);
+                numberOfBerries -= berriesPerBush - positions.Length;
+                numberOfBerriesLeftOnTheBushes -= berriesPerBush - positions.Length;
                 berries[bushIndex] = new RectTransform[positions.Length];
 
                 for (int idx = 0; idx < positions.Length; idx++)
