@@ -275,7 +275,7 @@ namespace Elnetec
 
         protected override void LotContentWasRemovedFromLot(Lot lot)
         {
-            WalkingNPCManager.RemoveWalkinNPCs(lot);
+            WalkingNPCManager.RemoveWalkingNPCs(lot);
         }
 
         protected override bool ShouldShowSelectionUIForLot(Lot lot)

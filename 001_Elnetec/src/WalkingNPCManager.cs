@@ -44,11 +44,11 @@ namespace Elnetec
             WalkingNPCs = new List<WalkingNPC>();
         }
 
-        public void RemoveWalkinNPCs(Lot lot)
+        public void RemoveWalkingNPCs(Lot lot)
         {
             // Copied to an array first because the list is changed while iterating.
-            WalkingNPC[] removeWalkingNPCs = WalkingNPCs.Where(npc => npc.Home == lot).ToArray();
-            foreach (WalkingNPC walkingNPC in removeWalkingNPCs)
+            WalkingNPC[] npcsToRemove = WalkingNPCs.Where(npc => npc.Home == lot).ToArray();
+            foreach (WalkingNPC walkingNPC in npcsToRemove)
             {
                 WalkingNPCs.Remove(walkingNPC);
                 Destroy(walkingNPC.gameObject);
@@ -68,29 +68,29 @@ namespace Elnetec
                 // none.
                 npc.Initialize();
                 npc.gameObject.SetActive(false);
-                npc.GetWalkingPositionNearHouseLot = delegate (Lot l)
+                npc.GetWalkingPositionNearHouseLot = delegate (Lot houseLot)
                 {
                     // Falls back to the lot's own position when no walking position lies within 10
                     // units.
                     return
-                        MapManager.GetWalkingPositionNearPosition(l.transform.position, 0f, -3f, 10f) ??
-                        l.transform.position;
+                        MapManager.GetWalkingPositionNearPosition(houseLot.transform.position, 0f, -3f, 10f) ??
+                        houseLot.transform.position;
                 };
-                npc.CalculatePathToHouseLot = delegate (Lot l)
+                npc.CalculatePathToHouseLot = delegate (Lot houseLot)
                 {
                     // Both ends are snapped to the walking NavMesh first; if either fails, null is
                     // returned and the NPC stays home.
                     Vector3? startPosition = MapManager.GetWalkingPositionNearPosition(npc.transform.position, 0f, -3f, 10f);
-                    Vector3? endPosition = MapManager.GetWalkingPositionNearPosition(l.transform.position, 0f, -3f, 10f);
+                    Vector3? endPosition = MapManager.GetWalkingPositionNearPosition(houseLot.transform.position, 0f, -3f, 10f);
                     if (startPosition != null && endPosition != null)
                     {
                         return MapManager.CalculateWalkingPath(startPosition.Value, endPosition.Value);
                     }
                     return null;
                 };
-                npc.GetRandomHouseLotExcept = delegate (Lot l)
+                npc.GetRandomHouseLotExcept = delegate (Lot except)
                 {
-                    return GetRandomHouseLot(l);
+                    return GetRandomHouseLot(except);
                 };
                 npc.ShouldSayHello = delegate ()
                 {
