@@ -28,7 +28,7 @@ namespace Elnetec
         /// </summary>
         public Vector3 RoadDirection
         {
-            get { return transform.TransformDirection(new Vector3(1, 0, 0)); }
+            get { return transform.TransformDirection(Vector3.right); }
         }
 
         #endregion
@@ -39,7 +39,7 @@ namespace Elnetec
         {
             var end = transform.position + RoadDirection;
             Gizmos.DrawLine(transform.TransformPoint(new Vector3(0, 0, -0.1f)), end);
-            Gizmos.DrawLine(transform.TransformPoint(new Vector3(0, 0, 0)), end);
+            Gizmos.DrawLine(transform.TransformPoint(Vector3.zero), end);
             Gizmos.DrawLine(transform.TransformPoint(new Vector3(0, 0, 0.1f)), end);
         }
 
@@ -125,9 +125,9 @@ namespace Elnetec
         public bool IsPathSegmentCrossingSides(Vector3 start, Vector3 end)
         {
             var centerPosition = transform.position;
-            var directionOne = RoadDirection;
-            var startIsLeft = ToTheLeft(start - centerPosition, directionOne);
-            var endIsLeft = ToTheLeft(end - centerPosition, directionOne);
+            var roadDirection = RoadDirection;
+            var startIsLeft = ToTheLeft(start - centerPosition, roadDirection);
+            var endIsLeft = ToTheLeft(end - centerPosition, roadDirection);
             return startIsLeft != endIsLeft;
         }
 

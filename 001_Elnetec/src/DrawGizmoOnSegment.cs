@@ -19,16 +19,16 @@ namespace Elnetec
 
             Gizmos.color = new Color(1, 1, 1, 0.5f);
 
-            foreach (var c in map.RoadTileContainer.GetChildren())
+            foreach (var roadTile in map.RoadTileContainer.GetChildren())
             {
-                if (c.name != name)
+                if (roadTile.name != name)
                 {
                     continue;
                 }
 
-                foreach (var t in c.GetChildren())
+                foreach (var child in roadTile.GetChildren())
                 {
-                    Gizmos.DrawWireCube(t.transform.position, new Vector3(1, 1, 1));
+                    Gizmos.DrawWireCube(child.transform.position, Vector3.one);
                 }
             }
         }

@@ -217,7 +217,7 @@ namespace Elnetec
 									stampRect.yMax - printRect.height / 2f
 								);
 								print.anchoredPosition = position;
-								print.localRotation = Quaternion.AngleAxis(RubberStampRotation.Random(), new Vector3(0f, 0f, 1f));
+								print.localRotation = Quaternion.AngleAxis(RubberStampRotation.Random(), Vector3.forward);
 
 								// The one particle origin is moved onto the newest print, so only
 								// the latest stamp shows the burst.
@@ -380,8 +380,8 @@ namespace Elnetec
 				currentMail.transform.SetParent(BagMailContainer);
 				// Captured after reparenting, so the start is measured in the bag container's
 				// space, the same space as MailTarget.
-				var startPosition = (Vector2)currentMail.anchoredPosition;
-				var targetPosition = (Vector2)MailTarget.anchoredPosition;
+				var startPosition = currentMail.anchoredPosition;
+				var targetPosition = MailTarget.anchoredPosition;
 				var startScale = currentMail.transform.localScale;
 				var targetScale = startScale * MailOutScale;
 				if (currentMail.Type == TypeOfPackage)

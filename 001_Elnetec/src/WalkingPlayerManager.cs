@@ -346,25 +346,25 @@ namespace Elnetec
         {
             Vector3? result = null;
 
-            var p = position;
+            var probe = position;
             // Only the first probe uses y -5; later probes keep the input height, which the area
             // checks ignore.
-            p.y = -5f;
+            probe.y = -5f;
 
             float angleDeg = 0f;
             float distance = 0f;
             while (result == null && distance < maxDistance)
             {
-                if (IsPositionAllowedForWalking(p, crossingAllowed))
+                if (IsPositionAllowedForWalking(probe, crossingAllowed))
                 {
-                    result = p;
+                    result = probe;
                 }
                 else
                 {
                     distance += 0.1f;
                     angleDeg += 29f; //29f - some weird angle to make this look more random
-                    p = position + distance * (Quaternion.AngleAxis(angleDeg, new Vector3(0f, 1f, 0f)) * new Vector3(0f, 0f, 1f));
-                    Debug.DrawLine(position, p, Color.white, 3f);
+                    probe = position + distance * (Quaternion.AngleAxis(angleDeg, Vector3.up) * Vector3.forward);
+                    Debug.DrawLine(position, probe, Color.white, 3f);
                 }
             }
 
@@ -570,9 +570,9 @@ namespace Elnetec
             float maxX = float.MinValue;
             float maxZ = float.MinValue;
 
-            foreach (var gameObject in this.allowedAreaContainer.GetChildren())
+            foreach (var segmentObject in this.allowedAreaContainer.GetChildren())
             {
-                var areas = gameObject.GetComponentsInChildren<RectangularArea>();
+                var areas = segmentObject.GetComponentsInChildren<RectangularArea>();
                 foreach (var area in areas)
                 {
                     if (area.MinX < minX) minX = area.MinX;
@@ -584,7 +584,7 @@ namespace Elnetec
 
                 // Every segment starts hidden; SegmentWillUnlock reactivates it and adds its areas
                 // to allowedAreas.
-                gameObject.SetActive(false);
+                segmentObject.SetActive(false);
             }
 
             minX -= CoveringAreaExtraWidth / 2;
@@ -832,12 +832,12 @@ namespace Elnetec
             // Duplicates are not filtered here; OnUnlockedSegmentsChanged only passes new names.
             this.currentUnlockedSegments = this.currentUnlockedSegments.Appending(segmentName);
 
-            foreach (var gameObject in this.allowedAreaContainer.GetChildren())
+            foreach (var segmentObject in this.allowedAreaContainer.GetChildren())
             {
-                if (gameObject.name == segmentName)
+                if (segmentObject.name == segmentName)
                 {
-                    gameObject.SetActive(true);
-                    this.allowedAreas.AddRange(gameObject.GetComponentsInChildren<RectangularArea>());
+                    segmentObject.SetActive(true);
+                    this.allowedAreas.AddRange(segmentObject.GetComponentsInChildren<RectangularArea>());
                 }
             }
 
