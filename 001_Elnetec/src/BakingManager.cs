@@ -252,8 +252,7 @@ namespace Elnetec
 				// Each character gets a random variation. Its sound config is instantiated under
 				// the character and its material is replaced.
 				var characterVariation = character.CharacterVariations.Variations.RandomElement();
-				var characterSoundConfig = characterVariation.CharacterSoundConfigPrefab.InstantiateAsChild(character.Transform);
-				character.CharacterSoundConfig = characterSoundConfig.GetComponent<CharacterSoundConfig>();
+				character.CharacterSoundConfig = characterVariation.CharacterSoundConfigPrefab.InstantiateAsChild(character.Transform).GetComponent<CharacterSoundConfig>();
 				character.Renderer.material = characterVariation.Material;
 			}
 		}
@@ -580,13 +579,13 @@ namespace Elnetec
 					// Each front image fades in from zero alpha to the color it had in the scene
 					// over BakingDuration. This runs alongside the fruit pieces darkening toward
 					// FruitPieceBakedColor.
-					var backImage = pieSlice.FrontImage.GetComponent<Image>();
-					var originalColor = backImage.color;
+					var frontImage = pieSlice.FrontImage.GetComponent<Image>();
+					var originalColor = frontImage.color;
 					var colorToStart = originalColor;
 					colorToStart.a = 0f;
-					backImage.color = colorToStart;
-					backImage.gameObject.SetActive(true);
-					StartCoroutine(backImage.AnimateColor(originalColor, BakingDuration, PieFadeInCurve));
+					frontImage.color = colorToStart;
+					frontImage.gameObject.SetActive(true);
+					StartCoroutine(frontImage.AnimateColor(originalColor, BakingDuration, PieFadeInCurve));
 					
 					// This relies on a fruit piece having been placed in the container during
 					// cutting.

@@ -98,22 +98,21 @@ namespace Elnetec
                 character.OnscreenLocalPosition = character.Transform.localPosition;
                 character.Transform.localPosition = character.OffscreenLocalPosition;
                 var variation = character.CharacterVariations.Variations.RandomElement();
-                var cscGo = variation.CharacterSoundConfigPrefab.InstantiateAsChild(character.Transform);
-                character.CharacterSoundConfig = cscGo.GetComponent<CharacterSoundConfig>();
+                character.CharacterSoundConfig = variation.CharacterSoundConfigPrefab.InstantiateAsChild(character.Transform).GetComponent<CharacterSoundConfig>();
                 character.Renderer.material = variation.Material;
             }
 
-            var bushNumber = Bushes.Length;
-            berries = new RectTransform[bushNumber][];
+            var bushCount = Bushes.Length;
+            berries = new RectTransform[bushCount][];
 
             // Integer division by two, so two bushes fill every stalk slot. For example, 8 slots
             // give 4 berries per bush and 8 berries in total.
             var berriesPerBush = stalkPositions.Length / 2;
-            numberOfBerries = berriesPerBush * bushNumber;
+            numberOfBerries = berriesPerBush * bushCount;
             // A bush with room for fewer berries takes the missing ones off both counts below.
             numberOfBerriesLeftOnTheBushes = numberOfBerries;
 
-            for (int bushIndex = 0; bushIndex < bushNumber; bushIndex++)
+            for (int bushIndex = 0; bushIndex < bushCount; bushIndex++)
             {
                 var bushGo = Bushes[bushIndex];
                 var positions = bushGo.RandomChildren(berriesPerBush, MinDistance);
@@ -265,14 +264,14 @@ namespace Elnetec
                     shake.Sound = ShakeOnStalkSound;
                 }
 
-                var d = berry.gameObject.AddComponent<DragAndDropRectTransform>();
-                d.Target = DraggingContainer;
-                d.DropAnywhereWithinTarget = true;
+                var dragAndDrop = berry.gameObject.AddComponent<DragAndDropRectTransform>();
+                dragAndDrop.Target = DraggingContainer;
+                dragAndDrop.DropAnywhereWithinTarget = true;
                 // Returns the first character's feeding target within FeedingDistance, or null
                 // when none is near. Anchored positions are compared directly, so the dragged
                 // berry and the targets must share a coordinate space. When two characters are in
                 // range, array order decides which one eats.
-                d.GetPlacePosition = _ =>
+                dragAndDrop.GetPlacePosition = _ =>
                 {
                     foreach (var character in Characters)
                     {
@@ -290,12 +289,12 @@ namespace Elnetec
                     }
                     return null;
                 };
-                d.BeginSound = PickFromStalkSound;
-                d.BackSound = BackToStalkSound;
-                d.PlacedSound = CharacterEatingSound;
-                d.BounceWhenIdle = false;
-                d.BounceWhenPressed = false;
-                d.OnBegin.AddListener(_ =>
+                dragAndDrop.BeginSound = PickFromStalkSound;
+                dragAndDrop.BackSound = BackToStalkSound;
+                dragAndDrop.PlacedSound = CharacterEatingSound;
+                dragAndDrop.BounceWhenIdle = false;
+                dragAndDrop.BounceWhenPressed = false;
+                dragAndDrop.OnBegin.AddListener(_ =>
                 {
                     var particles = berry.GetComponent<RectTransformParticles>();
                     if (particles)
@@ -308,14 +307,14 @@ namespace Elnetec
                         shake.StopShaking();
                     }
                 });
-                d.OnBack.AddListener(_ =>
+                dragAndDrop.OnBack.AddListener(_ =>
                 {
                     if (shake)
                     {
                         shake.StartShaking();
                     }
                 });
-                d.OnPlaced.AddListener(_ =>
+                dragAndDrop.OnPlaced.AddListener(_ =>
                 {
                     // The berry is shrunk to zero scale, not destroyed.
                     StartCoroutine(berry.AnimateScale(Vector3.zero, BerryScaleDownCurveAndDuration));

@@ -26,8 +26,7 @@ namespace Elnetec {
 				// For example, ("hp", 3, "x", 1) logs "hp = 3 - x = 1".
 				pairs[i] = values[2*i] + " = " + values[2*i + 1];
 			}
-			string final = string.Join (" - ", pairs);
-			DebugLog (final);
+			DebugLog (string.Join (" - ", pairs));
 		}
 
 		public void DebugLogEnumerable<T> (string message, System.Collections.Generic.IEnumerable<T> enumerable) {

@@ -57,10 +57,9 @@ namespace Elnetec
 		{
 			for(int i = 0; i < NoOfObjToCreate; i++)
 			{
-				var sp = stars[i].GetComponent<SpriteRenderer>();
 				// Sorting keeps rising across enables, so each new star draws above every earlier
 				// one.
-				sp.sortingOrder = sorting++;
+				stars[i].GetComponent<SpriteRenderer>().sortingOrder = sorting++;
 				stars[i].SetActive(true);
 				stars[i].GetComponent<Animator>().enabled=true;
 				// Restart the animation from time zero so a star that already played shows it

@@ -102,14 +102,13 @@ namespace Elnetec
 
 		protected override void PrepareMinigame()
 		{
-			var character = CharacterVariations.Variations.RandomElement();
+			var characterVariation = CharacterVariations.Variations.RandomElement();
 			// The sound config comes from the randomly chosen variation, so the final cheer
 			// matches the chosen character.
-			var characterSoundConfigPrefab = character.CharacterSoundConfigPrefab.InstantiateAsChild(transform);
-			characterSoundConfig = characterSoundConfigPrefab.GetComponent<CharacterSoundConfig>();
+			characterSoundConfig = characterVariation.CharacterSoundConfigPrefab.InstantiateAsChild(transform).GetComponent<CharacterSoundConfig>();
 			foreach (var characterRenderer in CharacterRenderers)
 			{
-				characterRenderer.material = character.Material;
+				characterRenderer.material = characterVariation.Material;
 			}
 			HoldingCharacter.gameObject.SetActive(false);
 
@@ -292,14 +291,14 @@ namespace Elnetec
 				var particleCount = WaterParticleSystem.GetParticles(particles);
 				for (var particleIndex = 0; particleIndex < particleCount; ++particleIndex)
 				{
-					var part = particles[particleIndex];
+					var particle = particles[particleIndex];
 					foreach (var fire in Fires)
 					{
 						// A particle only hits the first active fire that contains it.
-						if (!fire.isActiveAndEnabled || !fire.IsWorldPositionInside(part.position)) continue;
+						if (!fire.isActiveAndEnabled || !fire.IsWorldPositionInside(particle.position)) continue;
 						
 						var positionOnRectangle = smokeParent.ScreenPointToLocalPointInRectangle(
-							canvasCamera.WorldToScreenPoint(part.position), canvasCamera
+							canvasCamera.WorldToScreenPoint(particle.position), canvasCamera
 						);
 						// No smoke when the point cannot be mapped onto the smoke rectangle.
 						if (positionOnRectangle != null)
@@ -310,8 +309,8 @@ namespace Elnetec
 
 						// A negative lifetime removes the particle when the array is written back
 						// with SetParticles.
-						part.remainingLifetime = -1;
-						particles[particleIndex] = part;
+						particle.remainingLifetime = -1;
+						particles[particleIndex] = particle;
 						fire.Decrease();
 
 						if (fire.IsDone)

@@ -86,8 +86,7 @@ namespace Elnetec
             lots = lotContainer.GetComponentsInChildren<Lot>(true);
             foreach (var lot in lots)
             {
-                var tappedLot = lot;
-                lot.OnClick = () => LotWasTapped(tappedLot);
+                lot.OnClick = () => LotWasTapped(lot);
                 if (!LoadLotContent(lot) && DebugPlaceAllContentAtStart)
                 {
                     var config = GetSelectableConfigs().FirstOrDefault(c => lot.AllowedTypes.Contains(c.Type.Name));
@@ -123,14 +122,13 @@ namespace Elnetec
             var configs = GetSelectableConfigs().Where(c => c.UnlockedByDefault || GameState.GetBool(c.GameStateKey, false));
             foreach (var config in configs)
             {
-                var selectedConfig = config;
                 var button = SelectionButtonPrefab.gameObject.InstantiateAsChild(SelectionButtonContainer).GetComponent<Button>();
                 button.name = config.Identifier;
                 button.GetComponent<Image>().sprite = config.PreviewImage;
                 button.onClick.AddListener(() =>
                 {
                     HideSelection();
-                    OnLotContentConfigSelected(lot, selectedConfig);
+                    OnLotContentConfigSelected(lot, config);
                 });
             }
             SetHighlight(lot, true);

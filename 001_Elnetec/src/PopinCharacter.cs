@@ -39,8 +39,7 @@ namespace Elnetec
 
             CharacterRenderer.material = pickedVariation.Material;
             // The sound config is created under this object, not under CharacterTransform.
-            var cscGo = pickedVariation.CharacterSoundConfigPrefab.InstantiateAsChild(transform);
-            soundConfig = cscGo.GetComponent<CharacterSoundConfig>();
+            soundConfig = pickedVariation.CharacterSoundConfigPrefab.InstantiateAsChild(transform).GetComponent<CharacterSoundConfig>();
 
             // The variation's scale multiplies the existing scale per axis.
             CharacterTransform.localScale = Vector3.Scale(CharacterTransform.localScale, pickedVariation.Scale);
