@@ -66,7 +66,7 @@ public class AnalyticsTracker : MonoBehaviour {
 
   private static string CurrentlyTrackedLevel = string.Empty;
 
-  private void LevelWasLoaded(Scene scene, LoadSceneMode m) {
+  private void LevelWasLoaded(Scene scene, LoadSceneMode mode) {
     if (Array.IndexOf(SceneAutoLogDiscard, scene.name) == -1) {
       TrackScreen(scene.name);
       Debug.Log("Tracking scene: " + scene.name);

@@ -266,10 +266,10 @@ namespace Elnetec
                 {
                     for (int i = 0; i < lampSegments; i++)
                     {
-                        var goal = intProgress > i;
+                        var shouldBeLit = intProgress > i;
                         var lamp = LitLamps[i];
                         // Lamps are only ever switched on, so each one's sound plays once.
-                        if (!lamp.activeSelf && goal)
+                        if (!lamp.activeSelf && shouldBeLit)
                         {
                             lamp.SetActive(true);
                             BigLampsSound.PlaySoundGroup();

@@ -57,12 +57,12 @@ namespace Elnetec
         {
             foreach (var segmentDecorationContainer in decorationContainer.GetChildren())
             {
-                var blockIsUnlocked = newUnlockedSegments.Contains(segmentDecorationContainer.name);
+                var segmentIsUnlocked = newUnlockedSegments.Contains(segmentDecorationContainer.name);
                 foreach (var variant in segmentDecorationContainer.GetChildren())
                 {
-                    variant.SetActive(blockIsUnlocked);
+                    variant.SetActive(segmentIsUnlocked);
                 }
-                if (blockIsUnlocked)
+                if (segmentIsUnlocked)
                 {
                     // Includes areas on inactive children as well. The areas are added again on
                     // every call for each unlocked segment, with no matching removal when a

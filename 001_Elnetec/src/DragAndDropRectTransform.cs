@@ -206,16 +206,16 @@ namespace Elnetec
 
             StartCoroutine(Utils.AnimationCoroutine ((t) =>
             {
-                var v = originalScale.Value * BounceCurveAndDuration.Curve.Evaluate(t);            
+                var scale = originalScale.Value * BounceCurveAndDuration.Curve.Evaluate(t);            
                 if (!BounceX)
                 {
-                    v.x = originalScale.Value.x;
+                    scale.x = originalScale.Value.x;
                 }
                 if (!BounceY)
                 {
-                    v.y = originalScale.Value.y;
+                    scale.y = originalScale.Value.y;
                 }
-                BouncingTransform.localScale = v;
+                BouncingTransform.localScale = scale;
             }
             , BounceCurveAndDuration.Duration, 
             null,
@@ -413,11 +413,11 @@ namespace Elnetec
         }
 
         /// <summary>
-        /// fn1 sends the element back and fn2 places it. forceGoBack skips any attempt to place it.
+        /// sendBack sends the element back and place places it. forceGoBack skips any attempt to place it.
         /// </summary>
         public void FinishDragging(bool forceGoBack = false)
         {
-            Action fn1 = () =>
+            Action sendBack = () =>
             {
                 GoBack(true);
                 if (OnBack != null)
@@ -426,7 +426,7 @@ namespace Elnetec
                 }
             };
 
-            var fn2 = new Action<Vector2>((position) => 
+            var place = new Action<Vector2>((position) => 
             {
                 targetAnchoredPosition = position;
 
@@ -450,7 +450,7 @@ namespace Elnetec
 
             if (forceGoBack)
             {
-                fn1();
+                sendBack();
             }
             else if (Target)
             {
@@ -480,14 +480,14 @@ namespace Elnetec
                             {
                                 // GetPlacePosition can veto the drop by returning null, or replace
                                 // the drop point.
-                                Vector2? v = GetPlacePosition(this);
-                                if (v == null)
+                                Vector2? placePosition = GetPlacePosition(this);
+                                if (placePosition == null)
                                 {
                                     foundPosition = false;
                                 }
                                 else
                                 {
-                                    position = v.Value;
+                                    position = placePosition.Value;
                                 }
                             }
                         }
@@ -506,7 +506,7 @@ namespace Elnetec
 
                 if (foundPosition)
                 {
-                    fn2(position);
+                    place(position);
                 }
                 else
                 {
@@ -521,19 +521,19 @@ namespace Elnetec
             {
                 // Without a Target, GetPlacePosition alone decides, and null sends the element
                 // back.
-                Vector2? v = GetPlacePosition(this);
-                if (v == null)
+                Vector2? placePosition = GetPlacePosition(this);
+                if (placePosition == null)
                 {
-                    fn1();
+                    sendBack();
                 }
                 else
                 {
-                    fn2(v.Value);
+                    place(placePosition.Value);
                 }
             }
             else
             {
-                fn1();
+                sendBack();
             }
 
             // The drag state is cleared in every branch. The idle bounce is rescheduled so the

@@ -15,9 +15,9 @@ namespace Elnetec
             if (gameObject.scene == SceneManager.GetActiveScene())
             {
                 var components = GetComponents<Behaviour>();
-                foreach (var c in components)
+                foreach (var behaviour in components)
                 {
-                    c.enabled = true;
+                    behaviour.enabled = true;
                 }
             }
         }

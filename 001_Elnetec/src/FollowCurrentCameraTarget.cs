@@ -17,12 +17,12 @@ namespace Elnetec
             {
                 return;
             }
-            var pos = FollowingCamera.Target.transform;
+            var followedTransform = FollowingCamera.Target.transform;
             if (FollowingCamera.Target.AudioListenerShouldFollowParent)
             {
-                pos = FollowingCamera.Target.transform.parent;
+                followedTransform = FollowingCamera.Target.transform.parent;
             }
-            var position = pos.position;
+            var position = followedTransform.position;
             // Y is fixed at -10 whatever the target's height, so only X and Z track the target.
             position.y = -10;
             transform.position = position;

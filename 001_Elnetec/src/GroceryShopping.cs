@@ -212,9 +212,9 @@ namespace Elnetec
                     dragAndDrop.MinimumDistance = MinimumDistance;
 
                     // OnItemPlaced ignores placements outside Picking.
-                    dragAndDrop.OnPlaced.AddListener(delegate (DragAndDropRectTransform i)
+                    dragAndDrop.OnPlaced.AddListener(delegate (DragAndDropRectTransform placedItem)
                     {
-                        OnItemPlaced(i);
+                        OnItemPlaced(placedItem);
                         ShopperSounds.Satisfied.PlaySoundGroup();
                     });
                     dragAndDrop.PressedSound = ItemPickupSound;
@@ -274,7 +274,7 @@ namespace Elnetec
 
             // The x to bring to the origin. The scene moves to -x, so a shelf at x=1200 puts Scene
             // at (-1200, 0).
-            var position = 0f;
+            var scrollX = 0f;
             if (previousState == State.Picking)
             {
                 // next shelf
@@ -287,23 +287,23 @@ namespace Elnetec
                 // the scanning area instead.
                 if (currentShelf < Shelves.Length)
                 {
-                    position = Shelves[currentShelf].GetComponent<RectTransform>().anchoredPosition.x;
+                    scrollX = Shelves[currentShelf].GetComponent<RectTransform>().anchoredPosition.x;
                 }
                 else
                 {
-                    position = ScanningScrollPosition.anchoredPosition.x;
+                    scrollX = ScanningScrollPosition.anchoredPosition.x;
                 }
             }
             else if (previousState == State.Scanning)
             {
-                position = PayingScrollPosition.anchoredPosition.x;
+                scrollX = PayingScrollPosition.anchoredPosition.x;
             }
             else if (previousState == State.Paying)
             {
-                position = FinishingScrollPosition.anchoredPosition.x;
+                scrollX = FinishingScrollPosition.anchoredPosition.x;
             }
 
-            StartCoroutine(Scene.AnimateAnchoredPosition(new Vector2(-position, 0),
+            StartCoroutine(Scene.AnimateAnchoredPosition(new Vector2(-scrollX, 0),
                 ScrollDuration,
                 ScrollCurve,
                  delegate
@@ -356,15 +356,15 @@ namespace Elnetec
 
         private IEnumerator ScanningCoroutine()
         {
-            var lastScanning = 0f;
+            var lastScanTime = 0f;
             // The loop ends when the cart is empty. Releasing the scanner stops it early, and the
             // items left stay in the list for the next press.
             while (itemsInCart.Count > 0)
             {
                 // wait until scanner is close enough, and delay between scans
-                if (Scanner.anchoredPosition.magnitude < ScannerMaxDistance && Time.realtimeSinceStartup - lastScanning > ScannerPeriod)
+                if (Scanner.anchoredPosition.magnitude < ScannerMaxDistance && Time.realtimeSinceStartup - lastScanTime > ScannerPeriod)
                 {
-                    lastScanning = Time.realtimeSinceStartup;
+                    lastScanTime = Time.realtimeSinceStartup;
                     ScannerSound.PlaySoundGroup();
                     // Random.Range on ints excludes the maximum, so the displayed price is 1 to
                     // 99.
@@ -395,8 +395,8 @@ namespace Elnetec
                         // Unclamped, so BagCurve may overshoot. The added height makes an arc: if
                         // BagAdditionalYCurve peaks at 1 mid-flight, the item rises 100 units
                         // above the straight path.
-                        var tempPosition = Vector2.LerpUnclamped(startPosition, targetPosition, BagCurve.Evaluate(t));
-                        item.anchoredPosition = tempPosition + new Vector2(0, BagAdditionalY * BagAdditionalYCurve.Evaluate(t));
+                        var straightPathPosition = Vector2.LerpUnclamped(startPosition, targetPosition, BagCurve.Evaluate(t));
+                        item.anchoredPosition = straightPathPosition + new Vector2(0, BagAdditionalY * BagAdditionalYCurve.Evaluate(t));
                     }, BagDuration));
 
 
@@ -511,14 +511,14 @@ namespace Elnetec
 
             // Digits append, and only the last three characters are kept. "427" plus "1" gives
             // "271".
-            var tempText = CashierText.text;
-            tempText += number;
+            var text = CashierText.text;
+            text += number;
             var maxLength = 3;
-            if (tempText.Length > maxLength)
+            if (text.Length > maxLength)
             {
-                tempText = tempText.Substring(tempText.Length - maxLength, maxLength);
+                text = text.Substring(text.Length - maxLength, maxLength);
             }
-            CashierText.text = tempText;
+            CashierText.text = text;
         }
 
         public void OnBuyButtonClick()

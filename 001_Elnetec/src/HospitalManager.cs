@@ -338,15 +338,15 @@ namespace Elnetec {
                     // least as long. Only y is animated, and x keeps its current value.
                     float scrollPosition = ScrollPositions[i];
 
-                    Vector2 anchoredPosition = new Vector2(
+                    Vector2 targetPosition = new Vector2(
                         rectTransform == null ? scroll.localPosition.x : rectTransform.anchoredPosition.x,
                         scrollPosition);
 
                     if (rectTransform == null) {
-                        StartCoroutine(scroll.AnimateLocalPosition(anchoredPosition, ScrollCurveAndDuration));
+                        StartCoroutine(scroll.AnimateLocalPosition(targetPosition, ScrollCurveAndDuration));
                     }
                     else {
-                        StartCoroutine(rectTransform.AnimateAnchoredPosition(anchoredPosition, ScrollCurveAndDuration));
+                        StartCoroutine(rectTransform.AnimateAnchoredPosition(targetPosition, ScrollCurveAndDuration));
                     }
                 }
 

@@ -110,7 +110,7 @@ namespace Elnetec
 		Vector2[] leafStartPositions;
 		int numberOfLeaves;
 		Vector2 rakeOriginalAnchoredPosition;
-		float[] ts;
+		float[] leafProgress;
 		bool[] leafArrived;
 		int leavesLeft;
 		float nextRakeSound;
@@ -209,9 +209,9 @@ namespace Elnetec
 		{
 			currentState = State.Raking;
 			// Each leaf has a progress value from 0 to 1 between its start and target positions.
-			ts = new float[numberOfLeaves];
-			for (var i = 0; i < ts.Length; i++) {
-				ts[i] = 0f;
+			leafProgress = new float[numberOfLeaves];
+			for (var i = 0; i < leafProgress.Length; i++) {
+				leafProgress[i] = 0f;
 			}
 			leafArrived = new bool[numberOfLeaves];
 			leavesLeft = numberOfLeaves;
@@ -236,17 +236,17 @@ namespace Elnetec
 			for (var i = 0; i < numberOfLeaves; i++) {
 				var leafRT = leaves[i];
 				
-				foreach (var rp in RakingPoints) {
-					var p = rp.PositionAsScreenPoint();
+				foreach (var rakingPoint in RakingPoints) {
+					var screenPoint = rakingPoint.PositionAsScreenPoint();
 					// Several raking points over the same leaf each advance it during one drag
 					// event. An arrived leaf is never moved again.
-					if (leafRT.RectangleContainsScreenPoint(p) && !leafArrived[i]) {
-						ts[i] += RakingSpeed;
+					if (leafRT.RectangleContainsScreenPoint(screenPoint) && !leafArrived[i]) {
+						leafProgress[i] += RakingSpeed;
 						// Example: with RakingSpeed 0.01 and RakingTarget 0.8, a leaf arrives
 						// after more than 80 hits. The last 20% of the move is animated over 0.3
 						// seconds.
-						leafRT.anchoredPosition = Vector2.Lerp(leafStartPositions[i], leafTargetPositions[i], ts[i]);
-						if (ts[i] > RakingTarget) {
+						leafRT.anchoredPosition = Vector2.Lerp(leafStartPositions[i], leafTargetPositions[i], leafProgress[i]);
+						if (leafProgress[i] > RakingTarget) {
 							leafArrived[i] = true;
 							StartCoroutine(leafRT.AnimateAnchoredPosition(leafTargetPositions[i], .3f));
 							

@@ -6,18 +6,18 @@ namespace Elnetec {
 	public class ManagedCoroutine {
 
 		private MonoBehaviour runningBehaviour;
-		private System.Func <IEnumerator> enumerator;
+		private System.Func <IEnumerator> enumeratorFactory;
 		private Coroutine coroutine;
 
-		public ManagedCoroutine (MonoBehaviour runningBehaviour, System.Func <IEnumerator> enumerator) {
+		public ManagedCoroutine (MonoBehaviour runningBehaviour, System.Func <IEnumerator> enumeratorFactory) {
 			this.runningBehaviour = runningBehaviour;
-			this.enumerator = enumerator;
+			this.enumeratorFactory = enumeratorFactory;
 		}
 		
 		public void Start () {
 			// The factory runs on every Start. Starting again without Stop leaves the earlier run
 			// going.
-			coroutine = runningBehaviour.StartCoroutine (enumerator());
+			coroutine = runningBehaviour.StartCoroutine (enumeratorFactory());
 		}
 		
 		public void Stop () {

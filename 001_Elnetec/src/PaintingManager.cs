@@ -224,8 +224,8 @@ namespace Elnetec
             StartCoroutine(Toolbar.AnimateAnchoredPosition(toolbarOriginalPosition, ToolbarMoveInCurveAndDuration));
             StartCoroutine(PlaceHouseButton.AnimateAnchoredPosition(placeHouseButtonOriginalPosition, PlaceHouseButtonMoveInCurveAndDuration));
 
-            GameObject object_ = AssembledObjectPrefab.InstantiateAsChild(AssembledObjectContainer);
-            currentObject = object_.GetComponent<AssembledObject>();
+            GameObject assembledObject = AssembledObjectPrefab.InstantiateAsChild(AssembledObjectContainer);
+            currentObject = assembledObject.GetComponent<AssembledObject>();
 
             GameObject splashObject = PaintSplashPrefab.InstantiateAsChild(AssembledObjectContainer);
             containerColorSplash = splashObject.GetComponent<RectTransformParticles>();

@@ -128,13 +128,13 @@ namespace Elnetec
             var origin = rectTransform.InverseTransformPoint(ParticleOrigin.position);
             for (int i = 0; i < count; i++)
             {
-                var go = new GameObject("Particle", typeof(RectTransform));
-                var particleTransform = go.GetComponent<RectTransform>();
+                var particleObject = new GameObject("Particle", typeof(RectTransform));
+                var particleTransform = particleObject.GetComponent<RectTransform>();
                 particleTransform.SetParent(rectTransform, false);
                 particleTransform.sizeDelta = new Vector2(Size, Size);
                 particleTransform.localPosition = origin;
 
-                var image = go.AddComponent<Image>();
+                var image = particleObject.AddComponent<Image>();
                 image.sprite = ParticleSprite;
                 image.color = StartColor;
                 // Particles must not catch the taps meant for what lies beneath.

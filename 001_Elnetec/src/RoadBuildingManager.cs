@@ -148,12 +148,12 @@ namespace Elnetec
         {
             if (CharacterOptions.Length >= 2) {
                 var chosenCharacters = CharacterOptions.RandomizedArray().Take(2).ToArray();
-                foreach (var i in TruckDrivers) {
-                    i.sprite = chosenCharacters[0].Sprite;
+                foreach (var driver in TruckDrivers) {
+                    driver.sprite = chosenCharacters[0].Sprite;
                 }
                 truckDriverSoundConfig = chosenCharacters[0].SoundConfigPrefab.InstantiateAsChild(transform).GetComponent<CharacterSoundConfig>();
-                foreach (var i in RollerDrivers) {
-                    i.sprite = chosenCharacters[1].Sprite;
+                foreach (var driver in RollerDrivers) {
+                    driver.sprite = chosenCharacters[1].Sprite;
                 }
                 rollerDriverSoundConfig = chosenCharacters[1].SoundConfigPrefab.InstantiateAsChild(transform).GetComponent<CharacterSoundConfig>();
             }
@@ -162,9 +162,9 @@ namespace Elnetec
             // were authored.
             truckForMixingOnscreenPosition = TruckForMixing.anchoredPosition;
             TruckForMixing.anchoredPosition = TruckForMixingStartingPosition;
-            foreach (var i in Bottles) {
-                i.OnscreenPosition = i.anchoredPosition;
-                i.anchoredPosition = i.OffscreenPosition;
+            foreach (var bottle in Bottles) {
+                bottle.OnscreenPosition = bottle.anchoredPosition;
+                bottle.anchoredPosition = bottle.OffscreenPosition;
             }
         }
 
@@ -200,11 +200,11 @@ namespace Elnetec
                 if (soundsWereStopped) {
                     return;
                 }
-                foreach (var i in Bottles) {
-                    var hovering = i.GetComponent<HoveringRectTransform>();
+                foreach (var bottle in Bottles) {
+                    var hovering = bottle.GetComponent<HoveringRectTransform>();
                     // Hovering is switched on only after the bottle has arrived, so it does not
                     // fight the move-in animation.
-                    StartCoroutine(i.rectTransform.AnimateAnchoredPosition(i.OnscreenPosition, BottleMoveInCurveAndDuration, () => {
+                    StartCoroutine(bottle.rectTransform.AnimateAnchoredPosition(bottle.OnscreenPosition, BottleMoveInCurveAndDuration, () => {
                         hovering.enabled = true;
                     }));
                 }
@@ -410,8 +410,8 @@ namespace Elnetec
                 truckPosition.Update();
                 pouringCurrentLength = truckPosition.Value;
                 SetPouringLength(pouringCurrentLength);
-                foreach (var i in TruckWheels) {
-                    i.localEulerAngles = new Vector3(0, 0, pouringCurrentLength * TruckWheelRotationFactor);
+                foreach (var wheel in TruckWheels) {
+                    wheel.localEulerAngles = new Vector3(0, 0, pouringCurrentLength * TruckWheelRotationFactor);
                 }
                 AlfonsInTruck.localEulerAngles = new Vector3(0, 0, -10 * AlfonsInTruckSpeedRotationCurve.Evaluate(truckPosition.Speed / TruckMaxSpeed));
                 var maxRotation = TruckSpeedMaxRotationCurve.Evaluate(truckPosition.Speed / TruckMaxSpeed);
@@ -436,11 +436,11 @@ namespace Elnetec
             if (currentState != State.Pouring) {
                 return;
             }
-            var truckPos = PouringDragContainer.ScreenPointToLocalPointInRectangle(data.position);
-            if (truckPos != null) {
+            var pointerPosition = PouringDragContainer.ScreenPointToLocalPointInRectangle(data.position);
+            if (pointerPosition != null) {
                 // The target is measured from the right edge of the container, matching the truck
                 // moving left as length grows.
-                pouringTargetLength = PouringDragContainer.rect.size.x - (truckPos.Value.x - PouringDragContainer.rect.x);
+                pouringTargetLength = PouringDragContainer.rect.size.x - (pointerPosition.Value.x - PouringDragContainer.rect.x);
             }
         }
 
@@ -529,11 +529,11 @@ namespace Elnetec
             if (currentState != State.Rolling) {
                 return;
             }
-            var rollerPos = RollingDragContainer.ScreenPointToLocalPointInRectangle(data.position);
-            if (rollerPos != null) {
+            var pointerPosition = RollingDragContainer.ScreenPointToLocalPointInRectangle(data.position);
+            if (pointerPosition != null) {
                 // The target is measured from the left edge of the container, because the roller
                 // moves right as length grows.
-                rollingTargetLength = rollerPos.Value.x - RollingDragContainer.rect.x;
+                rollingTargetLength = pointerPosition.Value.x - RollingDragContainer.rect.x;
             }
         }
 

@@ -33,7 +33,7 @@ namespace Elnetec
             // Clears earlier segments so running the command again does not stack duplicates.
             this.SegmentContainer.DestroyChildren();
 
-            var stepSize = this.SegmentContainer.rect.size.x / this.SegmentDivision;
+            var stepWidth = this.SegmentContainer.rect.size.x / this.SegmentDivision;
             var stepHeight = this.SegmentContainer.rect.size.y / this.SegmentDivision;
             var texture = (Texture2D)this.AlphaRawImage.texture;
 
@@ -62,8 +62,8 @@ namespace Elnetec
                     var segmentTransform = segmentGameObject.GetComponent<RectTransform>();
                     // The position assumes segment anchors and pivot at the bottom left of the
                     // container.
-                    segmentTransform.anchoredPosition = new Vector2(x * stepSize, y * stepHeight);
-                    segmentTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, stepSize);
+                    segmentTransform.anchoredPosition = new Vector2(x * stepWidth, y * stepHeight);
+                    segmentTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, stepWidth);
                     segmentTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, stepHeight);
                 }
             }

@@ -74,7 +74,7 @@ namespace Elnetec
         private Texture2D currentAlphaTexture;
 
          private Vector2? previousScreenPoint;
-        private int previousNumber;
+        private int previousNumberOfSegmentsLeft;
         private Vector2 previousPencilAnchoredPosition;
 
         private int frameCount;
@@ -219,11 +219,11 @@ namespace Elnetec
             // stamp.
             if (segmentsToRemove.Count > 0)
             {
-                var particlesOriginScreenPoint = this.ParticlesOrigin.parent.GetComponent<RectTransform>().ScreenPointToLocalPointInRectangle(screenPoint);
+                var particlesOriginLocalPoint = this.ParticlesOrigin.parent.GetComponent<RectTransform>().ScreenPointToLocalPointInRectangle(screenPoint);
 
-                if (particlesOriginScreenPoint.HasValue)
+                if (particlesOriginLocalPoint.HasValue)
                 {
-                    this.ParticlesOrigin.anchoredPosition = particlesOriginScreenPoint.Value;
+                    this.ParticlesOrigin.anchoredPosition = particlesOriginLocalPoint.Value;
                 }
 
                 this.DrawingParticles.Play();
@@ -233,9 +233,9 @@ namespace Elnetec
             var numberOfSegmentsLeft = this.segmentsLeft.Count;
             float percentageDrawn = 1 - 1.0f * numberOfSegmentsLeft / this.numberOfSegments;
 
-            if (this.previousNumber != numberOfSegmentsLeft)
+            if (this.previousNumberOfSegmentsLeft != numberOfSegmentsLeft)
             {
-                this.previousNumber = numberOfSegmentsLeft;
+                this.previousNumberOfSegmentsLeft = numberOfSegmentsLeft;
             }
 
             // Setting drawing false first stops further stamps from this drag and further drags
@@ -322,13 +322,13 @@ namespace Elnetec
                 var stamps = System.Math.Max(1, (int)(distance / this.StepSize));
                 var step = direction * this.StepSize;
 
-                for (var f = 0; f < stamps; f++)
+                for (var stampIndex = 0; stampIndex < stamps; stampIndex++)
                 {
                     // Checked on each stamp because the drawing can finish midway through this
                     // loop.
                     if (this.drawing)
                     {
-                        this.StampBrush(this.previousScreenPoint.Value + (step * f));
+                        this.StampBrush(this.previousScreenPoint.Value + (step * stampIndex));
                     }
                 }
             }

@@ -61,10 +61,10 @@ namespace Elnetec
             }
             if (!agent.hasPath || (transform.position - agent.destination).sqrMagnitude < ArrivalDistance * ArrivalDistance)
             {
-                var next = GetUnlockedWaypoints().Where(w => w != currentWaypoint).ToArray();
-                if (next.Length > 0)
+                var otherWaypoints = GetUnlockedWaypoints().Where(w => w != currentWaypoint).ToArray();
+                if (otherWaypoints.Length > 0)
                 {
-                    currentWaypoint = next.RandomElement();
+                    currentWaypoint = otherWaypoints.RandomElement();
                     SetDestinationToWaypoint(currentWaypoint);
                 }
             }

@@ -48,9 +48,9 @@ namespace Elnetec
         {
             // Every entry must implement IVehicleTappedListener; any other MonoBehaviour makes the
             // cast yield null and the call throws.
-            foreach (MonoBehaviour l in Listeners)
+            foreach (MonoBehaviour listener in Listeners)
             {
-                ((l as IVehicleTappedListener)).OnVehicleTapped(vehicleAgent);
+                ((listener as IVehicleTappedListener)).OnVehicleTapped(vehicleAgent);
             }
         }
 

@@ -390,11 +390,11 @@ namespace Elnetec
                 if (!currentCrossing)
                 {
                     Crossing[] unlockedCrossings = GetCrossings();
-                    foreach (Crossing c in unlockedCrossings)
+                    foreach (Crossing crossing in unlockedCrossings)
                     {
-                        if (c.IsPositionInRange(currentPosition) && IsPathGoingThroughCrossing(agent.path, c))
+                        if (crossing.IsPositionInRange(currentPosition) && IsPathGoingThroughCrossing(agent.path, crossing))
                         {
-                            currentCrossing = c;
+                            currentCrossing = crossing;
                             currentCrossingEntered = false;
                             break;
                         }

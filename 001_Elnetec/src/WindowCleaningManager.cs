@@ -122,10 +122,10 @@ namespace Elnetec
 			Utils.ClearRenderTexture(WindowWetRenderTexture);
 			Utils.CenterSpriteInRenderTexture(WindowWetSprite, WindowWetRenderTexture);
 
-			foreach (var t in new DragAndDropRectTransform[] { Spray, Rag, Rake })
+			foreach (var tool in new DragAndDropRectTransform[] { Spray, Rag, Rake })
 			{
-				t.enabled = false;
-				t.gameObject.SetActive(false);
+				tool.enabled = false;
+				tool.gameObject.SetActive(false);
 			}
 
 			var othersideCharacterConfig = OthersideCharacterVariations.Variations.RandomElement();
@@ -150,9 +150,9 @@ namespace Elnetec
 
 				// Read after a delay, so this is the editor-placed position only if nothing else
 				// moved the tool meanwhile.
-				var stickyTargetPosition = tool.anchoredPosition;
-				tool.anchoredPosition = stickyTargetPosition + new Vector2(0, OffscreenYOffset);
-				StartCoroutine(tool.rectTransform.AnimateAnchoredPosition(stickyTargetPosition, ToolMoveInCurveAndDuration, () => tool.enabled = true));
+				var onscreenPosition = tool.anchoredPosition;
+				tool.anchoredPosition = onscreenPosition + new Vector2(0, OffscreenYOffset);
+				StartCoroutine(tool.rectTransform.AnimateAnchoredPosition(onscreenPosition, ToolMoveInCurveAndDuration, () => tool.enabled = true));
 			});
 		}
 
@@ -272,9 +272,9 @@ namespace Elnetec
 				// shrinks gradually. A random bubble is picked, not the oldest.
 				if (stickyBubbles.Count > MaxBubbles)
 				{
-					var oldestBubble = stickyBubbles.RandomElement();
-					stickyBubbles.Remove(oldestBubble);
-					Destroy(oldestBubble.gameObject);
+					var randomBubble = stickyBubbles.RandomElement();
+					stickyBubbles.Remove(randomBubble);
+					Destroy(randomBubble.gameObject);
 				}
 
 				foreach (Transform particle in SprayParticles.transform)
@@ -389,9 +389,9 @@ namespace Elnetec
 				RenderTexture.active = null;
 			}
 
-			foreach (Transform rag in Rag.transform)
+			foreach (Transform contactPoint in Rag.transform)
 			{
-				Vector3 raggingScreenPosition = worldCamera.WorldToScreenPoint(rag.transform.position);
+				Vector3 raggingScreenPosition = worldCamera.WorldToScreenPoint(contactPoint.transform.position);
 		
 				// Matches are collected first because stickyBubbles cannot be modified while it is
 				// being enumerated.
@@ -509,9 +509,9 @@ namespace Elnetec
 				RenderTexture.active = null;
 			}
 		
-			foreach (Transform raking in Rake.transform)
+			foreach (Transform contactPoint in Rake.transform)
 			{
-				Vector3 rakingScreenPosition = worldCamera.WorldToScreenPoint(raking.transform.position);
+				Vector3 rakingScreenPosition = worldCamera.WorldToScreenPoint(contactPoint.transform.position);
 				var rakingLocalPosition = WindowInside.ScreenPointToLocalPointInRectangle(rakingScreenPosition, worldCamera);
 
 				if (rakingLocalPosition.HasValue)
